@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DisableLaserSights : MonoBehaviour
+{
+    private LineRenderer lr;
+
+    public void DisableLS()
+    {
+
+    }
+}
