@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityStandardAssets.Effects;
 using System.Collections;
 
 

@@ -1,0 +1,74 @@
+// Stand-in for the Appodeal ads SDK: initialising caches a rewarded video; showing it plays at
+// once and reports it finished and closed to the rewarded-video listener.
+using System.Collections.Generic;
+using AppodealAds.Unity.Common;
+
+namespace AppodealAds.Unity.Common
+{
+	public interface IRewardedVideoAdListener
+	{
+		void onRewardedVideoLoaded(bool precache);
+		void onRewardedVideoFailedToLoad();
+		void onRewardedVideoShown();
+		void onRewardedVideoFinished(double amount, string name);
+		void onRewardedVideoClosed(bool finished);
+	}
+}
+
+namespace AppodealAds.Unity.Api
+{
+	public static class Appodeal
+	{
+		public const int REWARDED_VIDEO = 128;
+		static IRewardedVideoAdListener listener;
+		static int autoCacheTypes, initialisedTypes;
+		static bool cached;
+		public static readonly List<string> disabledNetworks = new List<string>();
+		public static bool locationCheckDisabled, storageCheckDisabled;
+		/// <summary>The consent passed at initialisation; null before it.</summary>
+		public static bool? consent { get; private set; }
+
+		public static void disableLocationPermissionCheck() { locationCheckDisabled = true; }
+		public static void disableWriteExternalStoragePermissionCheck() { storageCheckDisabled = true; }
+		public static void disableNetwork(string network) { disabledNetworks.Add(network); }
+		public static void setAutoCache(int adTypes, bool autoCache) { autoCacheTypes = autoCache ? autoCacheTypes | adTypes : autoCacheTypes & ~adTypes; }
+		public static void setRewardedVideoCallbacks(IRewardedVideoAdListener rewardedVideoListener) { listener = rewardedVideoListener; }
+
+		public static void initialize(string appKey, int adTypes, bool hasConsent)
+		{
+			initialisedTypes |= adTypes;
+			consent = hasConsent;
+			if ((adTypes & REWARDED_VIDEO) != 0 && (autoCacheTypes & REWARDED_VIDEO) != 0) Cache();
+		}
+
+		static void Cache()
+		{
+			cached = true;
+			listener?.onRewardedVideoLoaded(false);
+		}
+
+		public static void cache(int adTypes) { if ((initialisedTypes & adTypes & REWARDED_VIDEO) != 0) Cache(); }
+		public static bool isLoaded(int adTypes) { return (adTypes & REWARDED_VIDEO) != 0 && cached; }
+
+		public static bool show(int adTypes)
+		{
+			if (!isLoaded(adTypes)) return false;
+			cached = false;
+			listener?.onRewardedVideoShown();
+			listener?.onRewardedVideoFinished(1, "crystal");
+			listener?.onRewardedVideoClosed(true);
+			if ((autoCacheTypes & REWARDED_VIDEO) != 0) Cache();
+			return true;
+		}
+
+		internal static void ResetState()
+		{
+			listener = null;
+			autoCacheTypes = initialisedTypes = 0;
+			cached = false;
+			consent = null;
+			disabledNetworks.Clear();
+			locationCheckDisabled = storageCheckDisabled = false;
+		}
+	}
+}
