@@ -4,18 +4,18 @@ public class AutoSceneLoader : MonoBehaviour
 {
 	void Start () 
 	{
-		SceneLoader.LoadLevel("menu");
+		SceneLoader.LoadLevel("menu", string.Empty);
 		// The menu load is requested before ad setup runs.
 		InitializeAds();
 	}
 
 	/// <summary>
 	/// Ads are initialised with consent only when the saved status is accepted; a missing key
-	/// counts as waiting, so no consent is passed.
+	/// counts as unknown, so no consent is passed.
 	/// </summary>
 	public void InitializeAds()
 	{
-		GDPRmanager.ConsentStatus status = (GDPRmanager.ConsentStatus)PlayerPrefs.GetInt(GDPRmanager.GDPRConsentKey, (int)GDPRmanager.ConsentStatus.waiting);
+		GDPRmanager.ConsentStatus status = (GDPRmanager.ConsentStatus)PlayerPrefs.GetInt(GDPRmanager.GDPRConsentKey, (int)GDPRmanager.ConsentStatus.unknown);
 		bool hasConsent = status == GDPRmanager.ConsentStatus.accepted;
 		AppodealAds.Unity.Api.Appodeal.disableLocationPermissionCheck();
 		AppodealAds.Unity.Api.Appodeal.disableWriteExternalStoragePermissionCheck();

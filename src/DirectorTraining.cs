@@ -91,11 +91,11 @@ public class DirectorTraining : Director
 
         // The score must exceed pointsToWin. A score equal to it counts as a loss.
         if (ScoreManager.GetScore() > pointsToWin)
-            SendGameOverPRC(true);
+            SendGameOverPRC(true, PlayerSpawner.TeamId);
         else
-            SendGameOverPRC(false);
+            SendGameOverPRC(false, PlayerSpawner.TeamId);
 
-        StartCoroutine(DestroyAllActorsCor(HumanTeamStatus.inventory.activeTrooperData.level));
+        StartCoroutine(DestroyAllActorsCor(-777));
     }
 
     public void SpawnTarget(Vector3 spawnPos)
@@ -108,8 +108,7 @@ public class DirectorTraining : Director
         spawnedEnemy = PhotonNetwork.InstantiateSceneObject(targetPrefab.name, spawnPos, Quaternion.identity, 0, null);
         networkAgent = spawnedEnemy.GetComponent<NetworkAgent>();
         if (networkAgent != null)
-            networkAgent.SetCharacter(HumanTeamStatus.inventory.activeTrooperData.level,
-                                      targetPrefab.GetComponentInChildren<ComponentFinder>().Mask.gameObject.GetComponent<SkinContainer>().skinId, 0);
+            networkAgent.SetCharacter(-777, -777, 0);
     }
 
     protected override void FindElements()

@@ -289,8 +289,8 @@ public class GameManager : UIManager {
 
         }
 
-        // Mission currency is added only for wins outside Deathmatch and TrainingGround.
-        if (win && PlayerSpawner.MyGameMode != PlayerSpawner.GameMode.Deathmatch && PlayerSpawner.MyGameMode != PlayerSpawner.GameMode.TrainingGround) {
+        // Mission currency is added only for wins outside Deathmatch and Training.
+        if (win && PlayerSpawner.MyGameMode != PlayerSpawner.GameMode.Deathmatch && PlayerSpawner.MyGameMode != PlayerSpawner.GameMode.Training) {
             reward += MissionDataContainer.GetMissionData().currencyReward;
         }
 

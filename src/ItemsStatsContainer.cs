@@ -97,8 +97,7 @@ public class ItemsStatsContainer : MonoBehaviour
             case ItemUnlocksData.ItemType.Drone:
                 return droneStatsModels[id];
             case ItemUnlocksData.ItemType.Vehicle:
-            // Vehicle falls through to the special ability table here, unlike the ArmoryManager
-            // overload, which reads vehicleStatsModels.
+                return vehicleStatsModels[id];
             case ItemUnlocksData.ItemType.SpecialAbility:
                 return specialAbilitiesStatsModels[id];
             case ItemUnlocksData.ItemType.Grenade:

@@ -87,7 +87,7 @@ public class PlayerSpawner : Photon.PunBehaviour
 
     public PlayerController OwnerPlayerController { get { return ownerPlayerController; } }
 
-    public float CorrectedMaxHealth { get { return CorrectedMaxHealth; } }
+    public float CorrectedMaxHealth { get { return myActivePlayer.GetComponent<CharacterStats>().CorrectedMaxHealth; } }
 
     public static PlayerSpawner Instance;
 

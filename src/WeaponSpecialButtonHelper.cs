@@ -40,7 +40,7 @@ public class WeaponSpecialButtonHelper : MonoBehaviour
     {
         isReady = true;
         if( gameObject.activeInHierarchy )
-            StartCoroutine(ShowFlashEffect(flashImage));
+            StartCoroutine(ShowFlashEffect(true));
     }
     
     public void SetText(string newText)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Social API and Google Play Games (a sign-in service): a local player that
-// signs in and out, and scores kept locally. Unity's own default platform is a plain local one.
+// signs in and out, and scores kept locally (saved games: SavedGames.cs). Unity's own default platform is a plain local one.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -85,6 +85,7 @@ namespace GooglePlayGames
 		public static PlayGamesPlatform Activate() { UnityEngine.Social.Active = Instance; return Instance; }
 		public ILocalUser localUser { get { return user; } }
 		public bool IsAuthenticated() { return user.authenticated; }
+		public BasicApi.SavedGame.ISavedGameClient SavedGame { get { return new BasicApi.SavedGame.LocalSavedGames(IsAuthenticated); } }
 		public void SignOut() { user.authenticated = false; }
 		public void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(scores.Report(user, score, board)); }
 		public void ShowLeaderboardUI() { scores.Show(); }
