@@ -37,6 +37,20 @@ public static class Build
 		return i;
 	}
 
+	/// <summary>A button whose click (wired in the inspector in the editor) calls the action.</summary>
+	public static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+	{
+		return AddButton(Object(name, parent), onClick);
+	}
+
+	public static Button AddButton(GameObject go, UnityEngine.Events.UnityAction onClick)
+	{
+		Button button = go.AddComponent<Button>();
+		go.AddComponent<Image>();
+		if (onClick != null) button.onClick.AddListener(onClick);
+		return button;
+	}
+
 	// Art is a blank placeholder.
 	public static Sprite Sprite(string name)
 	{

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,9 +9,91 @@ public static class Prefabs
 
 	public static void Register()
 	{
+		EngineHost.RegisterPrefab("SceneLoader", SceneLoader);
+		EngineHost.RegisterPrefab("ObjectFinder", () => Build.Add<ObjectFinder>("ObjectFinder").gameObject);
+		EngineHost.RegisterPrefab("CurrencyExpManager", () => Build.Add<CurrencyExpManager>("CurrencyExpManager").gameObject);
+		EngineHost.RegisterPrefab("ItemsUnlocksContainer", () => Build.Add<ItemUnlocksData>("ItemsUnlocksContainer").gameObject);
+		EngineHost.RegisterPrefab("ItemsStatsContainer", ItemsStatsContainer);
+		EngineHost.RegisterPrefab("MissionDataContainer", MissionDataContainer);
 		EngineHost.RegisterPrefab("LocalisationManager", () => Build.Add<LocalisationManager>("LocalisationManager").gameObject);
+		EngineHost.RegisterPrefab("ScoreManager", () => Build.Add<ScoreManager>("ScoreManager").gameObject);
+		EngineHost.RegisterPrefab("Test", () => Build.Add<SoundManager>("Test").gameObject);
 		EngineHost.RegisterPrefab("NotificationRow", () => NotificationRow(false));
 		EngineHost.RegisterPrefab("NotificationRowPlus", () => NotificationRow(true));
+		EngineHost.RegisterPrefab("NotificationNewLevel", NotificationNewLevel);
+	}
+
+	static GameObject SceneLoader()
+	{
+		SceneLoader loader = Build.Add<SceneLoader>("SceneLoader");
+		loader.sceneData = Data.Scenes;
+		loader.networkDnsConst = 1;
+		Transform screen = Build.Rect("LoadingScreen", loader.transform);
+		screen.gameObject.AddComponent<CanvasGroup>();
+		loader.backgroundImage = Build.Image("Background", screen);
+		loader.menuLoadingImage = Build.Image("MenuLoadingImage", screen);
+		loader.sceneNameText = Build.Text("SceneNameText", screen);
+		loader.gameModeText = Build.Text("GameModeText", screen);
+		loader.loadingStatusText = Build.Text("LoadingStatusText", screen);
+		loader.gameTitleText = Build.Text("GameTitleText", screen, "MECH ARENA");
+		Slider bar = Build.Add<Slider>("LoadingBar", screen);
+		bar.maxValue = 100f;
+		return loader.gameObject;
+	}
+
+	static GameObject ItemsStatsContainer()
+	{
+		ItemsStatsContainer isc = Build.Add<ItemsStatsContainer>("ItemsStatsContainer");
+		ItemsData items = Data.Items;
+		isc.weaponsStatsModels = WithArt(items.weapons, "Weapon");
+		isc.characterStatsModels = WithArt(items.characters, "Mech");
+		isc.droneStatsModels = WithArt(items.drones, "Drone");
+		isc.vehicleStatsModels = WithArt(items.vehicles, "Vehicle");
+		isc.specialAbilitiesStatsModels = WithArt(items.abilities, "Ability");
+		isc.grenadeStatsModels = WithArt(items.grenades, "Grenade");
+		isc.weaponBarrelAttachmentTypes = WithArt(items.barrelAttachments);
+		isc.weaponLaserSightTypes = WithArt(items.laserSights);
+		isc.weaponTargetingSystemTypes = WithArt(items.targetingSystems);
+		isc.weaponAmmoTypeTypes = WithArt(items.ammoTypes);
+		isc.weaponMaterialTypes = WithArt(items.weaponMaterials);
+		isc.characterMaterialTypes = WithArt(items.characterMaterials);
+		isc.droneMaterialTypes = WithArt(items.droneMaterials);
+		isc.vehicleMaterialTypes = WithArt(items.vehicleMaterials);
+		foreach (ItemStatsModel c in isc.characterStatsModels) c.customMaterials = isc.characterMaterialTypes;
+		foreach (ItemStatsModel d in isc.droneStatsModels) d.customMaterials = isc.droneMaterialTypes;
+		foreach (ItemStatsModel v in isc.vehicleStatsModels) v.customMaterials = isc.vehicleMaterialTypes;
+		return isc.gameObject;
+	}
+
+	// Blank art for each item; the prefab it spawns is the Resources prefab of that name, built on use.
+	static ItemStatsModel[] WithArt(ItemStatsModel[] models, string prefab)
+	{
+		foreach (ItemStatsModel m in models)
+		{
+			m.image = Build.Sprite(m.name);
+			m.icon = Build.Sprite(m.name + "Icon");
+			m.prefab = Get(prefab + m.id);
+			m.customMaterials = new ModStatsModel[0];
+		}
+		return models;
+	}
+
+	static ModStatsModel[] WithArt(ModStatsModel[] mods)
+	{
+		foreach (ModStatsModel m in mods)
+		{
+			m.sprite = Build.Sprite(m.name);
+			m.material = new Material { name = m.name };
+		}
+		return mods;
+	}
+
+	static GameObject MissionDataContainer()
+	{
+		MissionDataContainer mdc = Build.Add<MissionDataContainer>("MissionDataContainer");
+		mdc.missionDataSingleplayer = Data.Singleplayer;
+		mdc.missionDataMultiplayer = Data.Multiplayer;
+		return mdc.gameObject;
 	}
 
 	static GameObject NotificationRow(bool addPlus)
@@ -22,5 +105,15 @@ public static class Prefabs
 		row.lanrevexShowTime = 4f;
 		row.varText = Build.Text("Value", row.transform);
 		return row.gameObject;
+	}
+
+	static GameObject NotificationNewLevel()
+	{
+		NotificationPanelNewLevel panel = Build.Add<NotificationPanelNewLevel>("NotificationNewLevel");
+		panel.gameObject.AddComponent<RectTransform>();
+		panel.gameObject.AddComponent<CanvasGroup>();
+		panel.lanrevexShowTime = 3f;
+		panel.varText = Build.Text("Value", panel.transform);
+		return panel.gameObject;
 	}
 }

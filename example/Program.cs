@@ -2,17 +2,41 @@ using System;
 using UnityEngine;
 
 // The start: registers the scenes and prefabs with the stand-in engine, loads the boot scene, then
-// does what the player's touches would, one typed command a line.
+// does what the player's touches would, one typed command a line, until "quit" or the end of input.
 public static class Program
 {
 	public static void Register()
 	{
 		Prefabs.Register();
+		MenuScene.Register();
+	}
+
+	/// <summary>A fresh player at the boot scene, run until the menu is up.</summary>
+	public static void Boot()
+	{
+		Register();
+		EngineHost.LoadSceneNow("boot");
+		EngineHost.Run(1f);
 	}
 
 	public static int Main(string[] args)
 	{
-		Register();
+		Boot();
+		Console.WriteLine("Ready. Commands: call [Object/]Component.Method [args], set Object value, axis Name value, key Name, wait seconds, show, quit");
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (line.Trim() == "quit") break;
+			try
+			{
+				Console.Write(Commands.Run(line));
+			}
+			catch (Exception e)
+			{
+				if (e is System.Reflection.TargetInvocationException) e = e.InnerException;
+				Console.WriteLine("Error: " + e.GetType().Name + ": " + e.Message + (Environment.GetEnvironmentVariable("GAME_DEBUG") != null ? "\n" + e.StackTrace : ""));
+			}
+		}
 		return 0;
 	}
 }

@@ -31,9 +31,13 @@ public class ArmoryItemButton : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A button whose item is not in the shop (unlock status 0) is hidden.
+	/// </summary>
 	public void Refresh()
 	{
 		FindComponents();
+		gameObject.SetActive(UnlockStatus() > 0);
 		bool unlocked = GetUnlockedStatus();
 		ItemStatsModel stats = ItemsStatsContainer.GetItemStats(itemList.itemType, itemId);
 		if (itemImage != null)
@@ -51,6 +55,25 @@ public class ArmoryItemButton : MonoBehaviour
 		if (equippedMark != null)
 		{
 			equippedMark.SetActive(unlocked && armoryManager.CheckIsEquiped(itemList.itemType, itemId));
+		}
+	}
+
+	private int UnlockStatus()
+	{
+		switch (itemList.itemType)
+		{
+			case ArmoryManager.ItemType.PlayerModel:
+				return ItemUnlocksData.GetCharacterData(itemId).unl;
+			case ArmoryManager.ItemType.SuppotDrone:
+				return ItemUnlocksData.GetDroneData(itemId).unl;
+			case ArmoryManager.ItemType.Vehicle:
+				return ItemUnlocksData.GetVehicleData(itemId).unl;
+			case ArmoryManager.ItemType.SpecialAbility:
+				return ItemUnlocksData.GetAbilityData(itemId).unl;
+			case ArmoryManager.ItemType.Grenade:
+				return ItemUnlocksData.GetGrenadeData(itemId).unl;
+			default:
+				return ItemUnlocksData.GetWeaponData(itemId).unl;
 		}
 	}
 
