@@ -19,7 +19,7 @@ public static class MenuParts
 		nm.redPanel = Prefabs.Get("NotificationRow");
 		nm.bluePanel = Prefabs.Get("NotificationRow");
 		nm.baseUnderAttackPanel = Prefabs.Get("NotificationRow");
-		nm.newLevelPanel = Prefabs.Get("NotificationRow");
+		nm.newLevelPanel = Prefabs.Get("NotificationNewLevel");
 		return nm;
 	}
 }

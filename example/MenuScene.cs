@@ -24,7 +24,7 @@ public static class MenuScene
 		MenuManager menu = Build.Add<MenuManager>("MenuManager");
 		menu.gameObject.AddComponent<AudioSource>();
 		menu.backButton = Build.Button("BackButton", menu.transform, menu.GoBack).gameObject;
-		Build.Text("BackText", menu.backButton.transform, "BACK", true);
+		Build.Text("BackText", menu.backButton.transform, "", true);
 
 		TopBar(menu);
 		MainScreen(menu);

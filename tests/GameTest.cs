@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts a fresh player: no objects, fresh PlayerPrefs in a file of its own.
+// Each test starts a fresh player: no objects, fresh PlayerPrefs in a file of its own. Jobs are
+// driven as the start's typed commands drive them.
 public abstract class GameTest : IDisposable
 {
 	readonly string prefsPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".prefs");
@@ -14,11 +16,34 @@ public abstract class GameTest : IDisposable
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefsPath);
 		EngineHost.Reset();
+		EngineHost.ThrowExceptions = true;
 	}
 
 	public void Dispose()
 	{
+		EngineHost.ThrowExceptions = false;
 		EngineHost.Reset();
-		File.Delete(prefsPath);
+		foreach (string f in Directory.GetFiles(Path.GetDirectoryName(prefsPath), Path.GetFileName(prefsPath) + "*")) File.Delete(f);
 	}
+
+	/// <summary>Starts the program, as a new run does, on this test's PlayerPrefs.</summary>
+	protected void Boot()
+	{
+		EngineHost.Reset();
+		Program.Boot();
+	}
+
+	protected static string Run(string command) { return Commands.Run(command); }
+
+	protected static T Find<T>(string objectName = null) where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => objectName == null || c.name == objectName);
+	}
+
+	protected static string TextOf(string objectName)
+	{
+		return GameObject.Find(objectName).GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	protected static bool Active(string objectName) { return GameObject.Find(objectName) != null; }
 }
