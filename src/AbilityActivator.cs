@@ -373,7 +373,7 @@ public class AbilityActivator : MonoBehaviour
 		if (this.playerController != null)
 		{
 			this.networkAgent = this.playerController.transform.GetComponent<NetworkAgent>();
-			if (this.playerController == PlayerSpawner.myActivePlayer)
+			if (this.playerController.gameObject == PlayerSpawner.myActivePlayer)
 			{
 				this.isPlayer = true;
 			}
