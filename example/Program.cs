@@ -8,7 +8,9 @@ public static class Program
 	public static void Register()
 	{
 		Prefabs.Register();
+		BattlePrefabs.Register();
 		MenuScene.Register();
+		BattleScene.Register();
 	}
 
 	/// <summary>A fresh player at the boot scene, run until the menu is up.</summary>

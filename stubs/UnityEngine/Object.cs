@@ -79,7 +79,16 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+		// The array's element type is the requested type, as in Unity, so it can be cast to T[].
 		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = FindAll(type);
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
+		}
+
+		static List<Object> FindAll(Type type)
 		{
 			var found = new List<Object>();
 			foreach (GameObject go in EngineHost.SceneObjects())
@@ -89,7 +98,7 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			return found;
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's physics, plain: colliders are boxes or spheres by their bounds;
 // raycasts and overlaps test enabled colliders by layer mask; each fixed step moves non-kinematic
-// rigidbodies and sends trigger and collision messages to overlapping pairs.
+// rigidbodies (which stop on static colliders) and sends trigger and collision messages to
+// overlapping pairs.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -175,14 +176,23 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
+			List<Collider> all = Colliders(~0);
+			List<Collider> statics = all.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
 			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
 			{
 				if (rb.isKinematic) continue;
 				if (rb.useGravity) rb.velocity += gravity * dt;
 				if (rb.drag > 0f) rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
+				Vector3 before = rb.transform.position;
 				rb.transform.position += rb.velocity * dt;
+				// A body comes to rest on a static collider instead of passing through it.
+				Collider[] own = rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToArray();
+				if (own.Any(c => statics.Any(s => c.Overlaps(s))))
+				{
+					rb.transform.position = before;
+					rb.velocity = Vector3.zero;
+				}
 			}
-			List<Collider> all = Colliders(~0);
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)

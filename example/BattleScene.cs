@@ -1,0 +1,266 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+// The battle scenes the scene list names: GameManager with its screens and HUD, PlayerSpawner with
+// its directors, the spawn points looked up by name or tag, weather and music.
+public static class BattleScene
+{
+	public static void Register()
+	{
+		foreach (SceneData scene in Data.Scenes)
+			if (scene.sceneName != "menu") EngineHost.RegisterScene(scene.sceneName, Build);
+	}
+
+	static void Build()
+	{
+		global::Build.Add<EventSystem>("EventSystem");
+		Camera();
+		MenuScene.MusicManager();
+		Points();
+		Weather();
+		GameObject ground = global::Build.Object("Ground");
+		ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+
+		GameManager game = global::Build.Add<GameManager>("GameManager");
+		game.bonusSource = game.gameObject.AddComponent<AudioSource>();
+		game.timerPanel = global::Build.Object("TimerPanel", game.transform, false);
+		global::Build.Text("TimerText", game.timerPanel.transform);
+		game.settingsScreen = SettingsScreen(game.transform);
+
+		Hud(game);
+		RespawnScreen(game);
+		Screen<UIScreenPause>(game, "GamePauseUI", UIScreen.UIScreenType.GamePauseUI).forcedTimeScale = 0f;
+		global::Build.Button("ResumeButton", GameObject.Find("GamePauseUI").transform, () => game.ChangeMode(UIScreen.UIScreenType.GameMainUI));
+		global::Build.Button("SettingsButton", GameObject.Find("GamePauseUI").transform, () => game.ShowSettingsScreen(true));
+		global::Build.Button("ExitButton", GameObject.Find("GamePauseUI").transform, game.exit);
+		GameOverScreen(game);
+		UIScreenMissionComplete complete = Screen<UIScreenMissionComplete>(game, "GameMissionCompleteUI", UIScreen.UIScreenType.GameMissionCompleteUI);
+		complete.unlockBonusText = global::Build.Text("UnlockBonusText", complete.transform);
+		TutorialScreen(game);
+
+		PlayerSpawner spawner = global::Build.Add<PlayerSpawner>("PlayerSpawner");
+		spawner.gameObject.AddComponent<PhotonView>();
+		spawner.directorDemo = Prefabs.Get("DirectorDemo");
+		spawner.directorSurvive = Prefabs.Get("DirectorSurvive");
+		spawner.directorDefence = Prefabs.Get("DirectorDefence");
+		spawner.directorDeathmatch = Prefabs.Get("DirectorDeathmatch");
+		spawner.directorAssault = Prefabs.Get("DirectorAssault");
+		spawner.directorTraining = Prefabs.Get("DirectorTraining");
+	}
+
+	static void Camera()
+	{
+		GameObject camera = global::Build.Object("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		Transform positions = global::Build.Object("CameraPositions").transform;
+		foreach (CameraStaticPosition.CameraPosType type in new[] { CameraStaticPosition.CameraPosType.DefaultCenter, CameraStaticPosition.CameraPosType.DefaultTeam1, CameraStaticPosition.CameraPosType.DefaultTeam2 })
+		{
+			CameraStaticPosition position = global::Build.Add<CameraStaticPosition>(type.ToString(), positions);
+			position.cameraPosType = type;
+			position.transform.position = new Vector3(0f, 20f, -20f);
+		}
+		camera.AddComponent<GameCamera>();
+	}
+
+	// The spawn points: the player's, the bases' and the Respawn-tagged ones round the map.
+	static void Points()
+	{
+		global::Build.Object("PlayerSpawnPosPVE").transform.position = new Vector3(0f, 0f, -20f);
+		global::Build.Object("PlayerSpawnPosAssault1").transform.position = new Vector3(0f, 0f, -25f);
+		global::Build.Object("PlayerSpawnPosAssault2").transform.position = new Vector3(0f, 0f, 25f);
+		global::Build.Object("BaseSpawnPos1").transform.position = new Vector3(0f, 0f, -35f);
+		global::Build.Object("BaseSpawnPos2").transform.position = new Vector3(0f, 0f, 35f);
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject respawn = global::Build.Object("Respawn" + i);
+			respawn.tag = "Respawn";
+			respawn.transform.position = new Vector3(-15f + 10f * i, 0f, 10f);
+		}
+	}
+
+	static void Weather()
+	{
+		WeatherManager weather = global::Build.Add<WeatherManager>("WeatherManager");
+		weather.maxStepTime = 30f;
+		weather.weatherEffect = global::Build.Object("Rain", weather.transform, false);
+		global::Build.Add<ParticleSystem>("RainDrops", weather.weatherEffect.transform);
+		weather.mainGameLight = global::Build.Add<Light>("Sun");
+		weather.effectOffLightPower = 1f;
+		weather.effectOnLightPower = 0.4f;
+		GraphicsSettingsHelper graphics = global::Build.Add<GraphicsSettingsHelper>("GraphicsSettingsHelper");
+		graphics.weatherManager = weather;
+		graphics.shadowRenderers = new Renderer[] { global::Build.Add<MeshRenderer>("Terrain") };
+		graphics.highSettingsWater = global::Build.Object("WaterHigh");
+		graphics.lowSettingsWater = global::Build.Object("WaterLow", null, false);
+	}
+
+	static T Screen<T>(GameManager game, string name, UIScreen.UIScreenType type) where T : UIScreen
+	{
+		T screen = global::Build.Add<T>(name, game.transform);
+		screen.screenType = type;
+		return screen;
+	}
+
+	static UISingleScreenBase SettingsScreen(Transform parent)
+	{
+		UISingleScreenBase screen = global::Build.Add<UISingleScreenBase>("GameSettingsScreen", parent, false);
+		screen.gameObject.AddComponent<CanvasGroup>();
+		SettingsManager settings = global::Build.Add<SettingsManager>("SettingsManager", screen.transform);
+		settings.masterMixer = new UnityEngine.Audio.AudioMixer { name = "MasterMixer" };
+		settings.volumeSoundsSlider = global::Build.Add<Slider>("SoundsVolume", settings.transform);
+		settings.volumeSoundsSlider.onValueChanged.AddListener(v => settings.SetSoundsVolume());
+		settings.volumeMusicSlider = global::Build.Add<Slider>("MusicVolume", settings.transform);
+		settings.volumeMusicSlider.onValueChanged.AddListener(v => settings.SetMusicVolume());
+		settings.autoAimToggle = global::Build.Add<Toggle>("AutoAim", settings.transform);
+		settings.autoAimToggle.onValueChanged.AddListener(v => settings.SetAutoAim());
+		settings.autoFireToggle = global::Build.Add<Toggle>("AutoFire", settings.transform);
+		settings.autoFireToggle.onValueChanged.AddListener(v => settings.SetAutoFire());
+		global::Build.Button("CloseSettingsButton", screen.transform, () => ObjectFinder.GetGameManager().ShowSettingsScreen(false));
+		return screen;
+	}
+
+	// The main game screen keeps its objects active when hidden (only its canvas goes off), so the
+	// HUD's parts are found from the start.
+	static void Hud(GameManager game)
+	{
+		UIScreenGame main = Screen<UIScreenGame>(game, "GameMainUI", UIScreen.UIScreenType.GameMainUI);
+		main.disableOnlyCanvas = true;
+		Transform hud = main.transform;
+
+		HealthSlider("PlayerHealthSlider", hud, true);
+		HealthSlider("AllyBaseHealthSlider", hud, false);
+		HealthSlider("EnemyBaseHealthSlider", hud, false);
+		global::Build.Rect("HealthBarsCanvas", hud).gameObject.tag = "HealthSlider";
+		global::Build.Rect("TextCanvasPanel", hud).gameObject.tag = "HealthSlider";
+		global::Build.Text("MainScoreText", hud, "0");
+		ExperienceVisualizer exp = global::Build.Add<ExperienceVisualizer>("ExperienceVisualizer", hud);
+		exp.rankSprites = new[] { global::Build.Sprite("Rank") };
+		exp.rankImage = global::Build.Image("RankImage", exp.transform);
+		exp.expSlider = global::Build.Add<Slider>("ExpSlider", exp.transform);
+		exp.xpText = global::Build.Text("XpText", exp.transform);
+		exp.levelText = global::Build.Text("LevelText", exp.transform);
+		global::Build.Text("CrystalCoutText", hud, "0");
+		global::Build.Image("ScreenFlash", hud).gameObject.AddComponent<ScreenFlash>();
+
+		Radar radar = global::Build.Add<Radar>("Radar", hud);
+		radar.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
+		radar.arrowPrefab = Prefabs.Get("RadarArrow");
+
+		DynamicCrosshair crosshair = global::Build.Add<DynamicCrosshair>("DynamicCrosshair", hud);
+		crosshair.gameObject.AddComponent<RectTransform>();
+		crosshair.aimIndicator = global::Build.Image("AimIndicator", crosshair.transform).rectTransform;
+		crosshair.errorImage = global::Build.Image("CrosshairError", crosshair.transform);
+
+		ButtonsListener buttons = global::Build.Add<ButtonsListener>("ButtonsListener", hud);
+		JoystickAdvanced joystick = global::Build.Add<JoystickAdvanced>("Joystick", hud);
+		joystick.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
+		joystick.joystickImageTransform = global::Build.Image("JoystickImage", joystick.transform).rectTransform;
+		joystick.joystickBorderTransform = global::Build.Rect("JoystickBorder", joystick.transform);
+		joystick.staticJoystickPositionTr = global::Build.Rect("StaticJoystickPos", joystick.transform);
+		joystick.canvas = main.GetComponent<Canvas>();
+		MyTouchPad touchPad = global::Build.Add<MyTouchPad>("TouchPadLook", hud);
+		touchPad.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(900f, 1000f);
+		touchPad.buttonListener = buttons;
+		touchPad.fireButtonArea = global::Build.Rect("FireButtonArea", touchPad.transform);
+		touchPad.fireButtonArea.sizeDelta = new Vector2(300f, 300f);
+
+		WeaponSwipeManager swipe = global::Build.Add<WeaponSwipeManager>("WeaponSwipeManager", hud);
+		swipe.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(300f, 100f);
+		swipe.weaponImage = global::Build.Image("WeaponImage", swipe.transform);
+		swipe.overheatImage = global::Build.Image("OverheatImage", swipe.transform);
+		swipe.errorImage = global::Build.Image("WeaponErrorImage", swipe.transform);
+		swipe.errorImage.gameObject.AddComponent<CanvasGroup>();
+		swipe.reloadImage = global::Build.Image("ReloadImage", swipe.transform);
+		swipe.ammoText = global::Build.Text("AmmoText", swipe.transform);
+
+		foreach (ActionsController.ActionType action in new[] { ActionsController.ActionType.GrenadeThrow, ActionsController.ActionType.Drone, ActionsController.ActionType.Ultimate })
+		{
+			WeaponSpecialButtonHelper button = global::Build.Add<WeaponSpecialButtonHelper>(action + "Button", hud);
+			global::Build.AddButton(button.gameObject, () => buttons.PlayerAction(action));
+			button.actionType = action;
+			button.myText = global::Build.Text("Text", button.transform);
+			button.itemImage = global::Build.Image("ItemImage", button.transform);
+			button.cooldownImage = global::Build.Image("Cooldown", button.transform);
+			button.flashImage = global::Build.Image("Flash", button.transform);
+			button.flashImage.gameObject.AddComponent<CanvasGroup>();
+		}
+		VehicleButton vehicle = global::Build.Add<VehicleButton>("VehicleButton", hud);
+		global::Build.AddButton(vehicle.gameObject, null);
+		vehicle.outsideImageSprite = global::Build.Sprite("VehicleOutside");
+		vehicle.insideImageSprite = global::Build.Sprite("VehicleInside");
+		global::Build.Button("ZoomButton", hud, buttons.PlayerZoom);
+		global::Build.Button("PauseButton", hud, () => game.ChangeMode(UIScreen.UIScreenType.GamePauseUI));
+		GameObject help = global::Build.Button("TutorialButton", hud, null).gameObject;
+		help.AddComponent<ChangeModeButton>().uiType = UIScreen.UIScreenType.GameTutorialUI;
+
+		UIGameTimers timers = global::Build.Add<UIGameTimers>("UIGameTimers", hud);
+		timers.cooldownSlider = global::Build.Add<Slider>("RespawnCooldown", timers.transform);
+		timers.respawnButton = global::Build.Button("TimerRespawnButton", timers.transform, null);
+		timers.gameRestartCountDownPanel = global::Build.Rect("RestartCountDown", timers.transform);
+		timers.gameRestartCountDownTimer = global::Build.Text("RestartTimer", timers.gameRestartCountDownPanel);
+
+		NetworkMsgVisualizer messages = global::Build.Add<NetworkMsgVisualizer>("NetworkMsgVisualizer", hud);
+		messages.chatWindowPanel = global::Build.Add<UISingleScreenBase>("ChatWindow", messages.transform, false);
+		messages.chatWindowPanel.gameObject.AddComponent<CanvasGroup>();
+		messages.chatButton = global::Build.Button("ChatButton", messages.transform, null);
+		messages.killMessagePanelRegular = global::Build.Rect("KillMessagesRegular", messages.transform);
+		messages.killMessagePanelPlayer = global::Build.Rect("KillMessagesPlayer", messages.transform);
+		messages.killRowPrefabRegular = Prefabs.Get("KillRow");
+		messages.killRowPrefabMyFrag = Prefabs.Get("KillRow");
+		messages.killRowPrefabMeFragged = Prefabs.Get("KillRow");
+		messages.chatMessagePrefab = Prefabs.Get("ChatRow");
+
+		MenuParts.Notifications(hud);
+	}
+
+	static void HealthSlider(string name, Transform parent, bool player)
+	{
+		GameObject go = global::Build.Object(name, parent);
+		go.tag = "HealthSlider";
+		HealthSliderScreen slider = go.AddComponent<HealthSliderScreen>();
+		slider.changeColors = true;
+		global::Build.Add<Slider>("Slider", go.transform);
+		global::Build.Image("HealthSliderFill", go.transform);
+	}
+
+	static void RespawnScreen(GameManager game)
+	{
+		UIScreenRespawn respawn = Screen<UIScreenRespawn>(game, "GameRespawnUI", UIScreen.UIScreenType.GameRespawnUI);
+		respawn.respawnsLeftCount = global::Build.Text("RespawnsLeft", respawn.transform);
+		respawn.respawnButtonGo = global::Build.Button("RespawnButton", respawn.transform, game.RespawnPlayer).gameObject;
+		respawn.respawnButtonImage = respawn.respawnButtonGo.GetComponent<Image>();
+		respawn.gameRestartingTextGo = global::Build.Text("GameRestartingText", respawn.transform, "", true).gameObject;
+		respawn.switchTeamButton = global::Build.Object("SwitchTeamButton", respawn.transform);
+		global::Build.AddButton(respawn.switchTeamButton, null).gameObject.AddComponent<TeamSwitchButton>();
+	}
+
+	static void GameOverScreen(GameManager game)
+	{
+		UIScreenGameOver over = Screen<UIScreenGameOver>(game, "GameOverUI", UIScreen.UIScreenType.GameOverUI);
+		over.winnerPanel = global::Build.Object("WinnerPanel", over.transform);
+		over.looserPanel = global::Build.Object("LooserPanel", over.transform);
+		over.restartButton = global::Build.Button("RestartButton", over.transform, game.ReloadScene).gameObject;
+		global::Build.Button("ExitButton", over.transform, game.exit);
+	}
+
+	static void TutorialScreen(GameManager game)
+	{
+		UIScreenTutorial screen = Screen<UIScreenTutorial>(game, "GameTutorialUI", UIScreen.UIScreenType.GameTutorialUI);
+		screen.overlayScreen = true;
+		TutorialUIManager tutorial = global::Build.Add<TutorialUIManager>("TutorialUIManager", screen.transform);
+		tutorial.orbitalSupportTutorial = global::Build.Object("OrbitalSupportTutorial", tutorial.transform, false);
+		tutorial.supportDroneTutorial = global::Build.Object("SupportDroneTutorial", tutorial.transform, false);
+		tutorial.specialAbilityTutorial = global::Build.Object("SpecialAbilityTutorial", tutorial.transform, false);
+		tutorial.weaponSelectTutorial = global::Build.Object("WeaponSelectTutorial", tutorial.transform, false);
+		foreach (GameObject panel in new[] { tutorial.orbitalSupportTutorial, tutorial.supportDroneTutorial, tutorial.specialAbilityTutorial, tutorial.weaponSelectTutorial })
+		{
+			string key = panel.name;
+			global::Build.Text("TutorialText", panel.transform, "", true);
+			global::Build.Button("OkButton", panel.transform, () => tutorial.TutorialFinished(key));
+		}
+	}
+}
