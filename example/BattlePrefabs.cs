@@ -34,7 +34,7 @@ public static class BattlePrefabs
 		Reg("BulletRocket", Rocket);
 		Reg("HitEffect", () => Build.Add<HitEffect>("HitEffect").gameObject);
 		Reg("ExplosionEffect", () => { var e = Build.Add<HitEffect>("ExplosionEffect"); e.cameraShakeForce = 1f; return e.gameObject; });
-		Reg("DeadBody", () => { var b = Build.Add<DeadBodyLifetime>("DeadBody"); b.gameObject.AddComponent<MeshRenderer>(); return b.gameObject; });
+		Reg("DeadBody", DeadBody);
 		foreach (global::Bonus.Bonus_type type in Enum.GetValues(typeof(global::Bonus.Bonus_type))) { var t = type; Reg("Bonus_" + t, () => Bonus(t)); }
 		Reg("HealthBar", HealthBar);
 		Reg("RadarArrow", () => { var a = Build.Add<RadarArrow>("RadarArrow"); a.gameObject.AddComponent<Image>(); return a.gameObject; });
@@ -111,13 +111,15 @@ public static class BattlePrefabs
 		return go;
 	}
 
-	// Drives the actor when no player does: it walks its NavMeshAgent child.
-	static Ai AddAi(GameObject go, float speed, float shootRadius)
+	// Drives the actor when no player does, with its NavMeshAgent (a flyer's on a child it hovers
+	// above).
+	static Ai AddAi(GameObject go, float speed, float shootRadius, bool flyer = false)
 	{
-		NavMeshAgent agent = Build.Add<NavMeshAgent>("NavMeshAgent", go.transform);
+		NavMeshAgent agent = flyer ? Build.Add<NavMeshAgent>("NavMeshAgent", go.transform) : go.AddComponent<NavMeshAgent>();
 		agent.speed = speed;
 		Ai ai = go.AddComponent<Ai>();
-		ai.scanRadius = shootRadius * 2f;
+		ai.isFlyer = flyer;
+		ai.scanRadius = 100f;
 		ai.shootRadius = shootRadius;
 		ai.rotationSpeed = 180f;
 		ai.accuracy = 0.9f;
@@ -274,8 +276,7 @@ public static class BattlePrefabs
 		ItemStatsModel item = Data.Items.drones[id];
 		GameObject go = Actor("Drone" + id, CharacterStats.ActorType.Drone, id, item.armor, SearchableCharacter.SearchableCharacterType.Default);
 		go.GetComponent<CharacterStats>().power = 0;
-		Ai ai = AddAi(go, item.speed, 20f);
-		ai.isFlyer = true;
+		AddAi(go, item.speed, 20f, true);
 		EnemyGun(go.GetComponent<ComponentFinder>().weaponPlatformVertical, "DroneGun", item.damage, item.fireRate, 20f);
 		CharacterCustomizer customizer = go.AddComponent<CharacterCustomizer>();
 		customizer.renderers = new System.Collections.Generic.List<Transform> { go.GetComponent<ComponentFinder>().body.GetChild(0) };
@@ -377,6 +378,16 @@ public static class BattlePrefabs
 		pickup.radius = 2f;
 		bonus.gameObject.AddComponent<Rigidbody>();
 		return bonus.gameObject;
+	}
+
+	static GameObject DeadBody()
+	{
+		DeadBodyLifetime body = Build.Add<DeadBodyLifetime>("DeadBody");
+		body.gameObject.AddComponent<MeshRenderer>();
+		body.gameObject.AddComponent<BoxCollider>().enabled = false;
+		body.rootRigidbody = body.gameObject.AddComponent<Rigidbody>();
+		body.rootRigidbody.isKinematic = true;
+		return body.gameObject;
 	}
 
 	static GameObject HealthBar()

@@ -101,6 +101,7 @@ public class WeaponManager : MonoBehaviour
             weaponSwipeManager = ObjectFinder.GetWeaponSwipeManager();
         }
         WeaponChange(activeWeaponNum);
+        EndWeaponChange();
     }
 
     private void FitEquippedWeapons()

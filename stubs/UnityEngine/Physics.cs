@@ -261,6 +261,7 @@ namespace UnityEngine.AI
 
 		public bool SetDestination(Vector3 target)
 		{
+			if (float.IsNaN(target.x) || float.IsInfinity(target.x) || float.IsNaN(target.z) || float.IsInfinity(target.z)) return false;
 			destination = target;
 			hasPath = true;
 			return true;
@@ -270,7 +271,7 @@ namespace UnityEngine.AI
 
 		internal void Step(float dt)
 		{
-			if (!hasPath || isStopped || !isActiveAndEnabled) return;
+			if (!hasPath || isStopped || !isActiveAndEnabled || speed <= 0f) return;
 			Vector3 d = destination - transform.position;
 			d.y = 0f;
 			if (d.magnitude <= Mathf.Max(stoppingDistance, 0.01f)) return;
