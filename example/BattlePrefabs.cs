@@ -32,9 +32,10 @@ public static class BattlePrefabs
 
 		Reg("BulletFast", () => BulletFast("BulletFast", Bullet.DamageType.Ballistic));
 		Reg("BulletRocket", Rocket);
-		Reg("HitEffect", () => Build.Add<HitEffect>("HitEffect").gameObject);
+		foreach (string effect in new[] { "HitEffect", "FireEffect", "IceCube", "HealingEffect" }) { string e = effect; Reg(e, () => Build.Add<HitEffect>(e).gameObject); }
 		Reg("ExplosionEffect", () => { var e = Build.Add<HitEffect>("ExplosionEffect"); e.cameraShakeForce = 1f; return e.gameObject; });
-		Reg("DeadBody", DeadBody);
+		Reg("DeadBody", () => DeadBody("DeadBody"));
+		Reg("DeadMech", () => DeadBody("DeadMech"));
 		foreach (global::Bonus.Bonus_type type in Enum.GetValues(typeof(global::Bonus.Bonus_type))) { var t = type; Reg("Bonus_" + t, () => Bonus(t)); }
 		Reg("HealthBar", HealthBar);
 		Reg("RadarArrow", () => { var a = Build.Add<RadarArrow>("RadarArrow"); a.gameObject.AddComponent<Image>(); return a.gameObject; });
@@ -106,7 +107,10 @@ public static class BattlePrefabs
 		stats.healthBarPrefab = Prefabs.Get("HealthBar");
 		go.AddComponent<DamageReciever>();
 		go.AddComponent<NetworkAgent>();
-		go.AddComponent<SpecialBulletEffectApplyer>();
+		SpecialBulletEffectApplyer effects = go.AddComponent<SpecialBulletEffectApplyer>();
+		effects.fireEffectPrefab = Prefabs.Get("FireEffect");
+		effects.iceCubePrefab = Prefabs.Get("IceCube");
+		effects.healingEffectPrefab = Prefabs.Get("HealingEffect");
 		go.AddComponent<WeaponManager>();
 		return go;
 	}
@@ -139,6 +143,7 @@ public static class BattlePrefabs
 		finder.playerAnimationControl = Build.Add<PlayerAnimationControl>("Animation", finder.body);
 		finder.playerAnimationControl.animator = finder.playerAnimationControl.gameObject.AddComponent<Animator>();
 		CharacterStats stats = go.GetComponent<CharacterStats>();
+		stats.deadBodyPrefab = Prefabs.Get("DeadMech");
 		stats.regenRate = 0.02f;
 		stats.regenCooldown = 1f;
 		AddAi(go, item.speed, 30f).enabled = false;
@@ -147,7 +152,8 @@ public static class BattlePrefabs
 		go.AddComponent<ActionsController>();
 		AbilitiesManager abilities = go.AddComponent<AbilitiesManager>();
 		abilities.abilityGranade = GrenadeThrower(finder.weaponPlatformHorizontal);
-		abilities.abilityDrone = DroneLauncher(finder.weaponPlatformHorizontal);
+		abilities.abilityDrone = DroneLauncher(finder.weaponPlatformHorizontal, "DroneLauncher", ActionsController.ActionType.Drone, SearchableCharacter.SearchableCharacterType.Drone);
+		abilities.abilityClass = DroneLauncher(finder.weaponPlatformHorizontal, "VehicleLauncher", ActionsController.ActionType.ClassAbility, SearchableCharacter.SearchableCharacterType.Vehicle);
 		CharacterCustomizer customizer = go.AddComponent<CharacterCustomizer>();
 		customizer.renderers = new System.Collections.Generic.List<Transform> { finder.body.GetChild(0) };
 		return go;
@@ -157,7 +163,6 @@ public static class BattlePrefabs
 	{
 		AbilityActivatorGrenade grenade = Build.Add<AbilityActivatorGrenade>("GrenadeThrower", parent);
 		grenade.actionType = ActionsController.ActionType.GrenadeThrow;
-		grenade.spawnPrefab = Prefabs.Get("Grenade" + PlayerPrefs.GetInt(ArmoryManager.grenadePrefsKey, 0));
 		grenade.startAmmo = 3;
 		grenade.energyPrice = 0;
 		grenade.regularCooldownTime = 5f;
@@ -165,17 +170,18 @@ public static class BattlePrefabs
 		return grenade;
 	}
 
-	static AbilityActivator DroneLauncher(Transform parent)
+	// Calls in the equipped drone, or the equipped vehicle.
+	static AbilityActivator DroneLauncher(Transform parent, string name, ActionsController.ActionType action, SearchableCharacter.SearchableCharacterType type)
 	{
-		AbilityActivatorDrone drone = Build.Add<AbilityActivatorDrone>("DroneLauncher", parent);
-		drone.actionType = ActionsController.ActionType.Drone;
-		drone.spawnPrefab = Prefabs.Get("Drone" + PlayerPrefs.GetInt(ArmoryManager.supportPrefsKey, 0));
-		drone.searchableCharacterType = SearchableCharacter.SearchableCharacterType.Default;
+		AbilityActivatorDrone drone = Build.Add<AbilityActivatorDrone>(name, parent);
+		drone.actionType = action;
+		drone.searchableCharacterType = type;
+		drone.maxActorsOnScene = 1;
 		drone.startAmmo = 2;
 		drone.energyPrice = 0;
 		drone.regularCooldownTime = 10f;
 		drone.barrelEndTransform = Build.Object("BarrelEnd", drone.transform).transform;
-		drone.barrelEndTransform.localPosition = new Vector3(0f, 2f, 0f);
+		drone.barrelEndTransform.localPosition = new Vector3(0f, 0f, 5f);
 		return drone;
 	}
 
@@ -313,6 +319,7 @@ public static class BattlePrefabs
 		grenade.explosionRadius = 6f;
 		grenade.hitEffectPrefab = Prefabs.Get("ExplosionEffect");
 		grenade.gameObject.AddComponent<SphereCollider>().radius = 0.3f;
+		grenade.bodyRenderer = grenade.gameObject.AddComponent<MeshRenderer>();
 		Rigidbody rb = grenade.gameObject.AddComponent<Rigidbody>();
 		rb.useGravity = true;
 		return grenade.gameObject;
@@ -380,10 +387,12 @@ public static class BattlePrefabs
 		return bonus.gameObject;
 	}
 
-	static GameObject DeadBody()
+	// A mech's body takes on its paint, so it carries a CharacterCustomizer.
+	static GameObject DeadBody(string name)
 	{
-		DeadBodyLifetime body = Build.Add<DeadBodyLifetime>("DeadBody");
-		body.gameObject.AddComponent<MeshRenderer>();
+		DeadBodyLifetime body = Build.Add<DeadBodyLifetime>(name);
+		MeshRenderer mesh = Build.Add<MeshRenderer>("Mesh", body.transform);
+		if (name == "DeadMech") body.gameObject.AddComponent<CharacterCustomizer>().renderers = new System.Collections.Generic.List<Transform> { mesh.transform };
 		body.gameObject.AddComponent<BoxCollider>().enabled = false;
 		body.rootRigidbody = body.gameObject.AddComponent<Rigidbody>();
 		body.rootRigidbody.isKinematic = true;
@@ -406,6 +415,7 @@ public static class BattlePrefabs
 	{
 		KillMessage row = Build.Add<KillMessage>("KillRow");
 		row.gameObject.AddComponent<RectTransform>();
+		row.gameObject.AddComponent<CanvasGroup>();
 		row.messageTextGo = Build.Object("Message", row.transform);
 		row.killerText = Build.Text("KillerText", row.transform);
 		row.killedText = Build.Text("KilledText", row.transform);
@@ -416,6 +426,7 @@ public static class BattlePrefabs
 	{
 		ChatMessage row = Build.Add<ChatMessage>("ChatRow");
 		row.gameObject.AddComponent<RectTransform>();
+		row.gameObject.AddComponent<CanvasGroup>();
 		row.senderNameText = Build.Text("SenderName", row.transform);
 		row.messageText = Build.Text("MessageText", row.transform);
 		row.messageImage = Build.Image("MessageImage", row.transform);

@@ -177,7 +177,7 @@ public static class BattleScene
 		swipe.reloadImage = global::Build.Image("ReloadImage", swipe.transform);
 		swipe.ammoText = global::Build.Text("AmmoText", swipe.transform);
 
-		foreach (ActionsController.ActionType action in new[] { ActionsController.ActionType.GrenadeThrow, ActionsController.ActionType.Drone, ActionsController.ActionType.Ultimate })
+		foreach (ActionsController.ActionType action in new[] { ActionsController.ActionType.GrenadeThrow, ActionsController.ActionType.Drone, ActionsController.ActionType.Ultimate, ActionsController.ActionType.ClassAbility })
 		{
 			WeaponSpecialButtonHelper button = global::Build.Add<WeaponSpecialButtonHelper>(action + "Button", hud);
 			global::Build.AddButton(button.gameObject, () => buttons.PlayerAction(action));

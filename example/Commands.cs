@@ -56,15 +56,25 @@ public static class Commands
 		Component component = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
 			.FirstOrDefault(c => objectName == null || c.gameObject.name == objectName)
 			?? throw new ArgumentException("no active " + type.Name + (objectName == null ? "" : " on " + objectName));
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-			.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
-			?? throw new ArgumentException("no method " + methodName + " with " + args.Length + " arguments");
-		ParameterInfo[] ps = method.GetParameters();
-		object[] values = new object[ps.Length];
-		for (int i = 0; i < ps.Length; i++)
-			values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-		object result = method.Invoke(method.IsStatic ? null : component, values);
-		return result == null ? "" : result + "\n";
+		// The first overload whose parameters take the arguments.
+		foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length))
+		{
+			ParameterInfo[] ps = method.GetParameters();
+			object[] values = new object[ps.Length];
+			try
+			{
+				for (int i = 0; i < ps.Length; i++)
+					values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException)
+			{
+				continue;
+			}
+			object result = method.Invoke(method.IsStatic ? null : component, values);
+			return result == null ? "" : result + "\n";
+		}
+		throw new ArgumentException("no method " + methodName + " that takes " + string.Join(" ", args));
 	}
 
 	static object Convert(string s, Type type)

@@ -74,8 +74,7 @@ public class BulletSlowNetworked : Bullet
     {
         if (subBulletPrefab != null)
         {
-            subBulletPrefab.Spawn(_explosionPos, _explosionRot);
-            subBulletPrefab.GetComponent<Bullet>().SetBullet(playerId, teamId, damage, 0, -1);
+            subBulletPrefab.Spawn(_explosionPos, _explosionRot).GetComponent<Bullet>().SetBullet(playerId, teamId, damage, 0, -1);
         }
         else if (networkedPrefab != null)
         {

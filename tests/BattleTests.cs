@@ -1,0 +1,215 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class BattleTests : GameTest
+{
+	/// <summary>From the menu, as the player does: pick the mission on the map and launch it.</summary>
+	void StartMission(int levelButton)
+	{
+		Boot();
+		Run("call PlayButton/ChangeModeButton.ChangeMode");
+		Run("call LevelButton" + levelButton + "/LevelButton.SelectMission");
+		Run("call MissionsManager.LeadLevel");
+		Run("wait 3");
+	}
+
+	static GameObject Player { get { return PlayerSpawner.myActivePlayer; } }
+
+	static CharacterStats[] Actors(string prefab)
+	{
+		return Object.FindObjectsOfType<CharacterStats>().Where(c => c.name == prefab + "(Clone)").ToArray();
+	}
+
+	static CharacterStats SpawnEnemy(Vector3 position)
+	{
+		GameObject enemy = PhotonNetwork.InstantiateSceneObject("EnemyT1", position, Quaternion.identity, 0, null);
+		enemy.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 0);
+		return enemy.GetComponent<CharacterStats>();
+	}
+
+	[Fact]
+	public void M10_B1_LaunchedMissionStartsWithDirectorBasesPlayerAndHud()
+	{
+		StartMission(0);
+		Assert.Equal("game_level0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(PhotonNetwork.offlineMode && PhotonNetwork.inRoom);
+		Assert.Equal(PlayerSpawner.GameMode.CoopAssault, PlayerSpawner.MyGameMode);
+		Assert.NotNull(Object.FindObjectOfType<DirectorAssault>());
+		Assert.Single(Actors("AllyBase"));
+		Assert.Single(Actors("EnemyBase"));
+		Assert.Equal("Mech0(Clone)", Player.name);
+		Assert.True(Find<UIScreenGame>().ScreenActivated);
+		Assert.Equal(0, ScoreManager.GetScore());
+	}
+
+	[Fact]
+	public void B2_EnemyWavesSpawnMoveAndFire()
+	{
+		StartMission(0);
+		Run("wait 4");
+		CharacterStats[] enemies = Actors("EnemyT1").Where(e => e.GetComponent<NetworkAgent>().TeamId == -777).ToArray();
+		Assert.NotEmpty(enemies);
+		Vector3 start = enemies[0].transform.position;
+		float baseHealth = Actors("AllyBase")[0].currentHealth;
+		Run("wait 15");
+		Assert.True(!enemies[0] || Vector3.Distance(start, enemies[0].transform.position) > 3f);
+		Assert.True(Actors("AllyBase")[0].currentHealth < baseHealth || Player.GetComponent<CharacterStats>().currentHealth < Player.GetComponent<CharacterStats>().maxHealth);
+	}
+
+	[Fact]
+	public void B3_PlayerMovesAimsFiresAndChangesWeapons()
+	{
+		StartMission(3);
+		Vector3 start = Player.transform.position;
+		Run("axis v 1");
+		Run("wait 1");
+		Run("axis v 0");
+		Assert.True(Player.transform.position.z - start.z > 3f);
+
+		Run("axis Horizontal 180");
+		Run("wait 0.1");
+		Assert.True(Player.GetComponent<ComponentFinder>().weaponPlatformHorizontal.forward.x > 0.95f);
+
+		WeaponManager weapons = Player.GetComponent<WeaponManager>();
+		Run("call ButtonsListener.PlayerWeaponChange 2");
+		Assert.Equal(weapons.secondaryWeaponNum, weapons.ActiveWeaponNum);
+		Run("wait 1.2");
+		Assert.True(weapons.CanShoot());
+		Run("call ButtonsListener.PlayerWeaponSwap true");
+		Run("wait 1.2");
+		Assert.Equal(weapons.specialWeaponNum, weapons.ActiveWeaponNum);
+		Assert.Equal("Weapon30", Find<WeaponSwipeManager>().weaponImage.sprite.name);
+
+		Run("call ButtonsListener.PlayerZoom");
+		Run("wait 1");
+		Assert.True(Player.GetComponent<ComponentFinder>().cameraPositionController.ConrolZoomed);
+	}
+
+	[Fact]
+	public void B4_BulletDamageGoesByTypeAndArmourAndAppliesEffects()
+	{
+		PlayerPrefs.SetInt("enableAutoFire", 0);
+		StartMission(0);
+		CharacterStats enemy = SpawnEnemy(Player.transform.position + new Vector3(0f, 0f, 10f));
+		Run("wait 0.1");
+		enemy.damageCoeffExplosive = 0.5f;
+		enemy.TakeDamage(Bullet.DamageType.Explosive, 20f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+		Assert.Equal(50f, enemy.currentHealth);
+
+		enemy.TakeDamage(Bullet.DamageType.Fire, 10f, 1f, enemy.transform.position, Vector3.zero, 0.4f, 2f, PlayerSpawner.PlayerId);
+		Assert.Equal(40f, enemy.currentHealth);
+		Run("wait 3");
+		Assert.True(enemy.currentHealth < 40f);
+
+		// A shot of the player's weapon reaches the enemy in front through its DamageReciever.
+		float before = enemy.currentHealth;
+		Player.GetComponent<ComponentFinder>().weaponPlatformVertical.LookAt(enemy.transform.position);
+		Player.GetComponentInChildren<ShooterBullet>().Shoot(Quaternion.LookRotation(enemy.transform.position - Player.GetComponentInChildren<ShooterBullet>().transform.position), Vector3.zero, -1);
+		Run("wait 0.1");
+		Assert.True(enemy.currentHealth < before);
+
+		// Friendly fire does nothing.
+		CharacterStats allyBase = Actors("AllyBase")[0];
+		float baseHealth = allyBase.currentHealth;
+		Assert.False(allyBase.GetComponent<DamageReciever>().RecieveDamage(Bullet.DamageType.Ballistic, 50f, Vector3.zero, Vector3.zero, 0f, 0f, 0, PlayerSpawner.PlayerId));
+		Assert.Equal(baseHealth, allyBase.currentHealth);
+	}
+
+	[Fact]
+	public void B5_ReloadGrenadeDroneAndAbilityCooldown()
+	{
+		PlayerPrefs.SetInt("enableAutoFire", 0);
+		StartMission(3);
+		WeaponManager weapons = Player.GetComponent<WeaponManager>();
+		Run("call ButtonsListener.PlayerWeaponFireAuto true");
+		Run("wait 0.5");
+		Run("call ButtonsListener.PlayerWeaponFireAuto false");
+		Assert.True(weapons.ReadyToReload());
+		Run("call ButtonsListener.PlayerAction Reload");
+		Assert.False(weapons.CanShoot());
+		Run("wait 1.2");
+		Assert.Equal("30/", Find<WeaponSwipeManager>().ammoText.text.Substring(0, 3));
+
+		Run("call ButtonsListener.PlayerAction GrenadeThrow");
+		Run("wait 1");
+		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlowNetworked>());
+		Run("call ButtonsListener.PlayerAction Drone");
+		Run("wait 1");
+		Assert.Single(Actors("Drone0"));
+		Assert.Equal(PlayerSpawner.PlayerId, Actors("Drone0")[0].GetComponent<NetworkAgent>().PlayerId);
+		Run("call ButtonsListener.PlayerAction Drone");
+		Assert.Single(Actors("Drone0"));
+	}
+
+	[Fact]
+	public void B6_PlayerDiesRespawnsAndRunsOutOfRespawns()
+	{
+		StartMission(0);
+		CharacterStats stats = Player.GetComponent<CharacterStats>();
+		stats.TakeDamage(Bullet.DamageType.Ballistic, 50f, 1f, Player.transform.position, Vector3.zero, 0f, 0f, -777);
+		Assert.Equal(stats.maxHealth - 50f, stats.currentHealth);
+		Assert.True(Find<HealthSlider>("PlayerHealthSlider").GetComponentInChildren<Slider>().value < 1f);
+		Run("wait 2");
+		Assert.True(stats.currentHealth > stats.maxHealth - 50f);
+
+		stats.TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, Player.transform.position, Vector3.zero, 0f, 0f, -777);
+		Run("wait 1.5");
+		Assert.True(Player == null);
+		Assert.True(Find<UIScreenRespawn>().ScreenActivated);
+		Assert.Equal("[4]", TextOf("RespawnsLeft"));
+		Run("call GameManager.RespawnPlayer");
+		Assert.True(Player != null);
+		Assert.Equal(Player.GetComponent<CharacterStats>().maxHealth, Player.GetComponent<CharacterStats>().currentHealth);
+
+		for (int i = 0; i < 4; i++)
+		{
+			if (Player == null) Run("call GameManager.RespawnPlayer");
+			Player.GetComponent<CharacterStats>().TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, Vector3.zero, Vector3.zero, 0f, 0f, -777);
+			Run("wait 1.5");
+		}
+		Assert.True(Find<GameManager>().GameIsOver);
+		Assert.False(Find<GameManager>().Win);
+	}
+
+	[Fact]
+	public void B7_KillGivesDeathEffectScoreFragAndEnergy()
+	{
+		StartMission(0);
+		int energy = 0;
+		NetworkAgent.KillEnergyRewardEvent handler = e => energy += e;
+		NetworkAgent.OnSendKillEnergyReward += handler;
+		CharacterStats enemy = SpawnEnemy(new Vector3(0f, 0f, 0f));
+		Run("wait 0.1");
+		enemy.TakeDamage(Bullet.DamageType.Ballistic, 1000f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+		Run("wait 0.1");
+		NetworkAgent.OnSendKillEnergyReward -= handler;
+		Assert.False(enemy);
+		Assert.NotEmpty(Object.FindObjectsOfType<DeadBodyLifetime>());
+		Assert.Equal(100, ScoreManager.GetScore());
+		Assert.Equal("100", TextOf("MainScoreText"));
+		Assert.Equal(1, PlayerSpawner.myScoreCounter.kills);
+		Assert.Equal(100, energy);
+	}
+
+	[Fact]
+	public void B8_DestroyingTheEnemyBaseWinsSavesRatingAndRewards()
+	{
+		StartMission(0);
+		CharacterStats enemyBase = Actors("EnemyBase")[0];
+		enemyBase.TakeDamage(Bullet.DamageType.Ballistic, 100000f, 1f, enemyBase.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+		Run("wait 1");
+		Assert.True(Find<UIScreenGameOver>().ScreenActivated);
+		Assert.True(Find<GameManager>().Win);
+		Assert.True(Find<UIScreenGameOver>().winnerPanel.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("m0"));
+		Assert.Equal(5, CurrencyExpManager.GetCurrencyCount());
+
+		Run("call GameManager.exit");
+		Run("wait 2");
+		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Run("call PlayButton/ChangeModeButton.ChangeMode");
+		Assert.True(Find<LevelButton>("LevelButton1").available);
+	}
+}
