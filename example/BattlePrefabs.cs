@@ -38,6 +38,7 @@ public static class BattlePrefabs
 		Reg("DeadMech", () => DeadBody("DeadMech"));
 		foreach (global::Bonus.Bonus_type type in Enum.GetValues(typeof(global::Bonus.Bonus_type))) { var t = type; Reg("Bonus_" + t, () => Bonus(t)); }
 		Reg("HealthBar", HealthBar);
+		Reg("HealingField", () => { var f = Build.Add<HealingField>("HealingField"); f.healingPower = 20f; f.totalLifetime = 3f; return f.gameObject; });
 		Reg("RadarArrow", () => { var a = Build.Add<RadarArrow>("RadarArrow"); a.gameObject.AddComponent<Image>(); return a.gameObject; });
 		Reg("KillRow", KillRow);
 		Reg("ChatRow", ChatRow);

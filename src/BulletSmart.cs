@@ -104,7 +104,7 @@ public class BulletSmart : BulletSlow
                 continue;
             }
 
-            if (character.scTeamId == playerId)
+            if (character.scTeamId == teamId)
             {
                 continue;
             }
@@ -134,7 +134,7 @@ public class BulletSmart : BulletSlow
         foreach (SearchableCharacter character in CharacterStats.searhableCharacters)
         {
             if (character.scTransform == transform) continue; //causing RectTransform does not have Transform interface error if transforms are null
-            if (character.scTeamId == playerId) continue;
+            if (character.scTeamId == teamId) continue;
             if (Vector3.Distance(character.scTransform.position, myTransform.position) > shootDistance) continue;
             if (Mathf.Abs(Vector3.Angle(myTransform.forward, character.scTransform.position - myTransform.position)) > lockAngle) continue;
             if (CanSeeTarget(character.scTransform))

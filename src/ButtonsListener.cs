@@ -265,12 +265,12 @@ public class ButtonsListener : MonoBehaviour
     private byte[] gameContentByte;
 
     /// <summary>
-    /// Joins six unlock strings with a trailing separator after each; LoadData hands the joined
-    /// string to ItemUnlocksData.LoadData.
+    /// Joins six unlock strings with a trailing separator after each, after an empty section 0,
+    /// the layout ItemUnlocksData reads; LoadData hands the joined string to ItemUnlocksData.LoadData.
     /// </summary>
     public void SaveData()
     {
-        StringBuilder gameContent = new StringBuilder();
+        StringBuilder gameContent = new StringBuilder("|");
 
 
         gameContent.Append(PlayerPrefs.GetString(ItemUnlocksData.wpPPKey) + "|");

@@ -41,8 +41,7 @@ private GameObject hackEffect;
 		for (int i = 0; i < searchableCharacters.Count; i++)
 		{
 
-			// The team id is compared with playerId.
-			if (searchableCharacters[i].scTeamId != playerId)
+			if (searchableCharacters[i].scTeamId != teamId)
 			{
 				// Only non-player characters within hackDistance are taken over.
 				if (!searchableCharacters[i].scIsPlayer)

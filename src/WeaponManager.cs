@@ -77,7 +77,8 @@ public class WeaponManager : MonoBehaviour
         if (!initialized)
         {
             initialized = true;
-            if (GetComponent<PlayerController>() != null && (_playerControl || autoPilot))
+            CharacterStats characterStats = GetComponent<CharacterStats>();
+            if (characterStats != null && characterStats.actorType == CharacterStats.ActorType.Character && (_playerControl || autoPilot))
             {
                 FitEquippedWeapons();
             }

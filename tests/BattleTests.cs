@@ -212,4 +212,125 @@ public class BattleTests : GameTest
 		Run("call PlayButton/ChangeModeButton.ChangeMode");
 		Assert.True(Find<LevelButton>("LevelButton1").available);
 	}
+
+	[Fact]
+	public void B9_TrainingSpawnsTargetsCountsDownAndRatesTheScore()
+	{
+		StartMission(3);
+		Assert.Equal(PlayerSpawner.GameMode.Training, PlayerSpawner.MyGameMode);
+		Assert.Equal(4, Actors("TrainingTarget").Length);
+		Assert.StartsWith("0:5", TextOf("TimerText"));
+		Run("wait 61");
+		Assert.True(Find<GameManager>().GameIsOver);
+		int score = ScoreManager.GetScore();
+		Assert.Equal(score > 500, Find<GameManager>().Win);
+		Assert.Equal(Mathf.Clamp(Mathf.FloorToInt((score - 500) / 100f), 0, 5), PlayerPrefs.GetInt("m3"));
+		Assert.Empty(Actors("TrainingTarget"));
+	}
+
+	[Fact]
+	public void B10_BonusesAndHealingFieldGiveTheirEffect()
+	{
+		StartMission(0);
+		CharacterStats stats = Player.GetComponent<CharacterStats>();
+		stats.TakeDamage(Bullet.DamageType.Ballistic, 100f, 1f, Vector3.zero, Vector3.zero, 0f, 0f, -777);
+		float health = stats.currentHealth;
+		PhotonNetwork.InstantiateSceneObject("Bonus_health", Player.transform.position + new Vector3(0f, 1f, 1f), Quaternion.identity, 0, null);
+		Run("wait 1");
+		Assert.True(stats.currentHealth >= health + stats.maxHealth / 5);
+		Assert.Empty(Object.FindObjectsOfType<Bonus>());
+
+		PhotonNetwork.InstantiateSceneObject("Bonus_currency", Player.transform.position + new Vector3(0f, 1f, 1f), Quaternion.identity, 0, null);
+		Run("wait 1");
+		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
+
+		health = stats.currentHealth;
+		GameObject field = Prefabs.Get("HealingField").Spawn(Player.transform.position);
+		field.GetComponent<Bullet>().SetBullet(PlayerSpawner.PlayerId, PlayerSpawner.TeamId, 0f, 0f, -1);
+		Run("wait 2");
+		Assert.True(stats.currentHealth > health);
+	}
+
+	[Fact]
+	public void B11_PlayerEntersAndLeavesAVehicle()
+	{
+		StartMission(0);
+		Run("call ButtonsListener.PlayerAction ClassAbility");
+		Run("wait 1");
+		GameObject vehicle = Actors("Vehicle0")[0].gameObject;
+		Player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
+		Run("wait 0.2");
+		Run("call VehicleButton/Button.Press");
+		Assert.Equal(vehicle, Player);
+		Assert.True(vehicle.GetComponent<PlayerController>().enabled);
+		Assert.Empty(Actors("Mech0"));
+		Run("wait 0.5");
+		Run("call VehicleButton/Button.Press");
+		Run("wait 0.5");
+		Assert.Equal("Mech0(Clone)", Player.name);
+		Assert.False(vehicle.GetComponent<PlayerController>().enabled);
+		Assert.True(Vector3.Distance(vehicle.transform.position, Player.transform.position) < 5f);
+	}
+
+	[Fact]
+	public void B12_EscapePausesAndSettingsOpen()
+	{
+		StartMission(0);
+		Run("key Escape");
+		Assert.True(Find<UIScreenPause>().ScreenActivated);
+		Assert.Equal(0f, Time.timeScale);
+		Run("call GameManager.ShowSettingsScreen true");
+		Assert.True(Find<GameManager>().settingsScreen.ScreenActivated);
+		Run("key Escape");
+		Assert.True(Find<UIScreenGame>().ScreenActivated);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void B13_CameraFollowsAndShakesAndRadarShowsEnemies()
+	{
+		PlayerPrefs.SetInt("enableAutoFire", 0);
+		StartMission(0);
+		Transform cameraPosition = Player.GetComponent<ComponentFinder>().cameraPositionController.transform;
+		Transform camera = Find<GameCamera>().transform;
+		Assert.True(Vector3.Distance(camera.position, cameraPosition.position) < 0.01f);
+		Prefabs.Get("ExplosionEffect").Spawn(Player.transform.position);
+		Run("wait 0.05");
+		Assert.True(Vector3.Distance(camera.position, cameraPosition.position) > 0.01f);
+		SpawnEnemy(Player.transform.position + new Vector3(5f, 0f, 0f));
+		Run("wait 1");
+		Assert.NotEmpty(Find<Radar>().GetComponentsInChildren<RadarArrow>());
+	}
+
+	[Fact]
+	public void B14_WeatherChangesLightAndMusicSwitchesMode()
+	{
+		StartMission(0);
+		Light sun = Find<Light>("Sun");
+		float lowest = sun.intensity;
+		for (int i = 0; i < 40 && lowest == 1f; i++)
+		{
+			Run("wait 1");
+			lowest = Mathf.Min(lowest, sun.intensity);
+		}
+		Assert.True(lowest < 1f);
+		MusicManager.SwitchMusicMode(true);
+		Run("wait 7");
+		MusicManager music = Find<MusicManager>();
+		Assert.True(music.intenceMusic.enabled);
+		Assert.False(music.regularMusic.enabled);
+	}
+
+	[Fact]
+	public void B15_TutorialShowsEachPanelOnceAndSavesTheFlag()
+	{
+		StartMission(0);
+		Run("call TutorialButton/ChangeModeButton.ChangeMode");
+		TutorialUIManager tutorial = Find<TutorialUIManager>();
+		Assert.True(tutorial.supportDroneTutorial.activeSelf);
+		Run("call TutorialUIManager.TutorialFinished SupportDroneTutorial");
+		Assert.Equal(1, PlayerPrefs.GetInt("SupportDroneTutorial"));
+		Assert.False(tutorial.supportDroneTutorial.activeSelf);
+		Assert.True(tutorial.specialAbilityTutorial.activeSelf);
+	}
 }

@@ -198,7 +198,8 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (a.gameObject == b.gameObject || (a.attachedRigidbody == null && b.attachedRigidbody == null)) continue;
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if (a.gameObject == b.gameObject || (ra == null && rb == null) || ra == rb) continue;
 					if (!a.Overlaps(b)) continue;
 					var pair = a.instanceId < b.instanceId ? (a, b) : (b, a);
 					now.Add(pair);
