@@ -42,6 +42,7 @@ public static class BattlePrefabs
 		Reg("RadarArrow", () => { var a = Build.Add<RadarArrow>("RadarArrow"); a.gameObject.AddComponent<Image>(); return a.gameObject; });
 		Reg("KillRow", KillRow);
 		Reg("ChatRow", ChatRow);
+		Reg("ScoreRow", ScoreRow);
 	}
 
 	static void Reg(string name, Func<GameObject> build) { EngineHost.RegisterPrefab(name, build); }
@@ -420,6 +421,20 @@ public static class BattlePrefabs
 		row.messageTextGo = Build.Object("Message", row.transform);
 		row.killerText = Build.Text("KillerText", row.transform);
 		row.killedText = Build.Text("KilledText", row.transform);
+		return row.gameObject;
+	}
+
+	static GameObject ScoreRow()
+	{
+		ScoreRow row = Build.Add<ScoreRow>("ScoreRow");
+		row.backgroundImage = row.gameObject.AddComponent<Image>();
+		row.positionText = Build.Text("Position", row.transform);
+		row.nameText = Build.Text("Name", row.transform);
+		row.killsText = Build.Text("Kills", row.transform);
+		row.deathsText = Build.Text("Deaths", row.transform);
+		row.scoreText = Build.Text("Score", row.transform);
+		row.rankText = Build.Text("Rank", row.transform);
+		row.rankPic = Build.Image("RankPic", row.transform);
 		return row.gameObject;
 	}
 

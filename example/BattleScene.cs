@@ -206,7 +206,7 @@ public static class BattleScene
 		NetworkMsgVisualizer messages = global::Build.Add<NetworkMsgVisualizer>("NetworkMsgVisualizer", hud);
 		messages.chatWindowPanel = global::Build.Add<UISingleScreenBase>("ChatWindow", messages.transform, false);
 		messages.chatWindowPanel.gameObject.AddComponent<CanvasGroup>();
-		messages.chatButton = global::Build.Button("ChatButton", messages.transform, null);
+		messages.chatButton = global::Build.Button("ChatButton", messages.transform, () => messages.ShowChatPanel(true));
 		messages.killMessagePanelRegular = global::Build.Rect("KillMessagesRegular", messages.transform);
 		messages.killMessagePanelPlayer = global::Build.Rect("KillMessagesPlayer", messages.transform);
 		messages.killRowPrefabRegular = Prefabs.Get("KillRow");
@@ -214,7 +214,41 @@ public static class BattleScene
 		messages.killRowPrefabMeFragged = Prefabs.Get("KillRow");
 		messages.chatMessagePrefab = Prefabs.Get("ChatRow");
 
+		for (int i = 0; i < 4; i++)
+		{
+			int messageType = i;
+			global::Build.Button("ChatMessage" + i, messages.chatWindowPanel.transform, () => messages.SendChatMessage(messageType));
+		}
+		global::Build.Add<NetworkPingChecker>("NetworkPingChecker", hud);
+		NetworkPingChecker ping = hud.Find("NetworkPingChecker").GetComponent<NetworkPingChecker>();
+		ping.roundTripTimeText = global::Build.Text("RoundTripTime", ping.transform);
+		ping.roundTripTimeVarianceText = global::Build.Text("RoundTripTimeVariance", ping.transform);
+		ping.rsentReliableCommandsText = global::Build.Text("ResentReliableCommands", ping.transform);
+
+		NetworkScoreManager teamScores = global::Build.Add<NetworkScoreManager>("NetworkScoreManager", hud);
+		teamScores.redTeamScoreSlider = global::Build.Add<Slider>("RedTeamScore", teamScores.transform);
+		teamScores.blueTeamScoreSlider = global::Build.Add<Slider>("BlueTeamScore", teamScores.transform);
+		teamScores.individualScoreSlider = global::Build.Add<Slider>("IndividualScore", teamScores.transform);
+		teamScores.redTeamScoreText = global::Build.Text("RedTeamScoreText", teamScores.transform);
+		teamScores.blueTeamScoreText = global::Build.Text("BlueTeamScoreText", teamScores.transform);
+		teamScores.individualScoreText = global::Build.Text("IndividualScoreText", teamScores.transform);
+
+		NetworkScoreVisualizer scoreboard = global::Build.Add<NetworkScoreVisualizer>("Scoreboard", hud);
+		scoreboard.scoreVisualizerPanelDefault = ScorePanel(scoreboard.transform, "ScoresAll", -1);
+		scoreboard.scoreVisualizerPanelRed = ScorePanel(scoreboard.transform, "ScoresRed", 0);
+		scoreboard.scoreVisualizerPanelBlue = ScorePanel(scoreboard.transform, "ScoresBlue", 1);
+
 		MenuParts.Notifications(hud);
+	}
+
+	static NetworkScoreVisualizerPanel ScorePanel(Transform parent, string name, int teamId)
+	{
+		NetworkScoreVisualizerPanel panel = global::Build.Add<NetworkScoreVisualizerPanel>(name, parent);
+		panel.panelTeamId = teamId;
+		panel.scorePanel = global::Build.Rect("Rows", panel.transform);
+		panel.scoreRowPrefab = Prefabs.Get("ScoreRow");
+		panel.teamScoreText = global::Build.Text("TeamScore", panel.transform);
+		return panel;
 	}
 
 	static void HealthSlider(string name, Transform parent, bool player)
@@ -235,7 +269,8 @@ public static class BattleScene
 		respawn.respawnButtonImage = respawn.respawnButtonGo.GetComponent<Image>();
 		respawn.gameRestartingTextGo = global::Build.Text("GameRestartingText", respawn.transform, "", true).gameObject;
 		respawn.switchTeamButton = global::Build.Object("SwitchTeamButton", respawn.transform);
-		global::Build.AddButton(respawn.switchTeamButton, null).gameObject.AddComponent<TeamSwitchButton>();
+		TeamSwitchButton teamSwitch = respawn.switchTeamButton.AddComponent<TeamSwitchButton>();
+		global::Build.AddButton(respawn.switchTeamButton, teamSwitch.TeamSwitch);
 	}
 
 	static void GameOverScreen(GameManager game)

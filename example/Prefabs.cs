@@ -21,6 +21,7 @@ public static class Prefabs
 		EngineHost.RegisterPrefab("NotificationRow", () => NotificationRow(false));
 		EngineHost.RegisterPrefab("NotificationRowPlus", () => NotificationRow(true));
 		EngineHost.RegisterPrefab("NotificationNewLevel", NotificationNewLevel);
+		EngineHost.RegisterPrefab("ServerRow", ServerRow);
 	}
 
 	static GameObject SceneLoader()
@@ -104,6 +105,23 @@ public static class Prefabs
 		row.addPlus = addPlus;
 		row.lanrevexShowTime = 4f;
 		row.varText = Build.Text("Value", row.transform);
+		return row.gameObject;
+	}
+
+	static GameObject ServerRow()
+	{
+		ServerListElementUI row = Build.Add<ServerListElementUI>("ServerRow");
+		Button button = Build.AddButton(row.gameObject, () => row.SetHighlighted(true));
+		row.backgroundImage = row.GetComponent<Image>();
+		row.locakedCg = Build.Add<CanvasGroup>("Locked", row.transform);
+		row.customRoomNameText = Build.Text("RoomName", row.transform);
+		row.playersText = Build.Text("Players", row.transform);
+		row.mapText = Build.Text("Map", row.transform);
+		row.modeText = Build.Text("Mode", row.transform);
+		row.difficultyText = Build.Text("Difficulty", row.transform);
+		row.highlightedColor = Color.green;
+		row.baseColor = Color.white;
+		row.inactiveColor = Color.red;
 		return row.gameObject;
 	}
 

@@ -362,12 +362,10 @@ public static class PhotonNetwork
 			return;
 		}
 		if (!isConnected) return;
-		Later(() =>
-		{
-			LeaveCurrentRoom();
-			isConnected = inLobby = false;
-			SendMonoMessage("OnDisconnectedFromPhoton");
-		});
+		// The connection drops at once; the callback comes on a later frame.
+		LeaveCurrentRoom();
+		isConnected = inLobby = false;
+		Later(() => SendMonoMessage("OnDisconnectedFromPhoton"));
 	}
 
 	public static RoomInfo[] GetRoomList()

@@ -364,6 +364,24 @@ namespace UnityEngine
 	// Copies GameObject hierarchies for Instantiate, following Unity's serialization rules.
 	internal static class Cloner
 	{
+		// A listener wired to an object of the copied hierarchy calls the copy instead, as a
+		// persistent listener does; a lambda's captured objects are pointed at the copies too.
+		static Delegate Remap(Delegate d, Dictionary<object, object> map)
+		{
+			object target = d.Target;
+			if (target == null) return d;
+			if (target is Object o) return map.TryGetValue(o, out object mapped) ? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d;
+			FieldInfo[] fields = target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (!fields.Any(f => f.GetValue(target) is Object fo && map.ContainsKey(fo))) return d;
+			object closure = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(target.GetType());
+			foreach (FieldInfo f in fields)
+			{
+				object v = f.GetValue(target);
+				f.SetValue(closure, v is Object fo && map.TryGetValue(fo, out object m) ? m : v);
+			}
+			return Delegate.CreateDelegate(d.GetType(), closure, d.Method);
+		}
+
 		internal static GameObject CloneHierarchy(GameObject source, Dictionary<object, object> map)
 		{
 			var clone = new GameObject(source.name);
@@ -421,6 +439,7 @@ namespace UnityEngine
 		{
 			if (value == null) return null;
 			if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
+			if (value is Events.UnityEventBase ev) return ev.CloneRemapped(d => Remap(d, map));
 			Type t = value.GetType();
 			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType) return value;
 			if (value is Array a)

@@ -13,6 +13,8 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		public abstract void RemoveAllListeners();
+		/// <summary>A copy for a copied object, its listeners pointed at the copy's objects.</summary>
+		internal abstract UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap);
 	}
 
 	[Serializable]
@@ -23,6 +25,12 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public override void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
+		internal override UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap)
+		{
+			var copy = (UnityEvent)Activator.CreateInstance(GetType());
+			foreach (UnityAction a in listeners) copy.listeners.Add((UnityAction)remap(a));
+			return copy;
+		}
 	}
 
 	[Serializable]
@@ -33,6 +41,12 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 		public override void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToList()) a(arg); }
+		internal override UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap)
+		{
+			var copy = (UnityEvent<T0>)Activator.CreateInstance(GetType());
+			foreach (UnityAction<T0> a in listeners) copy.listeners.Add((UnityAction<T0>)remap(a));
+			return copy;
+		}
 	}
 }
 
