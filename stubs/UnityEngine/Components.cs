@@ -36,12 +36,10 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
 		public void SetBool(int id, bool value) { parameters[id] = value; }
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public bool GetBool(string name) { return parameters.TryGetValue(StringToHash(name), out object v) && (bool)v; }
 		public void SetFloat(int id, float value) { parameters[id] = value; }
 		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { parameters[id] = value; }
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public int GetInteger(string name) { return parameters.TryGetValue(StringToHash(name), out object v) ? (int)v : 0; }
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 position) { }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float weight) { }
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { }
@@ -58,25 +56,22 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool mute, loop, playOnAwake = true;
+		public bool mute;
+
 		public float volume = 1f, pitch = 1f;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class Light : Behaviour
 	{
-		public float intensity = 1f, range = 10f;
-		public Color color = Color.white;
+		public float intensity = 1f;
 	}
 
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public static Camera main { get { return GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>(); } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
@@ -109,16 +104,13 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, object> properties = new Dictionary<int, object>();
 		public Vector2 mainTextureOffset;
-		public Color color = Color.white;
 		public Material() { }
-		public Material(Material source) { mainTextureOffset = source.mainTextureOffset; color = source.color; foreach (var p in source.properties) properties[p.Key] = p.Value; }
+		public Material(Material source) { mainTextureOffset = source.mainTextureOffset; foreach (var p in source.properties) properties[p.Key] = p.Value; }
 		public bool HasProperty(int id) { return properties.ContainsKey(id); }
 		public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
 		public void SetFloat(int id, float value) { properties[id] = value; }
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public float GetFloat(int id) { return properties.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-		public void SetColor(int id, Color value) { properties[id] = value; }
-		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public Color GetColor(int id) { return properties.TryGetValue(id, out object v) && v is Color c ? c : Color.clear; }
 	}
 
@@ -167,7 +159,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public struct GradientColorKey
@@ -199,7 +190,6 @@ namespace UnityEngine
 		Vector3[] positions = new Vector3[0];
 		public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	public class TrailRenderer : Renderer
@@ -251,10 +241,8 @@ namespace UnityEngine
 		public MainModule main { get { return new MainModule { system = this }; } }
 		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 		public ColorOverLifetimeModule colorOverLifetime { get { return new ColorOverLifetimeModule { system = this }; } }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 		public void Clear() { }
+
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

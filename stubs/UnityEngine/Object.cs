@@ -208,8 +208,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { foreach (Component c in components.ToArray()) if (c is MonoBehaviour) Messages.Send(c, methodName); }
-
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Trim('/').Split('/');
@@ -233,7 +231,6 @@ namespace UnityEngine
 			return EngineHost.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 	}
 
 	public class Component : Object
@@ -252,7 +249,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 	}
 
 	public class Behaviour : Component
@@ -288,33 +284,13 @@ namespace UnityEngine
 			return co;
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName, 0);
-			return StartCoroutine((IEnumerator)m.Invoke(this, null));
-		}
-
 		public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Stop(); coroutines.Remove(routine); } }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.Where(c => c.routine == routine).ToList()) StopCoroutine(co);
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in coroutines.Where(c => c.routine.GetType().Name.Contains("<" + methodName + ">")).ToList()) StopCoroutine(co);
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToList()) co.Stop();
 			coroutines.Clear();
 		}
 
-		public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
-		IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Messages.Send(this, methodName);
-		}
 	}
 
 	public class ScriptableObject : Object

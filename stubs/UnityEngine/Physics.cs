@@ -96,7 +96,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public struct RaycastHit
@@ -111,7 +110,8 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public float drag, angularDrag = 0.05f, mass = 1f;
+		public float drag, mass = 1f;
+
 		public bool isKinematic, useGravity = true;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -239,7 +239,6 @@ namespace UnityEngine.AI
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public bool hit;
 	}
 
 	public static class NavMesh
@@ -247,7 +246,8 @@ namespace UnityEngine.AI
 		public const int AllAreas = -1;
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, hit = true };
+
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 	}
@@ -255,8 +255,8 @@ namespace UnityEngine.AI
 	// Walks straight to its destination at its speed.
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, angularSpeed = 120f, baseOffset, stoppingDistance;
-		public bool isStopped, updateRotation = true;
+		public float speed = 3.5f, angularSpeed = 120f, baseOffset;
+		public bool isStopped;
 		public Vector3 destination { get; private set; }
 		bool hasPath;
 
@@ -268,15 +268,13 @@ namespace UnityEngine.AI
 			return true;
 		}
 
-		public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; } }
-
 		internal void Step(float dt)
 		{
 			if (!hasPath || isStopped || !isActiveAndEnabled || speed <= 0f) return;
 			Vector3 d = destination - transform.position;
 			d.y = 0f;
-			if (d.magnitude <= Mathf.Max(stoppingDistance, 0.01f)) return;
-			if (updateRotation) transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(d), angularSpeed * dt);
+			if (d.magnitude <= 0.01f) return;
+			transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(d), angularSpeed * dt);
 			transform.position = Vector3.MoveTowards(transform.position, new Vector3(destination.x, transform.position.y, destination.z), speed * dt);
 		}
 	}

@@ -18,14 +18,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal readonly float seconds;
-		public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction
 	{
@@ -55,7 +48,6 @@ namespace UnityEngine
 			{
 				case null: return true;
 				case WaitForSeconds _: return Time.time >= resumeAt;
-				case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= resumeAt;
 				case Coroutine c: return c.finished;
 				case AsyncOperation op: return op.isDone;
 				default: return true;
@@ -79,7 +71,6 @@ namespace UnityEngine
 			if (!more || owner.destroyed) { finished = true; return; }
 			waitingFor = routine.Current;
 			if (waitingFor is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-			else if (waitingFor is WaitForSecondsRealtime r) resumeAt = Time.realtimeSinceStartup + r.seconds;
 			else if (waitingFor is IEnumerator nested) waitingFor = owner.StartCoroutine(nested);
 		}
 	}
@@ -90,11 +81,9 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale
 		{
 			get { return timeScaleValue; }
@@ -104,7 +93,6 @@ namespace UnityEngine
 		internal static void Advance(float frame)
 		{
 			frameCount++;
-			unscaledDeltaTime = frame;
 			unscaledTime += frame;
 			deltaTime = frame * timeScaleValue;
 			time += deltaTime;
@@ -112,13 +100,13 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+			time = deltaTime = unscaledTime = 0f;
 			frameCount = 0;
 			timeScaleValue = 1f;
 		}
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -142,12 +130,9 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
-		public static Touch GetTouch(int index) { return touches[index]; }
 
 		/// <summary>Host: the key goes down this frame (and is held until released).</summary>
 		public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
-		public static void ReleaseKey(KeyCode key) { held.Remove(key); }
-		public static void ClickMouse(int button, bool up) { (up ? mouseUp : mouseDown).Add(button); }
 
 		internal static void EndFrame()
 		{
@@ -174,8 +159,6 @@ namespace UnityEngine
 		public static string version = "1.0";
 		public static int targetFrameRate = -1;
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 	}
@@ -189,12 +172,10 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { Console.WriteLine("Error: " + message); }
-		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
 	}
 
 	public static class Resources
@@ -280,10 +261,7 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return name == EngineHost.activeScene; } }
 	}
-
-	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{

@@ -22,7 +22,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public override void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
 		internal override UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap)
@@ -38,7 +37,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 		public override void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToList()) a(arg); }
 		internal override UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap)
@@ -108,7 +106,6 @@ namespace UnityEngine.UI
 	{
 		public string text = "";
 		public bool supportRichText = true;
-		public int fontSize = 14;
 	}
 
 	public class Image : MaskableGraphic
@@ -117,8 +114,6 @@ namespace UnityEngine.UI
 		public Sprite sprite;
 		public float fillAmount = 1f;
 	}
-
-	public class RawImage : MaskableGraphic { }
 
 	public class Selectable : UIBehaviour
 	{
@@ -166,7 +161,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get { return maxValue == minValue ? 0f : (current - minValue) / (maxValue - minValue); } }
 	}
 
 	public class Dropdown : Selectable
@@ -196,28 +190,21 @@ namespace UnityEngine.UI
 			}
 		}
 		public void AddOptions(List<string> texts) { options.AddRange(texts.Select(t => new OptionData(t))); RefreshShownValue(); }
-		public void ClearOptions() { options.Clear(); current = 0; RefreshShownValue(); }
 		public void RefreshShownValue() { if (captionText != null) captionText.text = current < options.Count ? options[current].text : ""; }
 	}
 
 	public class InputField : Selectable
 	{
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
-		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		public SubmitEvent onEndEdit = new SubmitEvent();
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		string current = "";
 		public string text
 		{
 			get { return current; }
-			set { string v = value ?? ""; if (current == v) return; current = v; onValueChanged.Invoke(v); }
+			set { current = value ?? ""; }
 		}
 		/// <summary>What typing and leaving the field does.</summary>
 		public void EndEdit(string typed) { text = typed; onEndEdit.Invoke(current); }
 	}
 
-	public class ScrollRect : UIBehaviour
-	{
-		public RectTransform content;
-	}
 }
