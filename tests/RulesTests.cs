@@ -1,0 +1,92 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The rules the jobs rest on: ammo, kill credit, drops and the cloud save's merge.
+public class RulesTests : GameTest
+{
+	void StartTraining()
+	{
+		PlayerPrefs.SetInt("enableAutoFire", 0);
+		Boot();
+		Run("call PlayButton/ChangeModeButton.ChangeMode");
+		Run("call MissionsManager.LeadLevel");
+		Run("wait 3");
+	}
+
+	static CharacterStats SpawnEnemy(Vector3 position, float dropChance)
+	{
+		GameObject enemy = PhotonNetwork.InstantiateSceneObject("EnemyT1", position, Quaternion.identity, 0, null);
+		enemy.GetComponent<BonusSpawner>().overallDropChance = dropChance;
+		enemy.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 0);
+		return enemy.GetComponent<CharacterStats>();
+	}
+
+	[Fact]
+	public void Ammo_ReservesRefuseWhenUnlimitedOrFullAndReloadTakesFromTheReserve()
+	{
+		StartTraining();
+		WeaponManager weapons = PlayerSpawner.myActivePlayer.GetComponent<WeaponManager>();
+		Assert.False(weapons.RecieveAmmo(WeaponManager.WeaponType.Secondary, 100, false));
+		Assert.False(weapons.RecieveAmmo(WeaponManager.WeaponType.Primary, 100, false));
+
+		for (int i = 0; i < 10; i++) weapons.UpdateAmmo(-1);
+		Run("call ButtonsListener.PlayerAction Reload");
+		Run("wait 1.2");
+		Assert.Equal("30/290", Find<WeaponSwipeManager>().ammoText.text);
+		Assert.True(weapons.RecieveAmmo(WeaponManager.WeaponType.Primary, 600, false));
+		Assert.Equal("30/300", Find<WeaponSwipeManager>().ammoText.text);
+
+		for (int i = 0; i < 30; i++) weapons.UpdateAmmo(-1);
+		Assert.False(weapons.CanShoot());
+		Run("wait 1.2");
+		Assert.True(weapons.CanShoot());
+	}
+
+	[Fact]
+	public void Kills_OnlyTheLocalKillerScoresAndAPlayerDeathCounts()
+	{
+		StartTraining();
+		int before = ScoreManager.GetScore();
+		CharacterStats enemy = SpawnEnemy(new Vector3(30f, 0f, 30f), 0f);
+		Run("wait 0.1");
+		enemy.TakeDamage(Bullet.DamageType.Ballistic, 1000f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, -777);
+		Run("wait 0.1");
+		Assert.False(enemy);
+		Assert.Equal(before, ScoreManager.GetScore());
+
+		PlayerSpawner.myActivePlayer.GetComponent<CharacterStats>().TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, Vector3.zero, Vector3.zero, 0f, 0f, -777);
+		Run("wait 0.1");
+		Assert.Equal(1, PlayerSpawner.myScoreCounter.deaths);
+		Assert.Equal(1, Find<NetworkMsgVisualizer>().killMessagePanelPlayer.childCount);
+	}
+
+	[Fact]
+	public void Drops_ADeadEnemyDropsItsBonusPack()
+	{
+		StartTraining();
+		CharacterStats enemy = SpawnEnemy(new Vector3(30f, 0f, 30f), 100f);
+		Run("wait 0.1");
+		enemy.TakeDamage(Bullet.DamageType.Ballistic, 1000f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+		Run("wait 0.1");
+		Assert.Single(Object.FindObjectsOfType<Bonus>());
+	}
+
+	[Fact]
+	public void CloudSave_FailsSignedOutAndSynchroniseNeverLowersTheLevel()
+	{
+		Boot();
+		Run("call ButtonsListener.SaveGame");
+		Assert.Contains(Object.FindObjectsOfType<NotificationPanelRow>(), r => r.name.StartsWith("NotificationRow"));
+		Assert.False(System.IO.File.Exists(PlayerPrefs.FilePath + ".savedgames"));
+
+		Run("call ButtonsListener.GPsignIn false");
+		Run("call ButtonsListener.SaveGame");
+		CurrencyExpManager.ChangeExperienceCount(7000);
+		Assert.Equal(2, ExperienceVisualizer.GetLevel());
+		Run("call ButtonsListener.Synchronise");
+		Assert.Equal(2, ExperienceVisualizer.GetLevel());
+		Run("call ButtonsListener.LoadGame");
+		Assert.Equal(2, ExperienceVisualizer.GetLevel());
+	}
+}
