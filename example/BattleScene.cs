@@ -109,16 +109,7 @@ public static class BattleScene
 	{
 		UISingleScreenBase screen = global::Build.Add<UISingleScreenBase>("GameSettingsScreen", parent, false);
 		screen.gameObject.AddComponent<CanvasGroup>();
-		SettingsManager settings = global::Build.Add<SettingsManager>("SettingsManager", screen.transform);
-		settings.masterMixer = new UnityEngine.Audio.AudioMixer { name = "MasterMixer" };
-		settings.volumeSoundsSlider = global::Build.Add<Slider>("SoundsVolume", settings.transform);
-		settings.volumeSoundsSlider.onValueChanged.AddListener(v => settings.SetSoundsVolume());
-		settings.volumeMusicSlider = global::Build.Add<Slider>("MusicVolume", settings.transform);
-		settings.volumeMusicSlider.onValueChanged.AddListener(v => settings.SetMusicVolume());
-		settings.autoAimToggle = global::Build.Add<Toggle>("AutoAim", settings.transform);
-		settings.autoAimToggle.onValueChanged.AddListener(v => settings.SetAutoAim());
-		settings.autoFireToggle = global::Build.Add<Toggle>("AutoFire", settings.transform);
-		settings.autoFireToggle.onValueChanged.AddListener(v => settings.SetAutoFire());
+		MenuParts.Settings(screen.transform);
 		global::Build.Button("CloseSettingsButton", screen.transform, () => ObjectFinder.GetGameManager().ShowSettingsScreen(false));
 		return screen;
 	}

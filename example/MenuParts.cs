@@ -1,9 +1,37 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The menu scene's parts, each with the fields and children its code reads.
+// Parts that the menu and the battle scenes share, each with the fields and children its code reads.
 public static class MenuParts
 {
+	/// <summary>The settings controls, wired to SettingsManager's handlers.</summary>
+	public static SettingsManager Settings(Transform parent)
+	{
+		SettingsManager settings = Build.Add<SettingsManager>("SettingsManager", parent);
+		settings.masterMixer = new UnityEngine.Audio.AudioMixer { name = "MasterMixer" };
+		settings.volumeSoundsSlider = Build.Add<Slider>("SoundsVolume", settings.transform);
+		settings.volumeSoundsSlider.onValueChanged.AddListener(v => settings.SetSoundsVolume());
+		settings.volumeMusicSlider = Build.Add<Slider>("MusicVolume", settings.transform);
+		settings.volumeMusicSlider.onValueChanged.AddListener(v => settings.SetMusicVolume());
+		settings.lookSensitivitySlider = Build.Add<Slider>("LookSensitivity", settings.transform);
+		settings.lookSensitivitySlider.onValueChanged.AddListener(v => settings.SetSensitivity());
+		settings.autoAimToggle = Build.Add<Toggle>("AutoAim", settings.transform);
+		settings.autoAimToggle.onValueChanged.AddListener(v => settings.SetAutoAim());
+		settings.autoFireToggle = Build.Add<Toggle>("AutoFire", settings.transform);
+		settings.autoFireToggle.onValueChanged.AddListener(v => settings.SetAutoFire());
+		settings.staticJoystickToggle = Build.Add<Toggle>("StaticJoystick", settings.transform);
+		settings.staticJoystickToggle.onValueChanged.AddListener(v => settings.SetStaticJoystick());
+		Dropdown graphics = Build.Add<Dropdown>("GraphicsDropdown", settings.transform);
+		graphics.AddOptions(new List<string> { "MinimumText", "MediumText", "MaximumText" });
+		graphics.onValueChanged.AddListener(v => settings.GraphicsDropdownValChange());
+		settings.graphicsDropdownGo = graphics.gameObject;
+		settings.regionDropdown = Build.Add<Dropdown>("RegionDropdown", settings.transform);
+		settings.regionDropdown.AddOptions(new List<string> { "Europe", "USA East", "Asia", "Japan", "Australia", "USA West", "South America", "Canada East", "Auto" });
+		settings.regionDropdown.onValueChanged.AddListener(v => settings.RegionDropdownValChange());
+		return settings;
+	}
+
 	public static NotificationsManager Notifications(Transform parent)
 	{
 		NotificationsManager nm = Build.Add<NotificationsManager>("NotificationsManager", parent);
