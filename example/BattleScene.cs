@@ -107,7 +107,8 @@ public static class BattleScene
 
 	static UISingleScreenBase SettingsScreen(Transform parent)
 	{
-		UISingleScreenBase screen = global::Build.Add<UISingleScreenBase>("GameSettingsScreen", parent, false);
+		// Active from the start, as a hidden screen in the editor: its SettingsManager applies the saved settings.
+		UISingleScreenBase screen = global::Build.Add<UISingleScreenBase>("GameSettingsScreen", parent);
 		screen.gameObject.AddComponent<CanvasGroup>();
 		MenuParts.Settings(screen.transform);
 		global::Build.Button("CloseSettingsButton", screen.transform, () => ObjectFinder.GetGameManager().ShowSettingsScreen(false));

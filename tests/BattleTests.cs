@@ -273,9 +273,13 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void B12_EscapePausesAndSettingsOpen()
+	public void B12_EscapePausesAndSettingsOpenAndApply()
 	{
+		PlayerPrefs.SetInt("graphicsQuality", 0);
 		StartMission(0);
+		Assert.False(Find<WeatherManager>().enabled);
+		Assert.True(Active("WaterLow"));
+		Assert.False(Active("WaterHigh"));
 		Run("key Escape");
 		Assert.True(Find<UIScreenPause>().ScreenActivated);
 		Assert.Equal(0f, Time.timeScale);
