@@ -23,6 +23,8 @@ public static class Commands
 			case "set": result = Set(words[1], string.Join(" ", words.Skip(2))); break;
 			case "axis": CrossPlatformInputManager.SetAxis(words[1], Parse<float>(words[2])); result = ""; break;
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); result = ""; break;
+			case "touch": Touch(words[1], Parse<float>(words[2]), Parse<float>(words[3])); result = ""; break;
+			case "release": Release(words[1]); result = ""; break;
 			case "wait": EngineHost.Run(Parse<float>(words[1])); return "";
 			case "show": return Show();
 			default: throw new ArgumentException("unknown command " + words[0]);
@@ -87,7 +89,7 @@ public static class Commands
 	/// <summary>set Object value: sets the control and raises its event.</summary>
 	static string Set(string name, string value)
 	{
-		GameObject go = GameObject.Find(name) ?? throw new ArgumentException("no active object " + name);
+		GameObject go = Active(name);
 		Slider slider = go.GetComponent<Slider>();
 		Toggle toggle = go.GetComponent<Toggle>();
 		Dropdown dropdown = go.GetComponent<Dropdown>();
@@ -102,6 +104,23 @@ public static class Commands
 		else if (input != null) input.EndEdit(value);
 		else throw new ArgumentException(name + " is no slider, toggle, dropdown or input field");
 		return "";
+	}
+
+	static GameObject Active(string name) { return GameObject.Find(name) ?? throw new ArgumentException("no active object " + name); }
+
+	/// <summary>touch Object dx dy: a finger goes down on the control and drags by (dx, dy), held.</summary>
+	static void Touch(string name, float dx, float dy)
+	{
+		GameObject go = Active(name);
+		Vector2 start = go.transform.position;
+		EngineHost.PointerDown(go, start);
+		EngineHost.PointerDrag(go, start + new Vector2(dx, dy));
+	}
+
+	/// <summary>release Object: the finger lifts where it is.</summary>
+	static void Release(string name)
+	{
+		EngineHost.PointerUp(Active(name), Input.mousePosition);
 	}
 
 	/// <summary>The active scene, the active UI screens and the text of every active Text.</summary>

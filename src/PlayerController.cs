@@ -114,6 +114,7 @@ public class PlayerController : MonoBehaviour
         Move();
         Aim();
         AutoAimAndFire();
+        weaponManager.CheckFactFireStatus();
     }
 
     private void Move()
@@ -130,12 +131,12 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// The touch pad's axes hold the total drag, so they map straight to the aim angles; recoil
-    /// adds to them and wears off.
+    /// The touch pad's axes hold the total drag in degrees, so they map straight to the aim
+    /// angles, at the default sensitivity of 0.5 one to one; recoil adds to them and wears off.
     /// </summary>
     private void Aim()
     {
-        float sensitivity = 0.2f + lookSensitivity * 0.6f;
+        float sensitivity = lookSensitivity * 2f;
         float yaw = CrossPlatformInputManager.GetAxis(lookAxisHorizontal) * sensitivity + recoil.y;
         float pitch = Mathf.Clamp(-CrossPlatformInputManager.GetAxis(lookAxisVertical) * sensitivity - recoil.x, -maxLookAngleVertical, maxLookAngleVertical);
         recoil = Vector2.Lerp(recoil, Vector2.zero, Time.deltaTime * 5f);

@@ -61,16 +61,22 @@ public class BattleTests : GameTest
 	[Fact]
 	public void B3_PlayerMovesAimsFiresAndChangesWeapons()
 	{
+		PlayerPrefs.SetInt("enableAutoFire", 0);
 		StartMission(3);
 		Vector3 start = Player.transform.position;
-		Run("axis v 1");
+		Run("touch Joystick 0 50");
 		Run("wait 1");
-		Run("axis v 0");
+		Run("release Joystick");
 		Assert.True(Player.transform.position.z - start.z > 3f);
+		Assert.Equal(0f, UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("v"));
 
-		Run("axis Horizontal 180");
+		Run("touch TouchPadLook 240 0");
 		Run("wait 0.1");
 		Assert.True(Player.GetComponent<ComponentFinder>().weaponPlatformHorizontal.forward.x > 0.95f);
+		Assert.True(Player.GetComponent<NetworkAgent>().Shooting);
+		Run("release TouchPadLook");
+		Run("wait 0.2");
+		Assert.False(Player.GetComponent<NetworkAgent>().Shooting);
 
 		WeaponManager weapons = Player.GetComponent<WeaponManager>();
 		Run("call ButtonsListener.PlayerWeaponChange 2");

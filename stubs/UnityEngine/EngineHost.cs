@@ -1,6 +1,7 @@
 // The stand-in engine's host-facing class (not a Unity API): it keeps the scene's objects, runs the
 // frame loop (messages, coroutines, fixed steps and physics, destruction, scene loads), holds the
-// registered scene and prefab builders, and lets the host set input.
+// registered scene and prefab builders, and lets the host set input (pointer events here; keys
+// on Input, virtual axes on CrossPlatformInputManager).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -195,6 +196,20 @@ namespace UnityEngine
 			}
 			c.destroyed = true;
 		}
+
+		// ---- pointer input: what a finger on a UI control does ----
+
+		static void Pointer<T>(GameObject target, Vector2 position, Action<T, EventSystems.PointerEventData> call)
+		{
+			Input.mousePosition = position;
+			var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { pointerId = 0, position = position };
+			foreach (Component c in target.components.ToList())
+				if (c is T handler && c is Behaviour b && b.isActiveAndEnabled) call(handler, data);
+		}
+
+		public static void PointerDown(GameObject target, Vector2 position) { Pointer<EventSystems.IPointerDownHandler>(target, position, (h, d) => h.OnPointerDown(d)); }
+		public static void PointerDrag(GameObject target, Vector2 position) { Pointer<EventSystems.IDragHandler>(target, position, (h, d) => h.OnDrag(d)); }
+		public static void PointerUp(GameObject target, Vector2 position) { Pointer<EventSystems.IPointerUpHandler>(target, position, (h, d) => h.OnPointerUp(d)); }
 
 		// ---- the frame loop ----
 
