@@ -49,10 +49,6 @@ public class AdManager : MonoBehaviour, IRewardedVideoAdListener
         if (onVideoAdLoaded != null) onVideoAdLoaded(false);
     }
 
-    public void onRewardedVideoShown()
-    {
-    }
-
     public void onRewardedVideoFinished(double amount, string name)
     {
         videoFinished = true;

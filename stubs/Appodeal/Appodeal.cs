@@ -9,7 +9,6 @@ namespace AppodealAds.Unity.Common
 	{
 		void onRewardedVideoLoaded(bool precache);
 		void onRewardedVideoFailedToLoad();
-		void onRewardedVideoShown();
 		void onRewardedVideoFinished(double amount, string name);
 		void onRewardedVideoClosed(bool finished);
 	}
@@ -54,7 +53,6 @@ namespace AppodealAds.Unity.Api
 		{
 			if (!isLoaded(adTypes)) return false;
 			cached = false;
-			listener?.onRewardedVideoShown();
 			listener?.onRewardedVideoFinished(1, "crystal");
 			listener?.onRewardedVideoClosed(true);
 			if ((autoCacheTypes & REWARDED_VIDEO) != 0) Cache();

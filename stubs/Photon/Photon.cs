@@ -65,12 +65,10 @@ public interface IPunObservable
 public class PhotonPlayer
 {
 	public readonly int ID;
-	public readonly bool IsLocal;
 	public string NickName = "";
 	public Hashtable CustomProperties { get; private set; } = new Hashtable();
-	public bool IsMasterClient { get { return PhotonNetwork.masterClient == this; } }
 
-	public PhotonPlayer(bool isLocal, int id) { IsLocal = isLocal; ID = id; }
+	public PhotonPlayer(int id) { ID = id; }
 
 	public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
 	{
@@ -89,10 +87,6 @@ public static class ScoreExtensions
 		player.SetCustomProperties(new Hashtable { { "score", newScore } });
 	}
 
-	public static int GetScore(this PhotonPlayer player)
-	{
-		return player.CustomProperties["score"] is int score ? score : 0;
-	}
 }
 
 public class RoomInfo
@@ -153,7 +147,6 @@ public class PhotonStream
 	int readIndex;
 	public bool isWriting { get; private set; }
 	public bool isReading { get { return !isWriting; } }
-	public int Count { get { return data.Count; } }
 
 	public PhotonStream(bool write, object[] incoming)
 	{
@@ -173,7 +166,6 @@ public class PhotonView : MonoBehaviour
 	public object[] instantiationData;
 	public bool isSceneView { get { return ownerId == 0; } }
 	public bool isMine { get { return ownerId == 0 ? PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID || PhotonNetwork.offlineMode; } }
-	public PhotonPlayer owner { get { return isSceneView ? null : PhotonNetwork.player; } }
 	/// <summary>The last stream the owner wrote for this view.</summary>
 	public object[] lastSerialized { get; internal set; }
 
@@ -261,7 +253,7 @@ public static class PhotonNetwork
 	public static int sendRate = 20, sendRateOnSerialize = 10;
 	public static AuthenticationValues AuthValues;
 	public static readonly NetworkingPeer networkingPeer = new NetworkingPeer();
-	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, -1);
+	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(-1);
 	public static PhotonPlayer masterClient { get; private set; }
 	public static Room room { get; private set; }
 	public static bool inRoom { get { return room != null; } }
@@ -299,7 +291,7 @@ public static class PhotonNetwork
 		instantiated.Clear();
 		room = null;
 		masterClient = null;
-		player = new PhotonPlayer(true, -1);
+		player = new PhotonPlayer(-1);
 		lastViewId = 0;
 		isMessageQueueRunning = true;
 		automaticallySyncScene = false;
@@ -442,7 +434,7 @@ public static class PhotonNetwork
 	{
 		room = r;
 		r.PlayerCount++;
-		player = new PhotonPlayer(true, r.PlayerCount) { NickName = player.NickName };
+		player = new PhotonPlayer(r.PlayerCount) { NickName = player.NickName };
 		masterClient = r.PlayerCount == 1 ? player : null;
 		inLobby = false;
 	}
