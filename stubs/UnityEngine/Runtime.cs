@@ -160,7 +160,11 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
-		public static void Quit() { EngineHost.QuitRequested = true; }
+		public static void Quit()
+		{
+			EngineHost.QuitRequested = true;
+			foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>()) Messages.Send(mb, "OnApplicationQuit");
+		}
 	}
 
 	public static class Screen
