@@ -147,6 +147,14 @@ public class BattleTests : GameTest
 		Assert.Equal(PlayerSpawner.PlayerId, Actors("Drone0")[0].GetComponent<NetworkAgent>().PlayerId);
 		Run("call ButtonsListener.PlayerAction Drone");
 		Assert.Single(Actors("Drone0"));
+
+		AbilitiesManager abilities = Player.GetComponent<AbilitiesManager>();
+		Assert.False(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
+		Run("wait 20");
+		Assert.True(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
+		Run("call ButtonsListener.PlayerAction Ultimate");
+		Run("wait 0.9");
+		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlow>());
 	}
 
 	[Fact]
