@@ -16,7 +16,7 @@ public static class BattleScene
 	static void Build()
 	{
 		global::Build.Add<EventSystem>("EventSystem");
-		Camera();
+		MenuParts.Camera(new Vector3(0f, 20f, -20f), CameraStaticPosition.CameraPosType.DefaultCenter, CameraStaticPosition.CameraPosType.DefaultTeam1, CameraStaticPosition.CameraPosType.DefaultTeam2);
 		MenuScene.MusicManager();
 		Points();
 		Weather();
@@ -49,21 +49,6 @@ public static class BattleScene
 		spawner.directorDeathmatch = Prefabs.Get("DirectorDeathmatch");
 		spawner.directorAssault = Prefabs.Get("DirectorAssault");
 		spawner.directorTraining = Prefabs.Get("DirectorTraining");
-	}
-
-	static void Camera()
-	{
-		GameObject camera = global::Build.Object("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		Transform positions = global::Build.Object("CameraPositions").transform;
-		foreach (CameraStaticPosition.CameraPosType type in new[] { CameraStaticPosition.CameraPosType.DefaultCenter, CameraStaticPosition.CameraPosType.DefaultTeam1, CameraStaticPosition.CameraPosType.DefaultTeam2 })
-		{
-			CameraStaticPosition position = global::Build.Add<CameraStaticPosition>(type.ToString(), positions);
-			position.cameraPosType = type;
-			position.transform.position = new Vector3(0f, 20f, -20f);
-		}
-		camera.AddComponent<GameCamera>();
 	}
 
 	// The spawn points: the player's, the bases' and the Respawn-tagged ones round the map.

@@ -5,6 +5,22 @@ using UnityEngine.UI;
 // Parts that the menu and the battle scenes share, each with the fields and children its code reads.
 public static class MenuParts
 {
+	/// <summary>The main camera and its fixed positions (CameraPositions), a step apart from the first.</summary>
+	public static void Camera(Vector3 first, params CameraStaticPosition.CameraPosType[] types)
+	{
+		GameObject camera = Build.Object("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<UnityEngine.Camera>();
+		Transform positions = Build.Object("CameraPositions").transform;
+		for (int i = 0; i < types.Length; i++)
+		{
+			CameraStaticPosition position = Build.Add<CameraStaticPosition>(types[i].ToString(), positions);
+			position.cameraPosType = types[i];
+			position.transform.position = first + new Vector3(2f * i, 0f, 0f);
+		}
+		camera.AddComponent<GameCamera>();
+	}
+
 	/// <summary>The settings controls, wired to SettingsManager's handlers.</summary>
 	public static SettingsManager Settings(Transform parent)
 	{

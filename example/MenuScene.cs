@@ -18,7 +18,7 @@ public static class MenuScene
 	static void BuildMenu()
 	{
 		Build.Add<EventSystem>("EventSystem");
-		Camera();
+		MenuParts.Camera(new Vector3(0f, 2f, -6f), (CameraStaticPosition.CameraPosType[])Enum.GetValues(typeof(CameraStaticPosition.CameraPosType)));
 		MusicManager();
 
 		MenuManager menu = Build.Add<MenuManager>("MenuManager");
@@ -47,21 +47,6 @@ public static class MenuScene
 		MenuParts.Notifications(menu.transform);
 		AdManager ads = Build.Add<AdManager>("AdManager");
 		PurchasesManager(ads.transform);
-	}
-
-	static void Camera()
-	{
-		GameObject camera = Build.Object("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		Transform positions = Build.Object("CameraPositions").transform;
-		foreach (CameraStaticPosition.CameraPosType type in Enum.GetValues(typeof(CameraStaticPosition.CameraPosType)))
-		{
-			CameraStaticPosition position = Build.Add<CameraStaticPosition>(type.ToString(), positions);
-			position.cameraPosType = type;
-			position.transform.position = new Vector3((int)type * 2f, 2f, -6f);
-		}
-		camera.AddComponent<GameCamera>();
 	}
 
 	public static void MusicManager()
