@@ -46,7 +46,6 @@ namespace AppodealAds.Unity.Api
 			listener?.onRewardedVideoLoaded(false);
 		}
 
-		public static void cache(int adTypes) { if ((initialisedTypes & adTypes & REWARDED_VIDEO) != 0) Cache(); }
 		public static bool isLoaded(int adTypes) { return (adTypes & REWARDED_VIDEO) != 0 && cached; }
 
 		public static bool show(int adTypes)

@@ -35,7 +35,6 @@ namespace UnityEngine.SocialPlatforms
 	internal class LocalScores
 	{
 		readonly Dictionary<string, long> best = new Dictionary<string, long>();
-		public IReadOnlyDictionary<string, long> Best { get { return best; } }
 
 		public bool Report(ILocalUser user, long score, string board)
 		{
@@ -89,8 +88,6 @@ namespace GooglePlayGames
 		public void SignOut() { user.authenticated = false; }
 		public void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(scores.Report(user, score, board)); }
 		public void ShowLeaderboardUI() { scores.Show(); }
-		/// <summary>The best score reported to each leaderboard.</summary>
-		public IReadOnlyDictionary<string, long> Scores { get { return scores.Best; } }
 		internal static void ResetState() { instance = null; }
 	}
 }

@@ -30,8 +30,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 		public static void UnRegisterVirtualAxis(string name) { axes.Remove(name); }
 
-		public static VirtualAxis VirtualAxisReference(string name) { return axes.TryGetValue(name, out VirtualAxis a) ? a : null; }
-
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out VirtualAxis a) ? a.GetValue : 0f; }
 
 		/// <summary>Sets a virtual axis, registering it if no control has.</summary>

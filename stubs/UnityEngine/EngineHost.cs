@@ -28,13 +28,11 @@ namespace UnityEngine
 
 		/// <summary>Set by Application.Quit: the host's loop ends.</summary>
 		public static bool QuitRequested { get; internal set; }
-		/// <summary>Exceptions thrown by the game's code inside messages and coroutines, as Unity logs them.</summary>
-		public static readonly List<Exception> Exceptions = new List<Exception>();
+		/// <summary>Makes an exception in the game's messages and coroutines fail the host, not only be logged as Unity does.</summary>
 		public static bool ThrowExceptions;
 
 		public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }
 		public static void RegisterPrefab(string path, Func<GameObject> build) { prefabBuilders[path] = build; prefabs.Remove(path); }
-		public static bool HasScene(string name) { return sceneBuilders.ContainsKey(name); }
 
 		/// <summary>Destroys every object, drops the built prefabs and restarts time: a fresh player.</summary>
 		public static void Reset()
@@ -44,7 +42,6 @@ namespace UnityEngine
 			behaviours.Clear();
 			destroyQueue.Clear();
 			prefabs.Clear();
-			Exceptions.Clear();
 			pendingLoad = null;
 			activeScene = "";
 			QuitRequested = false;
@@ -285,7 +282,6 @@ namespace UnityEngine
 
 		internal static void ReportException(Exception e, object target, string where)
 		{
-			Exceptions.Add(e);
 			Debug.LogError(e.GetType().Name + " in " + target + "." + where + ": " + e.Message + "\n" + e.StackTrace);
 			if (ThrowExceptions) throw new Exception("Exception in " + where, e);
 		}

@@ -37,7 +37,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			EngineHost.QueueDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
