@@ -177,7 +177,9 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			List<Collider> all = Colliders(~0);
-			List<Collider> statics = all.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
+			// Each collider's body is looked up once a step, not once a pair.
+			Dictionary<Collider, Rigidbody> bodies = all.ToDictionary(c => c, c => c.attachedRigidbody);
+			List<Collider> statics = all.Where(c => !c.isTrigger && bodies[c] == null).ToList();
 			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
 			{
 				if (rb.isKinematic) continue;
@@ -198,7 +200,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = bodies[a], rb = bodies[b];
 					if (a.gameObject == b.gameObject || (ra == null && rb == null) || ra == rb) continue;
 					if (!a.Overlaps(b)) continue;
 					var pair = a.instanceId < b.instanceId ? (a, b) : (b, a);
