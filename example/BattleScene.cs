@@ -24,6 +24,15 @@ public static class BattleScene
 		ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
 
+		// The spawner starts first: the teams are dealt before the respawn screen shows.
+		PlayerSpawner spawner = global::Build.Add<PlayerSpawner>("PlayerSpawner");
+		spawner.gameObject.AddComponent<PhotonView>();
+		spawner.directorDemo = Prefabs.Get("DirectorDemo");
+		spawner.directorSurvive = Prefabs.Get("DirectorSurvive");
+		spawner.directorDefence = Prefabs.Get("DirectorDefence");
+		spawner.directorDeathmatch = Prefabs.Get("DirectorDeathmatch");
+		spawner.directorAssault = Prefabs.Get("DirectorAssault");
+		spawner.directorTraining = Prefabs.Get("DirectorTraining");
 		GameManager game = global::Build.Add<GameManager>("GameManager");
 		game.bonusSource = game.gameObject.AddComponent<AudioSource>();
 		game.timerPanel = global::Build.Object("TimerPanel", game.transform, false);
@@ -41,14 +50,6 @@ public static class BattleScene
 		complete.unlockBonusText = global::Build.Text("UnlockBonusText", complete.transform);
 		TutorialScreen(game);
 
-		PlayerSpawner spawner = global::Build.Add<PlayerSpawner>("PlayerSpawner");
-		spawner.gameObject.AddComponent<PhotonView>();
-		spawner.directorDemo = Prefabs.Get("DirectorDemo");
-		spawner.directorSurvive = Prefabs.Get("DirectorSurvive");
-		spawner.directorDefence = Prefabs.Get("DirectorDefence");
-		spawner.directorDeathmatch = Prefabs.Get("DirectorDeathmatch");
-		spawner.directorAssault = Prefabs.Get("DirectorAssault");
-		spawner.directorTraining = Prefabs.Get("DirectorTraining");
 	}
 
 	// The spawn points: the player's, the bases' and the Respawn-tagged ones round the map.
@@ -94,7 +95,7 @@ public static class BattleScene
 	{
 		// Active from the start, as a hidden screen in the editor: its SettingsManager applies the saved settings.
 		UISingleScreenBase screen = global::Build.Add<UISingleScreenBase>("GameSettingsScreen", parent);
-		screen.gameObject.AddComponent<CanvasGroup>();
+		screen.gameObject.AddComponent<CanvasGroup>().interactable = false;
 		MenuParts.Settings(screen.transform);
 		global::Build.Button("CloseSettingsButton", screen.transform, () => ObjectFinder.GetGameManager().ShowSettingsScreen(false));
 		return screen;
@@ -169,14 +170,17 @@ public static class BattleScene
 		global::Build.AddButton(vehicle.gameObject, null);
 		vehicle.outsideImageSprite = global::Build.Sprite("VehicleOutside");
 		vehicle.insideImageSprite = global::Build.Sprite("VehicleInside");
+		for (int slot = 1; slot <= 3; slot++)
+		{
+			int weaponSlot = slot;
+			global::Build.Button("WeaponButton" + slot, hud, () => buttons.PlayerWeaponChange(weaponSlot)).gameObject.AddComponent<WeaponButtonHelper>();
+		}
 		global::Build.Button("ZoomButton", hud, buttons.PlayerZoom);
 		global::Build.Button("PauseButton", hud, () => game.ChangeMode(UIScreen.UIScreenType.GamePauseUI));
 		GameObject help = global::Build.Button("TutorialButton", hud, null).gameObject;
 		help.AddComponent<ChangeModeButton>().uiType = UIScreen.UIScreenType.GameTutorialUI;
 
 		UIGameTimers timers = global::Build.Add<UIGameTimers>("UIGameTimers", hud);
-		timers.cooldownSlider = global::Build.Add<Slider>("RespawnCooldown", timers.transform);
-		timers.respawnButton = global::Build.Button("TimerRespawnButton", timers.transform, null);
 		timers.gameRestartCountDownPanel = global::Build.Rect("RestartCountDown", timers.transform);
 		timers.gameRestartCountDownTimer = global::Build.Text("RestartTimer", timers.gameRestartCountDownPanel);
 
@@ -243,6 +247,10 @@ public static class BattleScene
 		UIScreenRespawn respawn = Screen<UIScreenRespawn>(game, "GameRespawnUI", UIScreen.UIScreenType.GameRespawnUI);
 		respawn.respawnsLeftCount = global::Build.Text("RespawnsLeft", respawn.transform);
 		respawn.respawnButtonGo = global::Build.Button("RespawnButton", respawn.transform, game.RespawnPlayer).gameObject;
+		// The HUD's timers hold the respawn button back through the countdown.
+		UIGameTimers timers = game.GetComponentInChildren<UIGameTimers>();
+		timers.respawnButton = respawn.respawnButtonGo.GetComponent<Button>();
+		timers.cooldownSlider = global::Build.Add<Slider>("RespawnCooldown", respawn.transform);
 		respawn.respawnButtonImage = respawn.respawnButtonGo.GetComponent<Image>();
 		respawn.gameRestartingTextGo = global::Build.Text("GameRestartingText", respawn.transform, "", true).gameObject;
 		respawn.switchTeamButton = global::Build.Object("SwitchTeamButton", respawn.transform);

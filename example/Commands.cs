@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
 
-// The typed commands: what a player's touch, an inspector-wired button or a key press does.
+// The typed commands: what a player's touch on the controls the screens show, or a key press, does.
 public static class Commands
 {
 	/// <summary>Runs one command line and returns what it prints.</summary>
@@ -19,7 +18,7 @@ public static class Commands
 		string result;
 		switch (words[0])
 		{
-			case "call": result = Call(words[1], words.Skip(2).ToArray()); break;
+			case "press": Press(words[1], words.Length > 2 ? Parse<int>(words[2]) : 0); result = ""; break;
 			case "set": result = Set(words[1], string.Join(" ", words.Skip(2))); break;
 			case "axis": CrossPlatformInputManager.SetAxis(words[1], Parse<float>(words[2])); result = ""; break;
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); result = ""; break;
@@ -35,78 +34,49 @@ public static class Commands
 
 	static T Parse<T>(string s) { return (T)System.Convert.ChangeType(s, typeof(T), CultureInfo.InvariantCulture); }
 
-	static Type FindType(string name)
+	/// <summary>The index-th control of that name (or path end) that a finger reaches, in scene order.</summary>
+	static T Reachable<T>(string path, int index = 0) where T : Selectable
 	{
-		return typeof(MenuManager).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-			.FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t))
-			?? throw new ArgumentException("no component type " + name);
+		string[] names = path.Split('/');
+		T[] found = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.interactable && EngineHost.Reachable(c.gameObject) && Named(c.transform, names)).ToArray();
+		if (index >= found.Length) throw new ArgumentException("no " + typeof(T).Name + " " + path + (index > 0 ? " " + index : "") + " that a finger reaches");
+		return found[index];
 	}
 
-	/// <summary>call [Object/]Component.Method args: calls the public method on the active component.</summary>
-	static string Call(string target, string[] args)
+	static bool Named(Transform t, string[] names)
 	{
-		string objectName = null;
-		int slash = target.LastIndexOf('/');
-		if (slash >= 0)
-		{
-			objectName = target.Substring(0, slash);
-			target = target.Substring(slash + 1);
-		}
-		int dot = target.LastIndexOf('.');
-		Type type = FindType(target.Substring(0, dot));
-		string methodName = target.Substring(dot + 1);
-		Component component = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
-			.FirstOrDefault(c => objectName == null || c.gameObject.name == objectName)
-			?? throw new ArgumentException("no active " + type.Name + (objectName == null ? "" : " on " + objectName));
-		// The first overload whose parameters take the arguments.
-		foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-			.Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length))
-		{
-			ParameterInfo[] ps = method.GetParameters();
-			object[] values = new object[ps.Length];
-			try
-			{
-				for (int i = 0; i < ps.Length; i++)
-					values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-			}
-			catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException)
-			{
-				continue;
-			}
-			object result = method.Invoke(method.IsStatic ? null : component, values);
-			return result == null ? "" : result + "\n";
-		}
-		throw new ArgumentException("no method " + methodName + " that takes " + string.Join(" ", args));
+		for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+			if (t == null || t.name != names[i]) return false;
+		return true;
 	}
 
-	static object Convert(string s, Type type)
+	/// <summary>press Name [index]: a tap on the button; it runs what the scene wired to its click.</summary>
+	static void Press(string path, int index)
 	{
-		if (type.IsEnum) return Enum.Parse(type, s, true);
-		if (type == typeof(string)) return s;
-		return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+		Reachable<Button>(path, index).Press();
 	}
 
 	/// <summary>set Object value: sets the control and raises its event.</summary>
 	static string Set(string name, string value)
 	{
-		GameObject go = Active(name);
-		Slider slider = go.GetComponent<Slider>();
-		Toggle toggle = go.GetComponent<Toggle>();
-		Dropdown dropdown = go.GetComponent<Dropdown>();
-		InputField input = go.GetComponent<InputField>();
-		if (slider != null) slider.value = Parse<float>(value);
-		else if (toggle != null) toggle.isOn = Parse<bool>(value);
-		else if (dropdown != null)
+		Selectable control = Reachable<Selectable>(name);
+		if (control is Slider slider) slider.value = Parse<float>(value);
+		else if (control is Toggle toggle) toggle.isOn = Parse<bool>(value);
+		else if (control is Dropdown dropdown)
 		{
 			int index = dropdown.options.FindIndex(o => o.text == value);
 			dropdown.value = index >= 0 ? index : Parse<int>(value);
 		}
-		else if (input != null) input.EndEdit(value);
+		else if (control is InputField input) input.EndEdit(value);
 		else throw new ArgumentException(name + " is no slider, toggle, dropdown or input field");
 		return "";
 	}
 
-	static GameObject Active(string name) { return GameObject.Find(name) ?? throw new ArgumentException("no active object " + name); }
+	static GameObject Active(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		return go != null && EngineHost.Reachable(go) ? go : throw new ArgumentException("no " + name + " that a finger reaches");
+	}
 
 	/// <summary>touch Object dx dy: a finger goes down on the control and drags by (dx, dy), held.</summary>
 	static void Touch(string name, float dx, float dy)
@@ -133,6 +103,8 @@ public static class Commands
 		sb.AppendLine("screens: " + string.Join(", ", screens));
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (!string.IsNullOrEmpty(text.text)) sb.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " "));
+		foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+			sb.AppendLine("  " + (slider.transform.parent != null ? slider.transform.parent.name + "/" : "") + slider.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + " of " + slider.maxValue.ToString("0.##", CultureInfo.InvariantCulture));
 		return sb.ToString();
 	}
 }

@@ -94,7 +94,13 @@ public static class MenuScene
 		Build.Button("MoreGamesButton", main.transform, menu.MoreGames);
 		Build.Button("ShareButton", main.transform, menu.Share);
 		Build.Button("ExitButton", main.transform, menu.exit);
-		Build.Add<ButtonsListener>("ButtonsListener", main.transform);
+		ButtonsListener buttons = Build.Add<ButtonsListener>("ButtonsListener", main.transform);
+		Build.Button("GPSaveButton", main.transform, buttons.SaveGame);
+		Build.Button("GPLoadButton", main.transform, buttons.LoadGame);
+		Build.Button("GPSyncButton", main.transform, buttons.Synchronise);
+		PGSButtonManager pgs = Build.Add<PGSButtonManager>("PGSButtons", main.transform);
+		pgs.signInButton = Build.Button("GPSignInButton", pgs.transform, () => buttons.GPsignIn(true)).gameObject.AddComponent<RectTransform>();
+		pgs.signOutButton = Build.Button("GPSignOutButton", pgs.transform, buttons.GPsignOut).gameObject.AddComponent<RectTransform>();
 	}
 
 	// Always shown above the screens: crystals, player name and experience.
@@ -169,6 +175,7 @@ public static class MenuScene
 		Build.Button("LoadButton", screen.gpSignedInPanel.transform, GooglePGSHelper.CloudLoad);
 		InputField nameInput = Build.Add<InputField>("PlayerNameInput", screen.transform);
 		nameInput.onEndEdit.AddListener(nameInput.gameObject.AddComponent<PlayerNameHandler>().SetPlayerName);
+		Build.Button("GDPRButton", screen.transform, GDPRmanager.ShowGDPRConcentDialog);
 
 		MenuParts.Settings(screen.transform);
 	}

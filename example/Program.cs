@@ -24,7 +24,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Boot();
-		Console.WriteLine("Ready. Commands: call [Object/]Component.Method [args], set Object value, axis Name value, key Name, touch Object dx dy, release Object, wait seconds, show, quit");
+		Console.WriteLine("Ready. Commands: press Button [index], set Control value, axis Name value, key Name, touch Object dx dy, release Object, wait seconds, show, quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{

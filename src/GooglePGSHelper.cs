@@ -21,13 +21,14 @@ public static class GooglePGSHelper
     public static void Initialise()
     {
         PlayGamesPlatform.Activate();
+        UpdateSignInButtons();
     }
 
     public static void GPsignIn(bool fromButton)
     {
         Social.localUser.Authenticate(success =>
         {
-            UpdateSettingsScreen();
+            UpdateSignInButtons();
             if (!success)
             {
                 if (fromButton)
@@ -52,15 +53,20 @@ public static class GooglePGSHelper
     public static void GPsignOut()
     {
         PlayGamesPlatform.Instance.SignOut();
-        UpdateSettingsScreen();
+        UpdateSignInButtons();
     }
 
-    private static void UpdateSettingsScreen()
+    private static void UpdateSignInButtons()
     {
         UIScreenSettings settingsScreen = Object.FindObjectOfType<UIScreenSettings>();
         if (settingsScreen != null)
         {
             settingsScreen.ShowSignInButton(!PlayGamesPlatform.Instance.IsAuthenticated());
+        }
+        PGSButtonManager pgsButtons = Object.FindObjectOfType<PGSButtonManager>();
+        if (pgsButtons != null)
+        {
+            pgsButtons.SetSignInMode(!PlayGamesPlatform.Instance.IsAuthenticated());
         }
     }
 

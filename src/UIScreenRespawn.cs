@@ -140,6 +140,12 @@ public class UIScreenRespawn : UIScreen
         PlayerSpawner.OnPlayerTeamChange -= ChangeTeam;
     }
 
+    // A match left from this screen would otherwise mark the next match's team as changed.
+    private void OnDestroy()
+    {
+        PlayerSpawner.OnPlayerTeamChange -= ChangeTeam;
+    }
+
     protected override void FindComponents()
     {
         base.FindComponents();

@@ -9,9 +9,9 @@ public class BattleTests : GameTest
 	void StartMission(int levelButton)
 	{
 		Boot();
-		Run("call PlayButton/ChangeModeButton.ChangeMode");
-		Run("call LevelButton" + levelButton + "/LevelButton.SelectMission");
-		Run("call MissionsManager.LeadLevel");
+		Run("press PlayButton");
+		Run("press LevelButton" + levelButton + "");
+		Run("press StartMissionButton");
 		Run("wait 3");
 	}
 
@@ -79,16 +79,17 @@ public class BattleTests : GameTest
 		Assert.False(Player.GetComponent<NetworkAgent>().Shooting);
 
 		WeaponManager weapons = Player.GetComponent<WeaponManager>();
-		Run("call ButtonsListener.PlayerWeaponChange 2");
+		Run("press WeaponButton2");
 		Assert.Equal(weapons.secondaryWeaponNum, weapons.ActiveWeaponNum);
 		Run("wait 1.2");
 		Assert.True(weapons.CanShoot());
-		Run("call ButtonsListener.PlayerWeaponSwap true");
+		Run("touch WeaponSwipeManager 200 0");
+		Run("release WeaponSwipeManager");
 		Run("wait 1.2");
 		Assert.Equal(weapons.specialWeaponNum, weapons.ActiveWeaponNum);
 		Assert.Equal("Weapon30", Find<WeaponSwipeManager>().weaponImage.sprite.name);
 
-		Run("call ButtonsListener.PlayerZoom");
+		Run("press ZoomButton");
 		Run("wait 1");
 		Assert.True(Player.GetComponent<ComponentFinder>().cameraPositionController.ConrolZoomed);
 	}
@@ -129,30 +130,31 @@ public class BattleTests : GameTest
 		PlayerPrefs.SetInt("enableAutoFire", 0);
 		StartMission(3);
 		WeaponManager weapons = Player.GetComponent<WeaponManager>();
-		Run("call ButtonsListener.PlayerWeaponFireAuto true");
+		Run("touch TouchPadLook 0 0");
 		Run("wait 0.5");
-		Run("call ButtonsListener.PlayerWeaponFireAuto false");
+		Run("release TouchPadLook");
 		Assert.True(weapons.ReadyToReload());
-		Run("call ButtonsListener.PlayerAction Reload");
+		Run("touch WeaponSwipeManager 0 0");
+		Run("release WeaponSwipeManager");
 		Assert.False(weapons.CanShoot());
 		Run("wait 1.2");
 		Assert.Equal("30/", Find<WeaponSwipeManager>().ammoText.text.Substring(0, 3));
 
-		Run("call ButtonsListener.PlayerAction GrenadeThrow");
+		Run("press GrenadeThrowButton");
 		Run("wait 1");
 		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlowNetworked>());
-		Run("call ButtonsListener.PlayerAction Drone");
+		Run("press DroneButton");
 		Run("wait 1");
 		Assert.Single(Actors("Drone0"));
 		Assert.Equal(PlayerSpawner.PlayerId, Actors("Drone0")[0].GetComponent<NetworkAgent>().PlayerId);
-		Run("call ButtonsListener.PlayerAction Drone");
+		Run("press DroneButton");
 		Assert.Single(Actors("Drone0"));
 
 		AbilitiesManager abilities = Player.GetComponent<AbilitiesManager>();
 		Assert.False(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
 		Run("wait 20");
 		Assert.True(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
-		Run("call ButtonsListener.PlayerAction Ultimate");
+		Run("press UltimateButton");
 		Run("wait 0.9");
 		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlow>());
 	}
@@ -173,13 +175,19 @@ public class BattleTests : GameTest
 		Assert.True(Player == null);
 		Assert.True(Find<UIScreenRespawn>().ScreenActivated);
 		Assert.Equal("[4]", TextOf("RespawnsLeft"));
-		Run("call GameManager.RespawnPlayer");
+		Refused("press RespawnButton");
+		Run("wait 6");
+		Run("press RespawnButton");
 		Assert.True(Player != null);
 		Assert.Equal(Player.GetComponent<CharacterStats>().maxHealth, Player.GetComponent<CharacterStats>().currentHealth);
 
 		for (int i = 0; i < 4; i++)
 		{
-			if (Player == null) Run("call GameManager.RespawnPlayer");
+			if (Player == null)
+			{
+				Run("wait 6");
+				Run("press RespawnButton");
+			}
 			Player.GetComponent<CharacterStats>().TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, Vector3.zero, Vector3.zero, 0f, 0f, -777);
 			Run("wait 1.5");
 		}
@@ -220,10 +228,10 @@ public class BattleTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("m0"));
 		Assert.Equal(5, CurrencyExpManager.GetCurrencyCount());
 
-		Run("call GameManager.exit");
+		Run("press ExitButton");
 		Run("wait 2");
 		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Run("call PlayButton/ChangeModeButton.ChangeMode");
+		Run("press PlayButton");
 		Assert.True(Find<LevelButton>("LevelButton1").available);
 	}
 
@@ -269,17 +277,17 @@ public class BattleTests : GameTest
 	public void B11_PlayerEntersAndLeavesAVehicle()
 	{
 		StartMission(0);
-		Run("call ButtonsListener.PlayerAction ClassAbility");
+		Run("press ClassAbilityButton");
 		Run("wait 1");
 		GameObject vehicle = Actors("Vehicle0")[0].gameObject;
 		Player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
 		Run("wait 0.2");
-		Run("call VehicleButton/Button.Press");
+		Run("press VehicleButton");
 		Assert.Equal(vehicle, Player);
 		Assert.True(vehicle.GetComponent<PlayerController>().enabled);
 		Assert.Empty(Actors("Mech0"));
 		Run("wait 0.5");
-		Run("call VehicleButton/Button.Press");
+		Run("press VehicleButton");
 		Run("wait 0.5");
 		Assert.Equal("Mech0(Clone)", Player.name);
 		Assert.False(vehicle.GetComponent<PlayerController>().enabled);
@@ -297,7 +305,7 @@ public class BattleTests : GameTest
 		Run("key Escape");
 		Assert.True(Find<UIScreenPause>().ScreenActivated);
 		Assert.Equal(0f, Time.timeScale);
-		Run("call GameManager.ShowSettingsScreen true");
+		Run("press SettingsButton");
 		Assert.True(Find<GameManager>().settingsScreen.ScreenActivated);
 		Run("key Escape");
 		Assert.True(Find<UIScreenGame>().ScreenActivated);
@@ -343,10 +351,10 @@ public class BattleTests : GameTest
 	public void B15_TutorialShowsEachPanelOnceAndSavesTheFlag()
 	{
 		StartMission(0);
-		Run("call TutorialButton/ChangeModeButton.ChangeMode");
+		Run("press TutorialButton");
 		TutorialUIManager tutorial = Find<TutorialUIManager>();
 		Assert.True(tutorial.supportDroneTutorial.activeSelf);
-		Run("call TutorialUIManager.TutorialFinished SupportDroneTutorial");
+		Run("press SupportDroneTutorial/OkButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("SupportDroneTutorial"));
 		Assert.False(tutorial.supportDroneTutorial.activeSelf);
 		Assert.True(tutorial.specialAbilityTutorial.activeSelf);

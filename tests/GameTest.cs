@@ -35,6 +35,9 @@ public abstract class GameTest : IDisposable
 
 	protected static string Run(string command) { return Commands.Run(command); }
 
+	/// <summary>The command is refused: no control of that name that a finger reaches, or no such command.</summary>
+	protected static void Refused(string command) { Assert.Throws<ArgumentException>(() => Commands.Run(command)); }
+
 	protected static T Find<T>(string objectName = null) where T : Component
 	{
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => objectName == null || c.name == objectName);

@@ -25,13 +25,16 @@ public class MenuTests : GameTest
 	public void M2_ScreensChangeAndBackReturnsClosingPopupFirst()
 	{
 		Boot();
-		Run("call SettingsButton/ChangeModeButton.ChangeMode");
+		Run("press GetCrystalsButton");
+		Assert.True(Active("BackButton"));
+		Run("key Escape");
+		Run("wait 0.5");
+		Assert.False(Find<MenuManager>().getCrystalsScreen.ScreenActivated);
+		Assert.Equal("screens: MenuMainUI", Screens());
+		Run("press SettingsButton");
 		Run("wait 0.5");
 		Assert.Equal("screens: MenuSettingsUI", Screens());
-		Run("call MenuManager.ShowGetCrystalsScreen");
-		Run("key Escape");
-		Assert.Equal("screens: MenuSettingsUI", Screens());
-		Run("key Escape");
+		Run("press BackButton");
 		Run("wait 0.5");
 		Assert.Equal("screens: MenuMainUI", Screens());
 		Assert.False(Active("BackButton"));
@@ -41,8 +44,8 @@ public class MenuTests : GameTest
 	public void M3_ArmoryCategoryShowsItsListAndMovesTheCamera()
 	{
 		Boot();
-		Run("call ArmoryButton/ChangeModeButton.ChangeMode");
-		Run("call VehicleButton/ArmoryTypeButton.ChangeMode");
+		Run("press ArmoryButton");
+		Run("press VehicleButton");
 		Run("wait 1");
 		Assert.True(Active("VehicleList"));
 		Assert.False(Active("PrimaryList"));
@@ -50,7 +53,7 @@ public class MenuTests : GameTest
 		Assert.False(Active("VehicleList/Item1"));
 		Vector3 vehiclePos = GameObject.Find("CameraPositions/DefaultArmoryVehicle").transform.position;
 		Assert.True(Vector3.Distance(Find<GameCamera>().transform.position, vehiclePos) < 0.1f);
-		Run("call ArmoryManager.CloseShop");
+		Run("press CloseShopButton");
 		Assert.False(Active("VehicleList"));
 		Assert.Equal(ArmoryManager.ItemType.Armory, Find<ArmoryManager>().ActiveItemType);
 	}
@@ -59,13 +62,13 @@ public class MenuTests : GameTest
 	public void M4_SelectingAnOwnedItemEquipsAndShowsIt()
 	{
 		Boot();
-		Run("call ArmoryButton/ChangeModeButton.ChangeMode");
-		Run("call PlayerModelButton/ArmoryTypeButton.ChangeMode");
-		Run("call Item0/ArmoryItemButton.Select");
+		Run("press ArmoryButton");
+		Run("press PlayerModelButton");
+		Run("press Item0");
 		Assert.Equal(0, PlayerPrefs.GetInt(ArmoryManager.characterPrefsKey, -1));
 		Assert.True(Active("PlayerModelModel0"));
-		Run("call SecondaryButton/ArmoryTypeButton.ChangeMode");
-		Run("call Item0/ArmoryItemButton.Select");
+		Run("press SecondaryButton");
+		Run("press Item0");
 		Assert.Equal(0, PlayerPrefs.GetInt(ArmoryManager.secondaryWeaponPrefsKey, -1));
 		Assert.True(Active("PrimaryModel0"));
 	}
@@ -74,20 +77,29 @@ public class MenuTests : GameTest
 	public void M5_BuyingNeedsLevelAndCrystals()
 	{
 		Boot();
-		Run("call ArmoryButton/ChangeModeButton.ChangeMode");
-		Run("call PrimaryButton/ArmoryTypeButton.ChangeMode");
-		Run("call Item11/ArmoryItemButton.Select");
+		CurrencyExpManager.ChangeCurrencyCount(100);
+		Run("press ArmoryButton");
+		Run("press PrimaryButton");
+		Run("press Item11");
 		Assert.Equal(Vector2.zero, Find<ArmoryManager>().btnLevelReq.anchoredPosition);
+		Refused("press BuyButton");
+		Assert.Equal(1, ItemUnlocksData.GetWeaponData(11).unl);
+		Refused("call ArmoryManager.EquipItem");
+		Refused("call CurrencyExpManager.ChangeCurrencyCount 5000");
+		Assert.Equal(100, CurrencyExpManager.GetCurrencyCount());
 
-		CurrencyExpManager.ChangeExperienceCount(3000);
-		Run("call Item11/ArmoryItemButton.Select");
+		CurrencyExpManager.ChangeCurrencyCount(-90);
+		Run("press AddWxpButton");
+		Run("press AddWxpButton");
+		Run("press Item11");
 		Assert.Equal(Vector2.zero, Find<ArmoryManager>().btnBuy.anchoredPosition);
-		Run("call ArmoryManager.EquipItem");
+		Run("press BuyButton");
 		Assert.True(Find<MenuManager>().getCrystalsScreen.ScreenActivated);
 		Assert.Equal(1, ItemUnlocksData.GetWeaponData(11).unl);
 
-		CurrencyExpManager.ChangeCurrencyCount(100);
-		Run("call ArmoryManager.EquipItem");
+		CurrencyExpManager.ChangeCurrencyCount(90);
+		Assert.False(Find<MenuManager>().getCrystalsScreen.ScreenActivated);
+		Run("press BuyButton");
 		Assert.Equal(2, ItemUnlocksData.GetWeaponData(11).unl);
 		Assert.Equal(10, CurrencyExpManager.GetCurrencyCount());
 		Assert.Equal(11, PlayerPrefs.GetInt(ArmoryManager.primaryWeaponPrefsKey));
@@ -99,18 +111,17 @@ public class MenuTests : GameTest
 	{
 		Boot();
 		CurrencyExpManager.ChangeCurrencyCount(100);
-		Run("call ArmoryButton/ChangeModeButton.ChangeMode");
-		Run("call PrimaryButton/ArmoryTypeButton.ChangeMode");
-		Run("call Item10/ArmoryItemButton.Select");
-		Run("call CustomizeButton/ArmoryTypeButton.ChangeMode");
-		Run("call ItemModificationPanel.Activate");
-		Run("call WeaponAmmoTypeButton/ItemModificationButton.Activate");
+		Run("press ArmoryButton");
+		Run("press PrimaryButton");
+		Run("press Item10");
+		Run("press CustomizeButton");
+		Run("press WeaponAmmoTypeButton");
 		string damageBefore = TextOf("DamageText");
-		Run("call ItemModificationPanel.Swipe true");
+		Run("press SwipeRight");
 		Assert.NotEqual(damageBefore, TextOf("DamageText"));
 		Assert.True(Active("PurchaseButton"));
 		int price = int.Parse(TextOf("ModPrice"));
-		Run("call ItemModificationPanel.UnlockMod");
+		Run("press PurchaseButton");
 		Assert.Equal(100 - price, CurrencyExpManager.GetCurrencyCount());
 		Assert.Equal(1, ItemUnlocksData.GetWeaponData(10).aa);
 		Assert.Equal(2, ItemUnlocksData.GetWeaponData(10).aad[1]);
@@ -118,26 +129,29 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M7_CrystalsAreStoredEncryptedAndNeverBelowZero()
+	public void M7_M16_FinishedVideoGivesACrystalStoredEncryptedAndNeverBelowZero()
 	{
 		Boot();
-		CurrencyExpManager.ChangeCurrencyCount(5);
-		Assert.Equal(5, CurrencyExpManager.GetCurrencyCount());
-		Assert.DoesNotContain("5", PlayerPrefs.GetString("networkPingStats"));
-		Assert.Equal("5", TextOf("CrystalCoutText"));
-		Assert.Equal("+5", Find<NotificationPanelRow>().varText.text);
+		Run("press SupportButton");
+		Run("wait 0.2");
+		Assert.False(Find<AdLoadingPanel>().loadingPanel.activeSelf);
+		Run("press WatchVideoButton");
+		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
+		Assert.DoesNotContain("1", PlayerPrefs.GetString("networkPingStats"));
+		Assert.Equal("1", TextOf("CrystalCoutText"));
+		Assert.Equal("+1", Find<NotificationPanelRow>().varText.text);
 
-		CurrencyExpManager.ChangeCurrencyCount(-6);
-		Assert.Equal(5, CurrencyExpManager.GetCurrencyCount());
-		Assert.Equal("5", TextOf("CrystalCoutText"));
+		CurrencyExpManager.ChangeCurrencyCount(-2);
+		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
+		Assert.Equal("1", TextOf("CrystalCoutText"));
 	}
 
 	[Fact]
 	public void M8_ExperienceRaisesTheLevelWithNotification()
 	{
 		Boot();
-		Run("call ButtonsListener.AddWxp");
-		Run("call ButtonsListener.AddWxp");
+		Run("press AddWxpButton");
+		Run("press AddWxpButton");
 		Assert.Equal("2", TextOf("LevelText"));
 		Assert.Equal(1, ExperienceVisualizer.GetLevel());
 		Assert.Equal("Rank1", Find<ExperienceVisualizer>().rankImage.sprite.name);
@@ -148,17 +162,17 @@ public class MenuTests : GameTest
 	public void M9_OnlyAvailableMissionsCanBeSelected()
 	{
 		Boot();
-		Run("call PlayButton/ChangeModeButton.ChangeMode");
-		Run("call LevelButton1/LevelButton.SelectMission");
+		Run("press PlayButton");
+		Refused("press LevelButton1");
 		Assert.False(Find<LevelButton>("LevelButton1").available);
 		Assert.False(Find<LevelButton>("LevelButton1").selectedMark.activeSelf);
-		Run("call LevelButton3/LevelButton.SelectMission");
+		Run("press LevelButton3");
 		Assert.True(Find<LevelButton>("LevelButton3").selectedMark.activeSelf);
 		Assert.Equal(Find<LevelButton>("LevelButton3").mapCoordsTransform.localPosition, Find<MissionsManager>().markerRectTransform.localPosition);
 
 		PlayerPrefs.SetInt("m0", 1);
 		Boot();
-		Run("call PlayButton/ChangeModeButton.ChangeMode");
+		Run("press PlayButton");
 		Assert.True(Find<LevelButton>("LevelButton1").available);
 	}
 
@@ -169,7 +183,7 @@ public class MenuTests : GameTest
 		bool autoAimEvent = true;
 		SettingsManager.AutoAimSettingsChangeAction handler = on => autoAimEvent = on;
 		SettingsManager.OnAutoAimSettingsChange += handler;
-		Run("call SettingsButton/ChangeModeButton.ChangeMode");
+		Run("press SettingsButton");
 		Run("set SoundsVolume 0.5");
 		Run("set AutoAim false");
 		Run("set GraphicsDropdown MINIMUM");
@@ -180,7 +194,7 @@ public class MenuTests : GameTest
 		Assert.Equal(-6.02f, mixerVolume, 2);
 
 		Boot();
-		Run("call SettingsButton/ChangeModeButton.ChangeMode");
+		Run("press SettingsButton");
 		Assert.Equal(0.5f, Find<SettingsManager>().volumeSoundsSlider.value);
 		Assert.False(SettingsManager.enableAutoAim);
 		Assert.Equal(0, SettingsManager.graphicsQualityLevel);
@@ -190,7 +204,7 @@ public class MenuTests : GameTest
 	public void M12_TaggedTextsAreTranslatedWithEnglishFallback()
 	{
 		Boot();
-		Run("call PlayButton/ChangeModeButton.ChangeMode");
+		Run("press PlayButton");
 		Assert.Equal("BACK", TextOf("BackText"));
 		Assert.Equal("First contact", Find<Text>("Mission0").text);
 		Assert.Equal(string.Empty, LocalisationManager.Translate("NoSuchKey"));
@@ -211,74 +225,70 @@ public class MenuTests : GameTest
 	public void M14_CloudSaveNeedsSignInAndRestoresData()
 	{
 		Boot();
-		Run("call MenuManager.SaveGameInCloud");
+		Run("press CloudSaveButton");
 		Assert.True(Find<MenuManager>().loginGooglePlayScreen.ScreenActivated);
-		Run("call SignInButton/Button.Press");
+		Refused("press GPSignOutButton");
+		Run("press SignInButton");
 		Assert.True(Social.localUser.authenticated);
+		Refused("press GPSignInButton");
 		ItemUnlocksData.UnlockItem(ItemUnlocksData.ItemType.Weapon, 11);
 		CurrencyExpManager.ChangeExperienceCount(5000);
-		Run("call ButtonsListener.SaveGame");
+		Run("press GPSaveButton");
 
 		PlayerPrefs.DeleteAll();
 		Boot();
 		Assert.Equal(0, ExperienceVisualizer.GetLevel());
-		Run("call ButtonsListener.GPsignIn true");
-		Run("call ButtonsListener.LoadGame");
+		Run("press GPSignInButton");
+		Run("press GPLoadButton");
 		Assert.Equal(2, ItemUnlocksData.GetWeaponData(11).unl);
 		Assert.Equal(1, ExperienceVisualizer.GetLevel());
 
-		Run("call ButtonsListener.GPsignOut");
-		Run("call MenuManager.ShowLeaderboard");
+		Run("press GPSignOutButton");
+		Run("press LeaderboardButton");
 		Assert.True(GooglePGSHelper.ShowLeaderboardAfterLogin);
+		Assert.True(Find<MenuManager>().loginGooglePlayScreen.ScreenActivated);
 	}
 
 	[Fact]
 	public void M15_StorePricesShownAndUnpaidPurchaseGivesNothing()
 	{
 		Boot();
-		Run("call SupportButton/ChangeModeButton.ChangeMode");
+		Run("press SupportButton");
 		Run("wait 0.2");
 		Assert.Equal("$0.99", Find<PriceHelper>().GetComponent<Text>().text);
-		Run("call PurchasesManager.BuyProduct com.cyteno.tpsgame.50gold");
+		Run("press Buy_com.cyteno.tpsgame.50gold");
 		Assert.Equal(0, CurrencyExpManager.GetCurrencyCount());
 
 		UnityEngine.Purchasing.UnityPurchasing.PayNextPurchase();
-		Run("call PurchasesManager.BuyProduct com.cyteno.tpsgame.50gold");
+		Run("press Buy_com.cyteno.tpsgame.50gold");
 		Assert.Equal(0, CurrencyExpManager.GetCurrencyCount());
-	}
-
-	[Fact]
-	public void M16_FinishedVideoGivesOneCrystal()
-	{
-		Boot();
-		Run("call SupportButton/ChangeModeButton.ChangeMode");
-		Run("wait 0.2");
-		Assert.False(Find<AdLoadingPanel>().loadingPanel.activeSelf);
-		Run("call MenuManager.ShowAd rewarded");
-		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
 	}
 
 	[Fact]
 	public void M17_ConsentIsSavedAndPassedAtNextBoot()
 	{
 		Boot();
-		Run("call GDPRmanager.ShowGDPRconsentDialogInstance");
+		Run("press SettingsButton");
+		Run("press GDPRButton");
 		Assert.True(Active("GDPRconsentMain"));
-		Run("call GDPRmanager.GDPRaccepted");
+		Run("press YesButton");
 		Assert.Equal(2, PlayerPrefs.GetInt(GDPRmanager.GDPRConsentKey));
+		Assert.True(Active("GDPRconsentYes"));
 		Boot();
 		Assert.True(AppodealAds.Unity.Api.Appodeal.consent.Value);
-		Run("call GDPRmanager.ShowGDPRconsentDialogInstance");
-		Assert.False(Active("GDPRconsentMain"));
+		Run("press SettingsButton");
+		Run("press GDPRButton");
+		Run("press NoButton");
+		Assert.Equal(1, PlayerPrefs.GetInt(GDPRmanager.GDPRConsentKey));
 	}
 
 	[Fact]
 	public void M18_NotificationRowIsShownThenGone()
 	{
 		Boot();
-		NotificationsManager.ShowNotification(NotificationsManager.NotificationType.DataSaved, "saved");
+		Run("press GPSaveButton");
 		Transform rows = Find<NotificationsManager>().notificationsRowsPanel;
-		Assert.Equal("saved", rows.GetChild(0).GetComponent<NotificationPanelRow>().varText.text);
+		Assert.Equal(1, rows.childCount);
 		EngineHost.Run(2f);
 		Assert.True(rows.GetChild(0).GetComponent<CanvasGroup>().alpha > 0.9f);
 		EngineHost.Run(3f);
@@ -286,13 +296,19 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void M19_PopupsShowAndExitQuits()
+	public void M19_PopupsShowLinksOpenAndExitQuits()
 	{
 		Boot();
-		Run("call MenuManager.ShowPlayerStatsScreen");
+		Run("press PlayerStatsButton");
 		Assert.True(Find<MenuManager>().playerStatsScreen.ScreenActivated);
-		Run("call MenuManager.Rate");
-		Run("call MenuManager.exit");
+		Run("press PlayerStatsScreen/CloseButton");
+		var output = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(output);
+		try { Run("press RateButton"); }
+		finally { System.Console.SetOut(console); }
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.cyteno.tpsgame", output.ToString());
+		Run("press ExitButton");
 		Assert.True(EngineHost.QuitRequested);
 		Assert.Equal(1, PlayerPrefs.GetInt("GetSplash"));
 	}
@@ -301,7 +317,7 @@ public class MenuTests : GameTest
 	public void M20_PlayerNameIsSavedAndGivenToPhoton()
 	{
 		Boot();
-		Run("call SettingsButton/ChangeModeButton.ChangeMode");
+		Run("press SettingsButton");
 		Run("set PlayerNameInput Rex");
 		Assert.Equal("Rex", PlayerPrefs.GetString("PlayerName"));
 		Assert.Equal("Rex", PhotonNetwork.player.NickName);

@@ -7,18 +7,18 @@ public class OnlineTests : GameTest
 	void Connect()
 	{
 		Boot();
-		Run("call MultiplayerButton/ChangeModeButton.ChangeMode");
+		Run("press MultiplayerButton");
 		Run("wait 0.5");
 	}
 
 	void CreateServer(string name, string password, int mode)
 	{
-		Run("call MultiplayerUIManager.ActivateServerCreateScreen");
+		Run("press ServerCreateButton");
 		Run("set ServerNameInput " + name);
 		Run("set ServerPasswordInput " + password);
 		Run("set ServerModeDropdown " + mode);
 		Run("set PlayerCountSlider 6");
-		Run("call MultiplayerUIServerCreate.CreateRoom");
+		Run("press CreateServerButton");
 		Run("wait 3");
 	}
 
@@ -42,15 +42,15 @@ public class OnlineTests : GameTest
 			EngineHost.Run(0.1f);
 		}
 		PhotonNetwork.Disconnect();
-		Run("call MultiplayerButton/ChangeModeButton.ChangeMode");
+		Run("press MultiplayerButton");
 		Run("wait 0.5");
 	}
 
 	void Browse()
 	{
-		Run("call MultiplayerUIManager.ActivateServerBrowserScreen");
+		Run("press ServerBrowserButton");
 		Run("wait 3.5");
-		Run("call RefreshButton/Button.Press");
+		Run("press RefreshButton");
 		Run("wait 0.2");
 	}
 
@@ -92,7 +92,7 @@ public class OnlineTests : GameTest
 		Assert.Equal("Other", row.customRoomNameText.text);
 		Assert.Equal("0/4", row.playersText.text);
 		Assert.Equal("DEATHMATCH", row.modeText.text);
-		Run("call ServerRow(Clone)/Button.Press");
+		Run("press ServerRow(Clone) 0");
 		Assert.Equal(row.highlightedColor, row.backgroundImage.color);
 		Assert.Equal(Object.FindObjectsOfType<ServerListElementUI>()[0].RoomName, Find<NetworkLauncher>().SelectedRoomName);
 	}
@@ -102,22 +102,22 @@ public class OnlineTests : GameTest
 	{
 		BootWithRooms(("9", ""));
 		Browse();
-		Run("call ServerRow(Clone)/Button.Press");
-		Run("call JoinButton/Button.Press");
+		Run("press ServerRow(Clone) 0");
+		Run("press JoinButton");
 		Assert.True(Find<NetworkLauncher>().serverIsNewerInfoPanel.ScreenActivated);
 		Assert.False(PhotonNetwork.inRoom);
 
 		BootWithRooms(("0", "secret"));
 		Browse();
-		Run("call ServerRow(Clone)/Button.Press");
-		Run("call JoinButton/Button.Press");
+		Run("press ServerRow(Clone) 0");
+		Run("press JoinButton");
 		Assert.True(Find<MultiplayerUIPasswordCheck>().ScreenActivated);
 		Run("set PasswordInput guess");
-		Run("call CheckPasswordButton/Button.Press");
+		Run("press CheckPasswordButton");
 		Run("wait 0.5");
 		Assert.False(PhotonNetwork.inRoom);
 		Run("set PasswordInput secret");
-		Run("call CheckPasswordButton/Button.Press");
+		Run("press CheckPasswordButton");
 		Run("wait 3");
 		Assert.True(PhotonNetwork.inRoom);
 		Assert.Equal("game_level1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -127,13 +127,13 @@ public class OnlineTests : GameTest
 	public void N5_QuickJoinJoinsAnOpenRoomOrReportsFailure()
 	{
 		BootWithRooms(("0", "secret"));
-		Run("call QuickJoinButton/Button.Press");
+		Run("press QuickJoinButton");
 		Run("wait 0.2");
 		Assert.Contains("OnPhotonRandomJoinFailed", TextOf("FeedbackText"));
 		Assert.False(PhotonNetwork.inRoom);
 
 		BootWithRooms(("0", "secret"), ("0", ""));
-		Run("call QuickJoinButton/Button.Press");
+		Run("press QuickJoinButton");
 		Run("wait 3");
 		Assert.True(PhotonNetwork.inRoom);
 		Assert.Equal("", PhotonNetwork.room.CustomProperties["pass"]);
@@ -145,17 +145,16 @@ public class OnlineTests : GameTest
 	{
 		Connect();
 		CreateServer("Arena", "", 3);
-		Run("call GameManager.RespawnPlayer");
-		Run("call ChatButton/Button.Press");
-		Run("call ChatMessage2/Button.Press");
+		int team = PlayerSpawner.TeamId;
+		Run("press SwitchTeamButton");
+		Assert.NotEqual(team, PlayerSpawner.TeamId);
+		Assert.Equal(PlayerSpawner.TeamId, PlayerSpawner.myScoreCounter.teamId);
+		Run("press RespawnButton");
+		Run("press ChatButton");
+		Run("press ChatMessage2");
 		Assert.NotEmpty(Object.FindObjectsOfType<ChatMessage>());
 		Run("wait 1");
 		Assert.Contains(Object.FindObjectsOfType<ScoreRow>(), r => r.nameText.text == PhotonNetwork.player.NickName);
-
-		int team = PlayerSpawner.TeamId;
-		Run("call PlayerSpawner.TeamSwitch");
-		Assert.NotEqual(team, PlayerSpawner.TeamId);
-		Assert.Equal(PlayerSpawner.TeamId, PlayerSpawner.myScoreCounter.teamId);
 
 		Run("wait 11");
 		Assert.NotNull(PhotonNetwork.player.CustomProperties["Ping"]);

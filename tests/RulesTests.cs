@@ -9,8 +9,8 @@ public class RulesTests : GameTest
 	{
 		PlayerPrefs.SetInt("enableAutoFire", 0);
 		Boot();
-		Run("call PlayButton/ChangeModeButton.ChangeMode");
-		Run("call MissionsManager.LeadLevel");
+		Run("press PlayButton");
+		Run("press StartMissionButton");
 		Run("wait 3");
 	}
 
@@ -31,7 +31,8 @@ public class RulesTests : GameTest
 		Assert.False(weapons.RecieveAmmo(WeaponManager.WeaponType.Primary, 100, false));
 
 		for (int i = 0; i < 10; i++) weapons.UpdateAmmo(-1);
-		Run("call ButtonsListener.PlayerAction Reload");
+		Run("touch WeaponSwipeManager 0 0");
+		Run("release WeaponSwipeManager");
 		Run("wait 1.2");
 		Assert.Equal("30/290", Find<WeaponSwipeManager>().ammoText.text);
 		Assert.True(weapons.RecieveAmmo(WeaponManager.WeaponType.Primary, 600, false));
@@ -76,17 +77,16 @@ public class RulesTests : GameTest
 	public void CloudSave_FailsSignedOutAndSynchroniseNeverLowersTheLevel()
 	{
 		Boot();
-		Run("call ButtonsListener.SaveGame");
-		Assert.Contains(Object.FindObjectsOfType<NotificationPanelRow>(), r => r.name.StartsWith("NotificationRow"));
+		Run("press GPSaveButton");
 		Assert.False(System.IO.File.Exists(PlayerPrefs.FilePath + ".savedgames"));
 
-		Run("call ButtonsListener.GPsignIn false");
-		Run("call ButtonsListener.SaveGame");
+		Run("press GPSignInButton");
+		Run("press GPSaveButton");
 		CurrencyExpManager.ChangeExperienceCount(7000);
 		Assert.Equal(2, ExperienceVisualizer.GetLevel());
-		Run("call ButtonsListener.Synchronise");
+		Run("press GPSyncButton");
 		Assert.Equal(2, ExperienceVisualizer.GetLevel());
-		Run("call ButtonsListener.LoadGame");
+		Run("press GPLoadButton");
 		Assert.Equal(2, ExperienceVisualizer.GetLevel());
 	}
 }

@@ -196,17 +196,37 @@ namespace UnityEngine
 
 		// ---- pointer input: what a finger on a UI control does ----
 
-		static void Pointer<T>(GameObject target, Vector2 position, Action<T, EventSystems.PointerEventData> call)
+		/// <summary>Whether a finger reaches the control: active, under enabled canvases and interactable groups, on the screen.</summary>
+		public static bool Reachable(GameObject go)
+		{
+			if (!go.activeInHierarchy) return false;
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				Canvas canvas = t.GetComponent<Canvas>();
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if ((canvas != null && !canvas.enabled) || (group != null && (!group.interactable || !group.blocksRaycasts))) return false;
+			}
+			Vector3 p = go.transform.position;
+			return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
+		}
+
+		// The finger stands in Input.touches as finger 0 from down until up, as on a phone.
+		static void Pointer<T>(GameObject target, Vector2 position, Action<T, EventSystems.PointerEventData> call, TouchPhase phase = TouchPhase.Moved)
 		{
 			Input.mousePosition = position;
+			Input.touches = new[] { new Touch { fingerId = 0, position = position, phase = phase } };
 			var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { pointerId = 0, position = position };
 			foreach (Component c in target.components.ToList())
 				if (c is T handler && c is Behaviour b && b.isActiveAndEnabled) call(handler, data);
 		}
 
-		public static void PointerDown(GameObject target, Vector2 position) { Pointer<EventSystems.IPointerDownHandler>(target, position, (h, d) => h.OnPointerDown(d)); }
+		public static void PointerDown(GameObject target, Vector2 position) { Pointer<EventSystems.IPointerDownHandler>(target, position, (h, d) => h.OnPointerDown(d), TouchPhase.Began); }
 		public static void PointerDrag(GameObject target, Vector2 position) { Pointer<EventSystems.IDragHandler>(target, position, (h, d) => h.OnDrag(d)); }
-		public static void PointerUp(GameObject target, Vector2 position) { Pointer<EventSystems.IPointerUpHandler>(target, position, (h, d) => h.OnPointerUp(d)); }
+		public static void PointerUp(GameObject target, Vector2 position)
+		{
+			Pointer<EventSystems.IPointerUpHandler>(target, position, (h, d) => h.OnPointerUp(d), TouchPhase.Ended);
+			Input.touches = new Touch[0];
+		}
 
 		// ---- the frame loop ----
 
