@@ -193,6 +193,12 @@ public class BattleTests : GameTest
 		}
 		Assert.True(Find<GameManager>().GameIsOver);
 		Assert.False(Find<GameManager>().Win);
+
+		Run("wait 1");
+		Run("press RestartButton");
+		Run("wait 3");
+		Assert.False(Find<GameManager>().GameIsOver);
+		Assert.Equal("Mech0(Clone)", Player.name);
 	}
 
 	[Fact]
