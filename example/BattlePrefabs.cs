@@ -168,6 +168,7 @@ public static class BattlePrefabs
 		grenade.startAmmo = 3;
 		grenade.energyPrice = 0;
 		grenade.regularCooldownTime = 5f;
+		grenade.regenCooldownTime = 15f;
 		Build.Object("BarrelEnd", grenade.transform).transform.localPosition = new Vector3(0f, 1f, 1f);
 		return grenade;
 	}
@@ -182,6 +183,7 @@ public static class BattlePrefabs
 		drone.startAmmo = 2;
 		drone.energyPrice = 0;
 		drone.regularCooldownTime = 10f;
+		drone.regenCooldownTime = 20f;
 		drone.barrelEndTransform = Build.Object("BarrelEnd", drone.transform).transform;
 		drone.barrelEndTransform.localPosition = new Vector3(0f, 0f, 5f);
 		return drone;
@@ -282,7 +284,7 @@ public static class BattlePrefabs
 	static GameObject Drone(int id)
 	{
 		ItemStatsModel item = Data.Items.drones[id];
-		GameObject go = Actor("Drone" + id, CharacterStats.ActorType.Drone, id, item.armor, SearchableCharacter.SearchableCharacterType.Default);
+		GameObject go = Actor("Drone" + id, CharacterStats.ActorType.Drone, id, item.armor, SearchableCharacter.SearchableCharacterType.Drone);
 		go.GetComponent<CharacterStats>().power = 0;
 		AddAi(go, item.speed, 20f, true);
 		EnemyGun(go.GetComponent<ComponentFinder>().weaponPlatformVertical, "DroneGun", item.damage, item.fireRate, 20f);
@@ -294,7 +296,7 @@ public static class BattlePrefabs
 	static GameObject Vehicle(int id)
 	{
 		ItemStatsModel item = Data.Items.vehicles[id];
-		GameObject go = Actor("Vehicle" + id, CharacterStats.ActorType.Vehicle, id, item.armor, SearchableCharacter.SearchableCharacterType.Default);
+		GameObject go = Actor("Vehicle" + id, CharacterStats.ActorType.Vehicle, id, item.armor, SearchableCharacter.SearchableCharacterType.Vehicle);
 		ComponentFinder finder = go.GetComponent<ComponentFinder>();
 		finder.cameraPositionController = Build.Add<CameraPositionController>("CameraPosition", finder.weaponPlatformHorizontal);
 		AddAi(go, item.speed, 25f);
@@ -317,6 +319,7 @@ public static class BattlePrefabs
 		grenade.gameObject.AddComponent<NetworkAgentBullet>();
 		grenade.damage = Data.Items.grenades[id].damage;
 		grenade.damageType = id == 1 ? Bullet.DamageType.Fire : id == 2 ? Bullet.DamageType.Frost : Bullet.DamageType.Explosive;
+		grenade.effectTime = id == 0 ? 0f : 4f;
 		grenade.bulletSpeed = 15f;
 		grenade.explosionRadius = 6f;
 		grenade.hitEffectPrefab = Prefabs.Get("ExplosionEffect");
@@ -337,6 +340,7 @@ public static class BattlePrefabs
 		ability.fireTime = 0.5f;
 		ability.startAmmo = 1;
 		ability.regularCooldownTime = 20f;
+		ability.regenCooldownTime = 30f;
 		ShooterBullet shooter = ability.gameObject.AddComponent<ShooterBullet>();
 		shooter.specialWeapon = true;
 		shooter.damage = Data.Items.abilities[id].damage;
@@ -389,12 +393,12 @@ public static class BattlePrefabs
 		return bonus.gameObject;
 	}
 
-	// A mech's body takes on its paint, so it carries a CharacterCustomizer.
+	// A body takes on the paint of a mech or drone, so it carries a CharacterCustomizer.
 	static GameObject DeadBody(string name)
 	{
 		DeadBodyLifetime body = Build.Add<DeadBodyLifetime>(name);
 		MeshRenderer mesh = Build.Add<MeshRenderer>("Mesh", body.transform);
-		if (name == "DeadMech") body.gameObject.AddComponent<CharacterCustomizer>().renderers = new System.Collections.Generic.List<Transform> { mesh.transform };
+		body.gameObject.AddComponent<CharacterCustomizer>().renderers = new System.Collections.Generic.List<Transform> { mesh.transform };
 		body.gameObject.AddComponent<BoxCollider>().enabled = false;
 		body.rootRigidbody = body.gameObject.AddComponent<Rigidbody>();
 		body.rootRigidbody.isKinematic = true;

@@ -22,9 +22,9 @@ public class BattleTests : GameTest
 		return Object.FindObjectsOfType<CharacterStats>().Where(c => c.name == prefab + "(Clone)").ToArray();
 	}
 
-	static CharacterStats SpawnEnemy(Vector3 position)
+	static CharacterStats SpawnEnemy(Vector3 position, string prefab = "EnemyT1")
 	{
-		GameObject enemy = PhotonNetwork.InstantiateSceneObject("EnemyT1", position, Quaternion.identity, 0, null);
+		GameObject enemy = PhotonNetwork.InstantiateSceneObject(prefab, position, Quaternion.identity, 0, null);
 		enemy.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 0);
 		return enemy.GetComponent<CharacterStats>();
 	}
@@ -88,6 +88,10 @@ public class BattleTests : GameTest
 		Run("wait 1.2");
 		Assert.Equal(weapons.specialWeaponNum, weapons.ActiveWeaponNum);
 		Assert.Equal("Weapon30", Find<WeaponSwipeManager>().weaponImage.sprite.name);
+		Run("touch WeaponSwipeManager -200 0");
+		Run("release WeaponSwipeManager");
+		Run("wait 1.2");
+		Assert.Equal(weapons.secondaryWeaponNum, weapons.ActiveWeaponNum);
 
 		Run("press ZoomButton");
 		Run("wait 1");
@@ -98,6 +102,7 @@ public class BattleTests : GameTest
 	public void B4_BulletDamageGoesByTypeAndArmourAndAppliesEffects()
 	{
 		PlayerPrefs.SetInt("enableAutoFire", 0);
+		PlayerPrefs.SetInt(ArmoryManager.grenadePrefsKey, 1);
 		StartMission(0);
 		CharacterStats enemy = SpawnEnemy(Player.transform.position + new Vector3(0f, 0f, 10f));
 		Run("wait 0.1");
@@ -116,6 +121,12 @@ public class BattleTests : GameTest
 		Player.GetComponentInChildren<ShooterBullet>().Shoot(Quaternion.LookRotation(enemy.transform.position - Player.GetComponentInChildren<ShooterBullet>().transform.position), Vector3.zero, -1);
 		Run("wait 0.1");
 		Assert.True(enemy.currentHealth < before);
+
+		// The fire grenade's blast sets the enemy burning for a time.
+		CharacterStats tough = SpawnEnemy(Player.transform.position + new Vector3(1f, 0f, 10f), "EnemyT3");
+		Run("press GrenadeThrowButton");
+		Run("wait 4.5");
+		Assert.Contains(tough.GetComponentsInChildren<HitEffect>(), e => e.name == "FireEffect(Clone)");
 
 		// Friendly fire does nothing.
 		CharacterStats allyBase = Actors("AllyBase")[0];
@@ -143,6 +154,7 @@ public class BattleTests : GameTest
 		Run("press GrenadeThrowButton");
 		Run("wait 1");
 		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlowNetworked>());
+		Assert.Equal("2", TextOf("GrenadeThrowButton/Text"));
 		Run("press DroneButton");
 		Run("wait 1");
 		Assert.Single(Actors("Drone0"));
@@ -157,6 +169,17 @@ public class BattleTests : GameTest
 		Run("press UltimateButton");
 		Run("wait 0.9");
 		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlow>());
+		Assert.False(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
+		Run("press ClassAbilityButton");
+		Run("wait 1");
+		Assert.Single(Actors("Vehicle0"));
+		Assert.Single(Actors("Drone0"));
+
+		CharacterStats drone = Actors("Drone0")[0];
+		drone.TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, drone.transform.position, Vector3.zero, 0f, 0f, -777);
+		Run("wait 0.1");
+		Assert.Empty(Actors("Drone0"));
+		Assert.NotEmpty(Object.FindObjectsOfType<DeadBodyLifetime>());
 	}
 
 	[Fact]

@@ -240,16 +240,12 @@ namespace UnityEngine
 				while (fixedAccumulator >= Time.fixedDeltaTime)
 				{
 					fixedAccumulator -= Time.fixedDeltaTime;
+					StartNew();
 					foreach (MonoBehaviour mb in Live()) Messages.Send(mb, "FixedUpdate");
 					Physics.Step(Time.fixedDeltaTime);
 				}
 			}
-			foreach (MonoBehaviour mb in Live())
-			{
-				if (mb.started) continue;
-				mb.started = true;
-				Messages.Send(mb, "Start");
-			}
+			StartNew();
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.Send(mb, "Update");
 			foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>()) agent.Step(Time.deltaTime);
 			RunCoroutines(false);
@@ -272,6 +268,17 @@ namespace UnityEngine
 		}
 
 		static List<MonoBehaviour> Live() { return behaviours.Where(b => b.isActiveAndEnabled).ToList(); }
+
+		// Start runs before a behaviour's first physics step or Update.
+		static void StartNew()
+		{
+			foreach (MonoBehaviour mb in Live())
+			{
+				if (mb.started) continue;
+				mb.started = true;
+				Messages.Send(mb, "Start");
+			}
+		}
 
 		static void RunCoroutines(bool endOfFrame)
 		{
