@@ -43,7 +43,8 @@ public static class MenuParts
 		graphics.onValueChanged.AddListener(v => settings.GraphicsDropdownValChange());
 		settings.graphicsDropdownGo = graphics.gameObject;
 		settings.regionDropdown = Build.Add<Dropdown>("RegionDropdown", settings.transform);
-		settings.regionDropdown.AddOptions(new List<string> { "Europe", "USA East", "Asia", "Japan", "Australia", "USA West", "South America", "Canada East", "Auto" });
+		settings.regionDropdown.captionText = Build.Text("Caption", settings.regionDropdown.transform);
+		settings.regionDropdown.AddOptions(new List<string> { "Europe", "USA", "South America", "Russia", "Asia", "South Korea", "Australia", "India", "Auto" });
 		settings.regionDropdown.onValueChanged.AddListener(v => settings.RegionDropdownValChange());
 		return settings;
 	}

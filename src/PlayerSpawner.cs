@@ -742,7 +742,7 @@ public class PlayerSpawner : Photon.PunBehaviour
             tickNum += 1;
         }
 
-        averagePing = (summPing)/(tickNum+1);
+        averagePing = (summPing)/(tickNum);
 
         // Cache player Ping
         ExitGames.Client.Photon.Hashtable setPlayerPing = new ExitGames.Client.Photon.Hashtable() { { "Ping", averagePing } };

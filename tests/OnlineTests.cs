@@ -15,7 +15,7 @@ public class OnlineTests : GameTest
 	{
 		Run("press ServerCreateButton");
 		Run("set ServerNameInput " + name);
-		Run("set ServerPasswordInput " + password);
+		if (password != "") Run("set ServerPasswordInput " + password);
 		Run("set ServerModeDropdown " + mode);
 		Run("set PlayerCountSlider 6");
 		Run("press CreateServerButton");
@@ -144,7 +144,9 @@ public class OnlineTests : GameTest
 	public void N6_OnlineMatchChatScoresTeamsPingAndDisconnect()
 	{
 		Connect();
+		PhotonNetwork.networkingPeer.RoundTripTime = 150;
 		CreateServer("Arena", "", 3);
+		Assert.Equal("", PhotonNetwork.room.CustomProperties["pass"]);
 		int team = PlayerSpawner.TeamId;
 		Run("press SwitchTeamButton");
 		Assert.NotEqual(team, PlayerSpawner.TeamId);
@@ -157,11 +159,32 @@ public class OnlineTests : GameTest
 		Assert.Contains(Object.FindObjectsOfType<ScoreRow>(), r => r.nameText.text == PhotonNetwork.player.NickName);
 
 		Run("wait 11");
-		Assert.NotNull(PhotonNetwork.player.CustomProperties["Ping"]);
+		Assert.Equal(150f, PhotonNetwork.player.CustomProperties["Ping"]);
+		Assert.True(PhotonNetwork.connected);
 
 		PhotonNetwork.Disconnect();
 		Run("wait 3");
 		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.True(Find<MenuManager>().disconnectedNotificationScreen.ScreenActivated);
+	}
+
+	[Fact]
+	public void Ping_OverTheLimitClearsTheManualRegionAndReturnsToTheMenu()
+	{
+		Boot();
+		Run("press SettingsButton");
+		Run("set RegionDropdown Asia");
+		Assert.Equal("asia", PlayerPrefs.GetString("PUNCloudManualRegion"));
+		Run("press BackButton");
+		Run("wait 0.5");
+		Run("press MultiplayerButton");
+		Run("wait 0.5");
+		PhotonNetwork.networkingPeer.RoundTripTime = 250;
+		CreateServer("Arena", "", 3);
+		Run("wait 14");
+		Assert.False(PhotonNetwork.connected);
+		Assert.Equal("", PlayerPrefs.GetString("PUNCloudManualRegion"));
+		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(Find<MenuManager>().disconnectedPingNotificationScreen.ScreenActivated);
 	}
 }

@@ -21,10 +21,12 @@ namespace ExitGames.Client.Photon
 		}
 	}
 
+	// The client and the stand-in server share one process: no delay between them, so the
+	// measured round trip and its variance are 0 unless a test sets them.
 	public class PhotonPeer
 	{
-		public int RoundTripTime = 30;
-		public int RoundTripTimeVariance = 5;
+		public int RoundTripTime;
+		public int RoundTripTimeVariance;
 		public int ResentReliableCommands;
 	}
 }
@@ -295,6 +297,7 @@ public static class PhotonNetwork
 		lastViewId = 0;
 		isMessageQueueRunning = true;
 		automaticallySyncScene = false;
+		networkingPeer.RoundTripTime = networkingPeer.RoundTripTimeVariance = 0;
 	}
 
 	// Answers arrive on a later frame, as from a server.

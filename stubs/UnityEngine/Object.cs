@@ -158,6 +158,10 @@ namespace UnityEngine
 				return rt;
 			}
 			var c = (Component)Activator.CreateInstance(type, true);
+			// As the serializer loads a behaviour, its serialized strings are never null.
+			for (Type t = type; t != null && !Cloner.EngineOwned(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.FieldType == typeof(string) && Cloner.Serialized(f, false) && f.GetValue(c) == null) f.SetValue(c, "");
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (rc.type != null && GetComponent(rc.type) == null) AddComponent(rc.type);
 			Attach(c);
@@ -389,12 +393,12 @@ namespace UnityEngine
 			return clone;
 		}
 
-		static bool EngineOwned(Type t)
+		internal static bool EngineOwned(Type t)
 		{
 			return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform);
 		}
 
-		static bool Serialized(FieldInfo f, bool engineType)
+		internal static bool Serialized(FieldInfo f, bool engineType)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			return engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
