@@ -36,7 +36,7 @@ public static class Prefabs
 		loader.sceneNameText = Build.Text("SceneNameText", screen);
 		loader.gameModeText = Build.Text("GameModeText", screen);
 		loader.loadingStatusText = Build.Text("LoadingStatusText", screen);
-		loader.gameTitleText = Build.Text("GameTitleText", screen, "MECH ARENA");
+		loader.gameTitleText = Build.Text("GameTitleText", screen);
 		Slider bar = Build.Add<Slider>("LoadingBar", screen);
 		bar.maxValue = 100f;
 		return loader.gameObject;

@@ -70,7 +70,6 @@ public class HealingField : Bullet
 
 		for (int i = 0; i < searchableCharacters.Count; i++)
 		{
-			// Team id is compared with playerId.
 			if(searchableCharacters[i].scTeamId == teamId)
 			{
 				if (Vector3.Distance(myTransform.position, searchableCharacters[i].scTransform.position) < healingDistance)

@@ -222,7 +222,7 @@ public class NetworkAgent : Photon.PunBehaviour, IPunObservable
         }
     }
 
-    // ---- RPC senders ----
+    #region RPC senders
 
     public void SendShootRPC(bool specialWeapon, int weaponIndex, Quaternion rot, Vector3 pos, int targetId)
     {
@@ -335,6 +335,8 @@ public class NetworkAgent : Photon.PunBehaviour, IPunObservable
             characterCustomizer.SetCharacterModsRemote(materialId);
         }
     }
+
+    #endregion
 
     public void TurnOnForceField()
     {

@@ -7,7 +7,7 @@ public partial class SafePlayerPrefs {
     /// The MD5 hash of the UTF-8 text, as 32 lowercase hex digits.
     /// </summary>
     public static string Md5Sum(string strToEncrypt) {
-        byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
+        byte[] hashBytes = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(strToEncrypt));
         StringBuilder hashString = new StringBuilder();
 
         foreach (byte b in hashBytes) {

@@ -271,11 +271,20 @@ public class BattleTests : GameTest
 		Assert.Equal(PlayerSpawner.GameMode.Training, PlayerSpawner.MyGameMode);
 		Assert.Equal(4, Actors("TrainingTarget").Length);
 		Assert.StartsWith("0:5", TextOf("TimerText"));
+		// The player shoots down each target as it shows, until the score is past the 500 to win.
+		for (int second = 0; second < 50 && ScoreManager.GetScore() < 800; second++)
+		{
+			foreach (CharacterStats target in Actors("TrainingTarget"))
+				target.TakeDamage(Bullet.DamageType.Ballistic, 1000f, 1f, target.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+			Run("wait 1");
+		}
+		Assert.True(ScoreManager.GetScore() >= 800);
+		Assert.False(Find<GameManager>().GameIsOver);
 		Run("wait 61");
 		Assert.True(Find<GameManager>().GameIsOver);
-		int score = ScoreManager.GetScore();
-		Assert.Equal(score > 500, Find<GameManager>().Win);
-		Assert.Equal(Mathf.Clamp(Mathf.FloorToInt((score - 500) / 100f), 0, 5), PlayerPrefs.GetInt("m3"));
+		Assert.True(Find<GameManager>().Win);
+		Assert.Equal(Mathf.Min(5, (ScoreManager.GetScore() - 500) / 100), PlayerPrefs.GetInt("m3"));
+		Assert.True(PlayerPrefs.GetInt("m3") >= 3);
 		Assert.Empty(Actors("TrainingTarget"));
 	}
 

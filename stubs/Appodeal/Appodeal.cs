@@ -20,22 +20,19 @@ namespace AppodealAds.Unity.Api
 	{
 		public const int REWARDED_VIDEO = 128;
 		static IRewardedVideoAdListener listener;
-		static int autoCacheTypes, initialisedTypes;
+		static int autoCacheTypes;
 		static bool cached;
-		public static readonly List<string> disabledNetworks = new List<string>();
-		public static bool locationCheckDisabled, storageCheckDisabled;
 		/// <summary>The consent passed at initialisation; null before it.</summary>
 		public static bool? consent { get; private set; }
 
-		public static void disableLocationPermissionCheck() { locationCheckDisabled = true; }
-		public static void disableWriteExternalStoragePermissionCheck() { storageCheckDisabled = true; }
-		public static void disableNetwork(string network) { disabledNetworks.Add(network); }
+		public static void disableLocationPermissionCheck() { }
+		public static void disableWriteExternalStoragePermissionCheck() { }
+		public static void disableNetwork(string network) { }
 		public static void setAutoCache(int adTypes, bool autoCache) { autoCacheTypes = autoCache ? autoCacheTypes | adTypes : autoCacheTypes & ~adTypes; }
 		public static void setRewardedVideoCallbacks(IRewardedVideoAdListener rewardedVideoListener) { listener = rewardedVideoListener; }
 
 		public static void initialize(string appKey, int adTypes, bool hasConsent)
 		{
-			initialisedTypes |= adTypes;
 			consent = hasConsent;
 			if ((adTypes & REWARDED_VIDEO) != 0 && (autoCacheTypes & REWARDED_VIDEO) != 0) Cache();
 		}
@@ -61,11 +58,9 @@ namespace AppodealAds.Unity.Api
 		internal static void ResetState()
 		{
 			listener = null;
-			autoCacheTypes = initialisedTypes = 0;
+			autoCacheTypes = 0;
 			cached = false;
 			consent = null;
-			disabledNetworks.Clear();
-			locationCheckDisabled = storageCheckDisabled = false;
 		}
 	}
 }

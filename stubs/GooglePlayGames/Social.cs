@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
-		string userName { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
@@ -24,7 +23,6 @@ namespace UnityEngine.SocialPlatforms
 	internal class LocalPlayer : ILocalUser
 	{
 		public bool authenticated { get; internal set; }
-		public string userName { get { return authenticated ? "Player" : ""; } }
 		public void Authenticate(Action<bool> callback)
 		{
 			authenticated = true;

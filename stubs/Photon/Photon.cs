@@ -165,11 +165,8 @@ public class PhotonView : MonoBehaviour
 {
 	public int viewID;
 	public int ownerId;
-	public object[] instantiationData;
 	public bool isSceneView { get { return ownerId == 0; } }
 	public bool isMine { get { return ownerId == 0 ? PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID || PhotonNetwork.offlineMode; } }
-	/// <summary>The last stream the owner wrote for this view.</summary>
-	public object[] lastSerialized { get; internal set; }
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
@@ -203,7 +200,6 @@ public class PhotonView : MonoBehaviour
 		var stream = new PhotonStream(true, null);
 		var info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
 		foreach (IPunObservable o in GetComponents<IPunObservable>()) o.OnPhotonSerializeView(stream, info);
-		lastSerialized = stream.ToArray();
 	}
 }
 
@@ -512,7 +508,6 @@ public static class PhotonNetwork
 			{
 				v.viewID = ++lastViewId;
 				v.ownerId = owner;
-				v.instantiationData = data;
 			}
 		}
 		instantiated.Add(go);

@@ -26,10 +26,9 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 		public float speed = 1f;
-		public string currentState { get; private set; }
 
 		public static int StringToHash(string name) { return name.GetHashCode(); }
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { currentState = stateName; }
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
 		public void SetTrigger(int id) { parameters[id] = true; }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void ResetTrigger(int id) { parameters[id] = false; }
@@ -142,12 +141,7 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public int vertexCount { get; private set; }
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
-		{
-			vertexCount = 0;
-			foreach (CombineInstance ci in combine) if (ci.mesh != null) vertexCount += ci.mesh.vertexCount;
-		}
+		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { }
 	}
 
 	public struct CombineInstance

@@ -70,9 +70,7 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
-		/// <summary>Host: whether the pointer is over a UI control now.</summary>
-		public static bool pointerOverUI;
-		public bool IsPointerOverGameObject() { return pointerOverUI; }
+		public bool IsPointerOverGameObject() { return false; }
 	}
 }
 
