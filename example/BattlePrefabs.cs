@@ -30,10 +30,32 @@ public static class BattlePrefabs
 		for (int i = 0; i < 3; i++) { int id = i; Reg("Grenade" + id, () => Grenade(id)); }
 		for (int i = 0; i < 4; i++) { int id = i; Reg("Ability" + id, () => Ability(id)); }
 
-		Reg("BulletFast", () => BulletFast("BulletFast", Bullet.DamageType.Ballistic));
-		Reg("BulletRocket", Rocket);
-		foreach (string effect in new[] { "HitEffect", "FireEffect", "IceCube", "HealingEffect" }) { string e = effect; Reg(e, () => Build.Add<HitEffect>(e).gameObject); }
-		Reg("ExplosionEffect", () => { var e = Build.Add<HitEffect>("ExplosionEffect"); e.cameraShakeForce = 1f; return e.gameObject; });
+		foreach (Bullet.DamageType type in AmmoTypes)
+		{
+			Bullet.DamageType t = type;
+			Reg(AmmoName("BulletFast", t), () => BulletFast(AmmoName("BulletFast", t), t));
+			Reg(AmmoName("BulletRocket", t), () => Rocket<BulletSlow>(AmmoName("BulletRocket", t), t).gameObject);
+			Reg(AmmoName("BulletSmart", t), () => { BulletSmart smart = Rocket<BulletSmart>(AmmoName("BulletSmart", t), t); smart.homingSensitivity = 3f; return smart.gameObject; });
+			Reg(AmmoName("Beam", t), () => Beam(AmmoName("Beam", t), t, null).gameObject);
+		}
+		Reg("MuzzleFlash", () => ParticleEffect<ParticleSystemModifier>("MuzzleFlash", null).gameObject);
+		Reg("WeaponModBarrel1", () => WeaponModPart<WeaponMod>("WeaponModBarrel1").gameObject);
+		Reg("WeaponModLaser1", () => { WeaponMod mod = WeaponModPart<WeaponMod>("WeaponModLaser1"); mod.gameObject.AddComponent<LineRenderer>(); mod.gameObject.AddComponent<DisableLaserSights>(); return mod.gameObject; });
+		Reg("WeaponModScope0", () => WeaponModPart<WeaponMod>("WeaponModScope0").gameObject);
+		Reg("WeaponModScope1", () => WeaponModPart<WeaponMod>("WeaponModScope1").gameObject);
+		foreach (string effect in new[] { "HitEffect", "FireEffect", "IceCube", "HealingEffect", "HackEffect" }) { string e = effect; Reg(e, () => Build.Add<HitEffect>(e).gameObject); }
+		Reg("ExplosionEffect", ExplosionEffect);
+		Reg("NuclearExplosion", NuclearExplosion);
+		Reg("FakeRocket", () => { var r = Build.Add<FakeRocketFlyUp>("FakeRocket"); r.maxLifeTime = 1f; Build.Add<MeshRenderer>("Mesh", r.transform); return r.gameObject; });
+		Reg("StrikeExplosion", () => { var e = Build.Add<BulletExplosion>("StrikeExplosion"); e.damageType = Bullet.DamageType.Explosive; e.explosionRadius = 4f; e.hitEffectPrefab = Prefabs.Get("ExplosionEffect"); return e.gameObject; });
+		Reg("NukeShell", () => { BulletSlow shell = Rocket<BulletSlow>("NukeShell", Bullet.DamageType.Explosive); shell.explosionRadius = 8f; shell.hitEffectPrefab = Prefabs.Get("NuclearExplosion"); return shell.gameObject; });
+		Reg("AirStrike", AirStrike);
+		Reg("ArtStrike", ArtStrike);
+		Reg("BurnZone", () => { var b = Build.Add<BulletBurning>("BurnZone"); b.damageType = Bullet.DamageType.Fire; b.explosionRadius = 4f; b.burnDuration = 5f; b.tickCount = 5; b.effectTime = 4f; return b.gameObject; });
+		Reg("FrozenField", () => { var f = Build.Add<FrozenField>("FrozenField"); f.damageType = Bullet.DamageType.Frost; f.gameObject.AddComponent<HitEffect>().maxLifeTime = 3f; return f.gameObject; });
+		Reg("HackField", () => { var h = Build.Add<HackField>("HackField"); h.hackDistance = 25f; h.hackTime = 10f; h.totalLifeTime = 1f; h.hitEffectPrefab = Prefabs.Get("HackEffect"); return h.gameObject; });
+		Reg("DamagingField", () => { var d = Build.Add<DamagingForceField>("DamagingField"); d.shootDistance = 6f; d.damage = 10f; return d.gameObject; });
+		Reg("Dispenser", Dispenser);
 		Reg("DeadBody", () => DeadBody("DeadBody"));
 		Reg("DeadMech", () => DeadBody("DeadMech"));
 		foreach (global::Bonus.Bonus_type type in Enum.GetValues(typeof(global::Bonus.Bonus_type))) { var t = type; Reg("Bonus_" + t, () => Bonus(t)); }
@@ -74,11 +96,18 @@ public static class BattlePrefabs
 
 	// An actor: networked identity, health, the platforms ComponentFinder hands out, a collider
 	// that takes damage, and a kinematic body for the triggers.
-	static GameObject Actor(string name, CharacterStats.ActorType actorType, int actorId, float health, SearchableCharacter.SearchableCharacterType searchType)
+	static GameObject Actor(string name, CharacterStats.ActorType actorType, int actorId, float health, SearchableCharacter.SearchableCharacterType searchType, float shieldHp = 0f)
 	{
+		// The body's collider is on the layer the AI looks for; a hitbox inside it is on the layer that
+		// shots and blasts hit: the aliens' for enemies, another for the rest.
 		GameObject go = Build.Object(name);
+		go.layer = 19;
 		go.AddComponent<PhotonView>();
 		go.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 2f);
+		GameObject hitbox = Build.Object("Hitbox", go.transform);
+		hitbox.layer = 12;
+		hitbox.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 2f);
+		hitbox.AddComponent<DamageReciever>();
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		ComponentFinder finder = go.AddComponent<ComponentFinder>();
 		finder.body = Build.Object("Body", go.transform).transform;
@@ -96,7 +125,7 @@ public static class BattlePrefabs
 		finder.healthBarPos.localPosition = new Vector3(0f, 4f, 0f);
 		finder.vehicleExit = Build.Object("VehicleExit", go.transform).transform;
 		finder.vehicleExit.localPosition = new Vector3(3f, 0f, 0f);
-		finder.forceField = Build.Add<ForceField>("ForceField", go.transform).transform;
+		finder.forceField = shieldHp > 0f ? Shield(go.transform, shieldHp).transform : Build.Add<ForceField>("ForceField", go.transform).transform;
 		finder.healthField = Build.Object("HealthField", go.transform, false).transform;
 
 		CharacterStats stats = go.AddComponent<CharacterStats>();
@@ -137,7 +166,7 @@ public static class BattlePrefabs
 	static GameObject Mech(int id)
 	{
 		ItemStatsModel item = Data.Items.characters[id];
-		GameObject go = Actor("Mech" + id, CharacterStats.ActorType.Character, id, 100f + item.armor, SearchableCharacter.SearchableCharacterType.Player);
+		GameObject go = Actor("Mech" + id, CharacterStats.ActorType.Character, id, 100f + item.armor, SearchableCharacter.SearchableCharacterType.Player, 100f);
 		ComponentFinder finder = go.GetComponent<ComponentFinder>();
 		finder.gunSocket = Build.Object("GunSocket", finder.weaponPlatformVertical).transform;
 		finder.cameraPositionController = Build.Add<CameraPositionController>("CameraPosition", finder.weaponPlatformHorizontal);
@@ -158,7 +187,22 @@ public static class BattlePrefabs
 		abilities.abilityClass = DroneLauncher(finder.weaponPlatformHorizontal, "VehicleLauncher", ActionsController.ActionType.ClassAbility, SearchableCharacter.SearchableCharacterType.Vehicle);
 		CharacterCustomizer customizer = go.AddComponent<CharacterCustomizer>();
 		customizer.renderers = new System.Collections.Generic.List<Transform> { finder.body.GetChild(0) };
+		controller.orbitalStrikes = new[] { Prefabs.Get("AirStrike"), Prefabs.Get("ArtStrike") };
+		// The drones' formation: a slot each on both sides and behind.
+		finder.droneFormationHelper = Build.Add<DroneFormationHelper>("DroneFormation", go.transform);
+		for (int i = 0; i < 3; i++)
+			Build.Add<DronePositionHelper>("DroneSlot" + i, finder.droneFormationHelper.transform).transform.localPosition = new Vector3(-4f + 4f * i, 4f, i == 1 ? -4f : 0f);
 		return go;
+	}
+
+	// The owner's shield, grown back by the shield bonus.
+	static ForceFieldNetworked Shield(Transform parent, float hp)
+	{
+		ForceFieldNetworked shield = Build.Add<ForceFieldNetworked>("ForceField", parent);
+		shield.gameObject.AddComponent<SphereCollider>().radius = 3f;
+		shield.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "ShieldMaterial" };
+		shield.startHp = hp;
+		return shield;
 	}
 
 	static AbilityActivator GrenadeThrower(Transform parent)
@@ -169,6 +213,7 @@ public static class BattlePrefabs
 		grenade.energyPrice = 0;
 		grenade.regularCooldownTime = 5f;
 		grenade.regenCooldownTime = 15f;
+		grenade.gameObject.AddComponent<TrajectoryPredictor>();
 		Build.Object("BarrelEnd", grenade.transform).transform.localPosition = new Vector3(0f, 1f, 1f);
 		return grenade;
 	}
@@ -189,10 +234,37 @@ public static class BattlePrefabs
 		return drone;
 	}
 
+	static readonly Bullet.DamageType[] AmmoTypes = { Bullet.DamageType.Ballistic, Bullet.DamageType.Fire, Bullet.DamageType.Frost, Bullet.DamageType.ArmorPiercing, Bullet.DamageType.Explosive };
+
+	// The prefab of a shot with that ammo: the shot's own name for ballistic ammo.
+	static string AmmoName(string shot, Bullet.DamageType type) { return type == Bullet.DamageType.Ballistic ? shot : shot + type; }
+
+	// A weapon item: its kind of shot by id (a beam, blades, smart rockets, rockets or bullets), the
+	// places its mods fit and the shots of each ammo type.
 	static GameObject Weapon(int id)
 	{
 		ItemStatsModel item = Data.Items.weapons[id];
-		ShooterBullet shooter = Build.Add<ShooterBullet>("Weapon" + id);
+		string shot = id == 11 ? "Beam" : id == 31 ? "Blades" : id == 26 ? "BulletSmart" : id >= 30 ? "BulletRocket" : "BulletFast";
+		GameObject go = Build.Object("Weapon" + id);
+		Transform barrelEnd = Build.Object("BarrelEnd", go.transform).transform;
+		barrelEnd.localPosition = new Vector3(0f, 0f, 1.5f);
+		Shooter shooter;
+		if (shot == "Beam" || shot == "Blades")
+		{
+			ShooterBeam beam = go.AddComponent<ShooterBeam>();
+			beam.bulletStatic = shot == "Beam" ? Beam("Beam", Bullet.DamageType.Ballistic, barrelEnd).gameObject : Blades(go.transform).gameObject;
+			beam.bulletStatic.SetActive(false);
+			shooter = beam;
+		}
+		else
+		{
+			ShooterBullet bullets = go.AddComponent<ShooterBullet>();
+			bullets.bulletsAtOnce = 1;
+			bullets.chaoticSpread = true;
+			bullets.spreadX = bullets.spreadY = 1f;
+			bullets.bulletPrefab = Prefabs.Get(shot);
+			shooter = bullets;
+		}
 		shooter.weaponId = id;
 		shooter.damage = item.damage;
 		shooter.fireRate = item.fireRate;
@@ -204,16 +276,69 @@ public static class BattlePrefabs
 		shooter.clipSize = launcher ? 4 : pistol ? 12 : 30;
 		shooter.startAmmo = launcher ? 20 : pistol ? WeaponManager.UNLIMITED_AMMO : 300;
 		shooter.reloadTime = launcher ? 2f : 1f;
-		shooter.bulletsAtOnce = 1;
-		shooter.chaoticSpread = true;
-		shooter.spreadX = shooter.spreadY = 1f;
-		shooter.bulletPrefab = Prefabs.Get(launcher ? "BulletRocket" : "BulletFast");
 		shooter.weaponSprite = Build.Sprite("Weapon" + id);
-		shooter.gameObject.AddComponent<AudioSource>();
-		Build.Object("BarrelEnd", shooter.transform).transform.localPosition = new Vector3(0f, 0f, 1.5f);
-		Build.Object("LeftHandPos", shooter.transform);
-		return shooter.gameObject;
+		go.AddComponent<AudioSource>();
+		Build.Object("LeftHandPos", go.transform);
+		ParticleEffect<ParticleSystemModifier>("ShootParticle", barrelEnd);
+
+		WeaponCustomizer customizer = go.AddComponent<WeaponCustomizer>();
+		customizer.body = WeaponModPart<RecoilAnimationHelper>("Body", go.transform).gameObject;
+		customizer.barrelAttachmantPos = Build.Object("BarrelAttachmentPos", barrelEnd).transform;
+		customizer.laserSightPos = Build.Object("LaserSightPos", go.transform).transform;
+		customizer.targetingSystemPos = Build.Object("TargetingSystemPos", go.transform).transform;
+		customizer.targetingSystemStock = WeaponModPart<WeaponMod>("StockScope", customizer.targetingSystemPos).gameObject;
+		customizer.barrelAttachmentsModPrefabs.AddRange(new[] { null, Prefabs.Get("WeaponModBarrel1") });
+		customizer.laserSightModPrefabs.AddRange(new[] { null, Prefabs.Get("WeaponModLaser1") });
+		customizer.targetingSystemModPrefabs.AddRange(new[] { Prefabs.Get("WeaponModScope0"), Prefabs.Get("WeaponModScope1") });
+		if (shot != "Blades")
+			foreach (Bullet.DamageType type in AmmoTypes)
+				customizer.ammoTypeDataList.Add(new AmmoTypeData(type, Prefabs.Get(AmmoName(shot, type)), null, Prefabs.Get("MuzzleFlash"), 1f));
+		return go;
 	}
+
+	// A part a mod or the weapon's body is made of: a mesh to merge, and the behaviour it carries.
+	static T WeaponModPart<T>(string name, Transform parent = null) where T : Component
+	{
+		T part = Build.Add<T>(name, parent);
+		part.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
+		part.gameObject.AddComponent<MeshRenderer>();
+		return part;
+	}
+
+	static T ParticleEffect<T>(string name, Transform parent) where T : Component
+	{
+		T effect = Build.Add<T>(name, parent);
+		Build.Add<ParticleSystem>("Particles", effect.transform);
+		return effect;
+	}
+
+	// A beam's shot: the blast that each shot sets off where the beam reaches.
+	static BulletExplosion Beam(string name, Bullet.DamageType type, Transform barrelEnd)
+	{
+		BulletExplosion beam = Build.Add<BulletExplosion>(name, barrelEnd);
+		beam.transform.localPosition = new Vector3(0f, 0f, 8f);
+		beam.damageType = type;
+		beam.effectTime = EffectTime(type);
+		beam.explosionRadius = 4f;
+		beam.hitEffectPrefab = Prefabs.Get("HitEffect");
+		beam.gameObject.AddComponent<LightningEffect>().shootDistance = 8f;
+		return beam;
+	}
+
+	// Blades that spin round the owner, cutting what they touch.
+	static BulletBlades Blades(Transform parent)
+	{
+		BulletBlades blades = Build.Add<BulletBlades>("Blades", parent);
+		blades.totalDamageTime = 3f;
+		blades.prewarmTime = 0.3f;
+		SphereCollider edge = blades.gameObject.AddComponent<SphereCollider>();
+		edge.isTrigger = true;
+		edge.radius = 3f;
+		blades.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		return blades;
+	}
+
+	static float EffectTime(Bullet.DamageType type) { return type == Bullet.DamageType.Fire || type == Bullet.DamageType.Frost ? 3f : 0f; }
 
 	static void EnemyGun(Transform parent, string name, float damage, float fireRate, float distance)
 	{
@@ -232,6 +357,7 @@ public static class BattlePrefabs
 	static GameObject Enemy(string name, int tier, bool medic)
 	{
 		GameObject go = Actor(name, CharacterStats.ActorType.Default, 0, 60f * tier, medic ? SearchableCharacter.SearchableCharacterType.Medic : tier >= 5 ? SearchableCharacter.SearchableCharacterType.Boss : SearchableCharacter.SearchableCharacterType.Default);
+		go.transform.Find("Hitbox").gameObject.layer = 11;
 		CharacterStats stats = go.GetComponent<CharacterStats>();
 		stats.power = tier;
 		Ai ai = AddAi(go, 3f, 20f);
@@ -239,6 +365,12 @@ public static class BattlePrefabs
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
 		EnemyGun(platform, "Gun", 4f * tier, 300f, 25f);
 		EnemyGun(platform, "GunClose", 6f * tier, 200f, 10f);
+		if (tier == 5)
+		{
+			// The boss leaves fields that burn whoever is not of its team.
+			EnemyGun(platform, "FieldGun", 10f, 6f, 20f);
+			platform.Find("FieldGun").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("DamagingField");
+		}
 		BonusSpawner drops = go.AddComponent<BonusSpawner>();
 		drops.overallDropChance = 30f;
 		drops.bonusDropCount = 1;
@@ -249,8 +381,8 @@ public static class BattlePrefabs
 
 	static GameObject Base<T>(string name) where T : BaseSpawner
 	{
-		GameObject go = Actor(name, CharacterStats.ActorType.Default, 0, 2000f, SearchableCharacter.SearchableCharacterType.Base);
-		go.GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 6f);
+		GameObject go = Actor(name, CharacterStats.ActorType.Default, 0, 2000f, SearchableCharacter.SearchableCharacterType.Base, 500f);
+		go.GetComponent<BoxCollider>().size = go.transform.Find("Hitbox").GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 6f);
 		go.GetComponent<CharacterStats>().power = 0;
 		Ai ai = AddAi(go, 0f, 25f);
 		ai.rotateOnlyHorizontal = true;
@@ -258,6 +390,7 @@ public static class BattlePrefabs
 		EnemyGun(platform, "Turret", 15f, 120f, 25f);
 		EnemyGun(platform, "TurretHeavy", 30f, 60f, 25f);
 		T spawner = go.AddComponent<T>();
+		spawner.forceField = go.GetComponent<ComponentFinder>().forceField.GetComponent<ForceFieldNetworked>();
 		spawner.startReinforcementsCooldownTime = 20f;
 		spawner.respawnPositions = new Transform[3];
 		for (int i = 0; i < 3; i++)
@@ -287,7 +420,25 @@ public static class BattlePrefabs
 		GameObject go = Actor("Drone" + id, CharacterStats.ActorType.Drone, id, item.armor, SearchableCharacter.SearchableCharacterType.Drone);
 		go.GetComponent<CharacterStats>().power = 0;
 		AddAi(go, item.speed, 20f, true);
-		EnemyGun(go.GetComponent<ComponentFinder>().weaponPlatformVertical, "DroneGun", item.damage, item.fireRate, 20f);
+		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
+		if (id == 2)
+		{
+			// The support drone drops dispensers by its team.
+			ShooterDrone dropper = Build.Add<ShooterDrone>("DispenserDrop", platform);
+			dropper.fireRate = 4f;
+			dropper.distance = 20f;
+			dropper.startAmmo = WeaponManager.UNLIMITED_AMMO;
+			dropper.bulletPrefab = Prefabs.Get("Dispenser");
+			Build.Object("BarrelEnd", dropper.transform).transform.localPosition = new Vector3(0f, -2f, 0f);
+		}
+		else EnemyGun(platform, "DroneGun", item.damage, item.fireRate, 20f);
+		if (id == 1)
+		{
+			// The hacker drone turns the enemies round it, for a lifetime.
+			EnemyGun(platform, "HackGun", 0f, 6f, 20f);
+			platform.Find("HackGun").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("HackField");
+			go.AddComponent<DroneSelfDestrucor>().totalLifeTime = 30f;
+		}
 		CharacterCustomizer customizer = go.AddComponent<CharacterCustomizer>();
 		customizer.renderers = new System.Collections.Generic.List<Transform> { go.GetComponent<ComponentFinder>().body.GetChild(0) };
 		return go;
@@ -320,9 +471,10 @@ public static class BattlePrefabs
 		grenade.damage = Data.Items.grenades[id].damage;
 		grenade.damageType = id == 1 ? Bullet.DamageType.Fire : id == 2 ? Bullet.DamageType.Frost : Bullet.DamageType.Explosive;
 		grenade.effectTime = id == 0 ? 0f : 4f;
+		if (id == 1) grenade.subBulletPrefab = Prefabs.Get("BurnZone");
 		grenade.bulletSpeed = 15f;
 		grenade.explosionRadius = 6f;
-		grenade.hitEffectPrefab = Prefabs.Get("ExplosionEffect");
+		grenade.hitEffectPrefab = Prefabs.Get(id == 2 ? "FrozenField" : "ExplosionEffect");
 		grenade.gameObject.AddComponent<SphereCollider>().radius = 0.3f;
 		grenade.bodyRenderer = grenade.gameObject.AddComponent<MeshRenderer>();
 		Rigidbody rb = grenade.gameObject.AddComponent<Rigidbody>();
@@ -330,6 +482,8 @@ public static class BattlePrefabs
 		return grenade.gameObject;
 	}
 
+	// The ultimate abilities: the orbital and nuclear strikes come down where the player aims, the
+	// force field shields and hides the player, the healing field heals the team round it.
 	static GameObject Ability(int id)
 	{
 		AbilityActivatorShooter ability = Build.Add<AbilityActivatorShooter>("Ability" + id);
@@ -341,14 +495,50 @@ public static class BattlePrefabs
 		ability.startAmmo = 1;
 		ability.regularCooldownTime = 20f;
 		ability.regenCooldownTime = 30f;
-		ShooterBullet shooter = ability.gameObject.AddComponent<ShooterBullet>();
-		shooter.specialWeapon = true;
-		shooter.damage = Data.Items.abilities[id].damage;
-		shooter.fireRate = 60f;
-		shooter.distance = 60f;
-		shooter.bulletsAtOnce = 1;
-		shooter.bulletPrefab = Prefabs.Get("BulletRocket");
-		Build.Object("BarrelEnd", ability.transform).transform.localPosition = new Vector3(0f, 0f, 1f);
+		float damage = Data.Items.abilities[id].damage;
+		if (id == 0 || id == 3)
+		{
+			ability.aimingType = AbilityActivator.AimingType.DirectionalSingle;
+			ability.maxDistance = 40f;
+			AbilityAimingEffect aim = Build.Add<AbilityAimingEffect>("AimingEffect", ability.transform);
+			aim.upperPosition = Build.Object("UpperPosition", aim.transform).transform;
+			aim.upperPosition.localPosition = new Vector3(0f, 20f, 0f);
+			aim.hitPositionVertical = Build.Object("HitPositionVertical", aim.transform).transform;
+			Build.Object("SpawnPoint", aim.hitPositionVertical);
+			ability.aimingEffect = aim.gameObject;
+			ability.graphicsEffect = Build.Add<TargetingSystemEffect>("TargetingSystem", ability.transform).gameObject;
+			ShooterMortarSimple mortar = Build.Add<ShooterMortarSimple>("Mortar", ability.transform);
+			mortar.damage = damage;
+			mortar.fireRate = 60f;
+			mortar.bulletsAtOnce = 1;
+			mortar.chaoticSpread = false;
+			mortar.bulletPrefab = Prefabs.Get(id == 0 ? "AirStrike" : "ArtStrike");
+			mortar.shellPrefab = Prefabs.Get("FakeRocket");
+			Build.Object("BarrelEnd", mortar.transform);
+			Build.Object("ShellOut", mortar.transform);
+		}
+		else if (id == 1)
+		{
+			ForceFieldSimple shield = Build.Add<ForceFieldSimple>("ForceField", ability.transform, false);
+			shield.gameObject.layer = 21;
+			shield.totalLifeTime = 6f;
+			shield.gameObject.AddComponent<SphereCollider>().radius = 4f;
+			shield.gameObject.AddComponent<MeshRenderer>();
+			InvisibilityField cloak = Build.Add<InvisibilityField>("Invisibility", shield.transform);
+			cloak.invisibleMaterial = new Material { name = "Invisible" };
+			cloak.totalLifeTime = 6f;
+			ability.graphicsEffect = shield.gameObject;
+			ability.fireTime = 6f;
+		}
+		else
+		{
+			ShooterBullet healer = Build.Add<ShooterBullet>("Healer", ability.transform);
+			healer.fireRate = 60f;
+			healer.distance = 10f;
+			healer.bulletsAtOnce = 1;
+			healer.bulletPrefab = Prefabs.Get("HealingField");
+			Build.Object("BarrelEnd", healer.transform);
+		}
 		return ability.gameObject;
 	}
 
@@ -356,6 +546,7 @@ public static class BattlePrefabs
 	{
 		BulletFast bullet = Build.Add<BulletFast>(name);
 		bullet.damageType = type;
+		bullet.effectTime = EffectTime(type);
 		bullet.bulletSpeed = 300f;
 		bullet.shootDistance = 100f;
 		bullet.hitEffectPrefab = Prefabs.Get("HitEffect");
@@ -364,10 +555,11 @@ public static class BattlePrefabs
 		return bullet.gameObject;
 	}
 
-	static GameObject Rocket()
+	static T Rocket<T>(string name, Bullet.DamageType type) where T : BulletSlow
 	{
-		BulletSlow rocket = Build.Add<BulletSlow>("BulletRocket");
-		rocket.damageType = Bullet.DamageType.Explosive;
+		T rocket = Build.Add<T>(name);
+		rocket.damageType = type;
+		rocket.effectTime = EffectTime(type);
 		rocket.bulletSpeed = 40f;
 		rocket.explosionRadius = 5f;
 		rocket.shootDistance = 100f;
@@ -376,7 +568,77 @@ public static class BattlePrefabs
 		collider.radius = 0.3f;
 		collider.isTrigger = true;
 		rocket.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		return rocket.gameObject;
+		return rocket;
+	}
+
+	static GameObject ExplosionEffect()
+	{
+		HitEffect effect = Build.Add<HitEffect>("ExplosionEffect");
+		effect.cameraShakeForce = 1f;
+		effect.gameObject.AddComponent<UnityStandardAssets.Effects.ParticleSystemMultiplier>();
+		effect.gameObject.AddComponent<UnityStandardAssets.Effects.ExplosionPhysicsForce>();
+		return effect.gameObject;
+	}
+
+	static GameObject NuclearExplosion()
+	{
+		NuclearExplosionEffect effect = Build.Add<NuclearExplosionEffect>("NuclearExplosion");
+		effect.maxLifeTime = 4f;
+		effect.cameraShakeForce = 3f;
+		effect.mushroomHead = Build.Object("MushroomHead", effect.transform).transform;
+		Build.Add<Light>("Flash", effect.transform);
+		return effect.gameObject;
+	}
+
+	// The orbital strikes: a line of blasts along its path, and shells on three points.
+	static GameObject AirStrike()
+	{
+		BulletAirStrike strike = Build.Add<BulletAirStrike>("AirStrike");
+		strike.gameObject.AddComponent<PhotonView>();
+		strike.subBulletPrefab = Prefabs.Get("StrikeExplosion");
+		strike.upperHitPosition = Build.Object("UpperHitPosition", strike.transform).transform;
+		strike.damage = 60f;
+		strike.bulletSpeed = 8f;
+		strike.maxLifeTime = 3f;
+		strike.timeBeforeDestroy = 1f;
+		return strike.gameObject;
+	}
+
+	static GameObject ArtStrike()
+	{
+		BulletArtStrike strike = Build.Add<BulletArtStrike>("ArtStrike");
+		strike.gameObject.AddComponent<PhotonView>();
+		strike.subBulletPrefab = Prefabs.Get("NukeShell");
+		strike.damage = 150f;
+		strike.timeBetweenHits = 0.5f;
+		strike.hitPositions = new Transform[3];
+		for (int i = 0; i < 3; i++)
+		{
+			strike.hitPositions[i] = Build.Object("HitPosition" + i, strike.transform).transform;
+			strike.hitPositions[i].localPosition = new Vector3(-5f + 5f * i, 0f, 0f);
+		}
+		return strike.gameObject;
+	}
+
+	// A support drone's drop: it heals its team round it for a while, then breaks down.
+	static GameObject Dispenser()
+	{
+		GameObject go = Build.Object("Dispenser");
+		go.AddComponent<PhotonView>();
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<ComponentFinder>();
+		CharacterStats stats = go.AddComponent<CharacterStats>();
+		stats.actorType = CharacterStats.ActorType.Default;
+		stats.maxHealth = stats.currentHealth = 50f;
+		stats.searchableCharacterType = SearchableCharacter.SearchableCharacterType.Building;
+		go.AddComponent<DamageReciever>();
+		go.AddComponent<NetworkAgent>();
+		Dispencer dispencer = go.AddComponent<Dispencer>();
+		dispencer.radius = 8f;
+		dispencer.totalLifeTime = 15f;
+		dispencer.maxTickTime = 1f;
+		dispencer.tickPower = 10f;
+		return go;
 	}
 
 	static GameObject Bonus(global::Bonus.Bonus_type type)

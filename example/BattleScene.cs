@@ -177,6 +177,11 @@ public static class BattleScene
 		}
 		global::Build.Button("ZoomButton", hud, buttons.PlayerZoom);
 		global::Build.Button("PauseButton", hud, () => game.ChangeMode(UIScreen.UIScreenType.GamePauseUI));
+		DroneModeControl droneMode = global::Build.Button("DroneModeButton", hud, null).gameObject.AddComponent<DroneModeControl>();
+		droneMode.defenciveSprite = global::Build.Sprite("DroneDefence");
+		droneMode.offensiveSprite = global::Build.Sprite("DroneAttack");
+		droneMode.flashImage = FlashImage("FlashImage", droneMode.transform);
+		OrbitalSupport(game, hud, buttons);
 		GameObject help = global::Build.Button("TutorialButton", hud, null).gameObject;
 		help.AddComponent<ChangeModeButton>().uiType = UIScreen.UIScreenType.GameTutorialUI;
 
@@ -220,6 +225,34 @@ public static class BattleScene
 		scoreboard.scoreVisualizerPanelBlue = ScorePanel(scoreboard.transform, "ScoresBlue", 1);
 
 		MenuParts.Notifications(hud);
+	}
+
+	static Image FlashImage(string name, Transform parent)
+	{
+		Image image = global::Build.Image(name, parent);
+		image.gameObject.AddComponent<CanvasGroup>();
+		return image;
+	}
+
+	// The orbital support button, ready after its cooldown, and the screen of the strikes it calls.
+	static void OrbitalSupport(GameManager game, Transform hud, ButtonsListener buttons)
+	{
+		Button call = global::Build.Button("OrbitalSupportButton", hud, null);
+		OrbitalSupportButtonHelper helper = call.gameObject.AddComponent<OrbitalSupportButtonHelper>();
+		call.onClick.AddListener(helper.CallOrbitalSupport);
+		global::Build.Image("CooldownImage", call.transform);
+		FlashImage("FlashImage", call.transform);
+		FlashImage("ErrorImage", call.transform);
+
+		UIScreenSimple screen = Screen<UIScreenSimple>(game, "GameOrbitalSupportUI", UIScreen.UIScreenType.GameOrbitalSupportUI);
+		foreach (string strike in new[] { "AirStrikeButton", "ArtStrikeButton" })
+		{
+			int strikeNum = strike == "AirStrikeButton" ? 0 : 1;
+			Button button = global::Build.Button(strike, screen.transform, () => buttons.PlayerWeaponSpecialFire(strikeNum));
+			button.onClick.AddListener(helper.ResetCooldown);
+			button.gameObject.AddComponent<ChangeModeButton>().uiType = UIScreen.UIScreenType.GameMainUI;
+		}
+		global::Build.Button("CloseStrikesButton", screen.transform, null).gameObject.AddComponent<ChangeModeButton>().uiType = UIScreen.UIScreenType.GameMainUI;
 	}
 
 	static NetworkScoreVisualizerPanel ScorePanel(Transform parent, string name, int teamId)

@@ -20,6 +20,10 @@ public class PlayerController : MonoBehaviour
     public string moveAxisVertical = "v";
     public string lookAxisHorizontal = "Horizontal";
     public string lookAxisVertical = "Vertical";
+    /// <summary>
+    /// The orbital support's strikes, by the number the strike buttons send.
+    /// </summary>
+    public GameObject[] orbitalStrikes;
 
     private bool actionRunning;
     private bool tempDisableAimAssist;
@@ -86,6 +90,7 @@ public class PlayerController : MonoBehaviour
         ButtonsListener.OnPlayerGrenadeThrow += GrenadeThrow;
         ButtonsListener.OnPlayerZoom += Zoom;
         ButtonsListener.OnPlayerSprint += Sprint;
+        ButtonsListener.OnPlayerWeaponSpecialFireAction += OrbitalStrike;
     }
 
     private void OnDisable()
@@ -100,6 +105,7 @@ public class PlayerController : MonoBehaviour
         ButtonsListener.OnPlayerGrenadeThrow -= GrenadeThrow;
         ButtonsListener.OnPlayerZoom -= Zoom;
         ButtonsListener.OnPlayerSprint -= Sprint;
+        ButtonsListener.OnPlayerWeaponSpecialFireAction -= OrbitalStrike;
 
         fireButtonPressed = false;
         autoFiring = false;
@@ -269,6 +275,17 @@ public class PlayerController : MonoBehaviour
         {
             componentFinder.playerAnimationControl.SetSprint(sprint);
         }
+    }
+
+    /// <summary>
+    /// Calls the strike down on the ground where the player aims.
+    /// </summary>
+    private void OrbitalStrike(int strikeNum)
+    {
+        Vector3 target = eyePoint.position + weaponPlatformVertical.forward * lookAtDistance;
+        target.y = myTransform.position.y;
+        GameObject strike = networkAgent.ClientSpawn(orbitalStrikes[strikeNum].name, false, target, weaponPlatformHorizontal.rotation);
+        strike.GetComponent<Bullet>().SetBullet(networkAgent.PlayerId, networkAgent.TeamId, 0f, 0f, -1);
     }
 
     /// <summary>

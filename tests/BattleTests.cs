@@ -167,8 +167,8 @@ public class BattleTests : GameTest
 		Run("wait 20");
 		Assert.True(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
 		Run("press UltimateButton");
-		Run("wait 0.9");
-		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlow>());
+		Run("wait 1.2");
+		Assert.NotEmpty(Object.FindObjectsOfType<BulletAirStrike>());
 		Assert.False(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
 		Run("press ClassAbilityButton");
 		Run("wait 1");
