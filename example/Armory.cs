@@ -161,20 +161,30 @@ public static class Armory
 		ArmoryItemVisualiser stand = global::Build.Add<ArmoryItemVisualiser>(type + "Stand", parent);
 		stand.itemType = type;
 		stand.itemModels = new GameObject[count];
+		if (!actorType.HasValue)
+		{
+			// The weapons' stand holds them as a mech's weapon manager does, each with its customizer.
+			stand.gameObject.AddComponent<ComponentFinder>();
+			stand.gameObject.AddComponent<WeaponManager>();
+			for (int id = 0; id < count; id++)
+			{
+				stand.itemModels[id] = UnityEngine.Object.Instantiate(Prefabs.Get("Weapon" + id), stand.transform);
+				stand.itemModels[id].name = type + "Model" + id;
+				stand.itemModels[id].SetActive(false);
+			}
+			return;
+		}
 		for (int id = 0; id < count; id++)
 		{
 			GameObject model = global::Build.Object(type + "Model" + id, stand.transform, false);
 			global::Build.Add<MeshRenderer>("Mesh", model.transform);
-			if (actorType.HasValue)
-			{
-				model.AddComponent<ComponentFinder>();
-				CharacterStats stats = model.AddComponent<CharacterStats>();
-				stats.actorType = actorType.Value;
-				stats.actorId = id;
-				stats.maxHealth = 100f;
-				CharacterCustomizer customizer = model.AddComponent<CharacterCustomizer>();
-				customizer.renderers = new System.Collections.Generic.List<Transform> { model.transform.GetChild(0) };
-			}
+			model.AddComponent<ComponentFinder>();
+			CharacterStats stats = model.AddComponent<CharacterStats>();
+			stats.actorType = actorType.Value;
+			stats.actorId = id;
+			stats.maxHealth = 100f;
+			CharacterCustomizer customizer = model.AddComponent<CharacterCustomizer>();
+			customizer.renderers = new System.Collections.Generic.List<Transform> { model.transform.GetChild(0) };
 			stand.itemModels[id] = model;
 		}
 	}

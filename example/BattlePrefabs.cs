@@ -418,7 +418,7 @@ public static class BattlePrefabs
 	{
 		ItemStatsModel item = Data.Items.drones[id];
 		GameObject go = Actor("Drone" + id, CharacterStats.ActorType.Drone, id, item.armor, SearchableCharacter.SearchableCharacterType.Drone);
-		go.GetComponent<CharacterStats>().power = 0;
+		go.GetComponent<CharacterStats>().power = 1;
 		AddAi(go, item.speed, 20f, true);
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
 		if (id == 2)
@@ -431,14 +431,14 @@ public static class BattlePrefabs
 			dropper.bulletPrefab = Prefabs.Get("Dispenser");
 			Build.Object("BarrelEnd", dropper.transform).transform.localPosition = new Vector3(0f, -2f, 0f);
 		}
-		else EnemyGun(platform, "DroneGun", item.damage, item.fireRate, 20f);
-		if (id == 1)
+		else if (id == 1)
 		{
 			// The hacker drone turns the enemies round it, for a lifetime.
 			EnemyGun(platform, "HackGun", 0f, 6f, 20f);
 			platform.Find("HackGun").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("HackField");
 			go.AddComponent<DroneSelfDestrucor>().totalLifeTime = 30f;
 		}
+		else EnemyGun(platform, "DroneGun", item.damage, item.fireRate, 20f);
 		CharacterCustomizer customizer = go.AddComponent<CharacterCustomizer>();
 		customizer.renderers = new System.Collections.Generic.List<Transform> { go.GetComponent<ComponentFinder>().body.GetChild(0) };
 		return go;
@@ -519,7 +519,10 @@ public static class BattlePrefabs
 		}
 		else if (id == 1)
 		{
-			ForceFieldSimple shield = Build.Add<ForceFieldSimple>("ForceField", ability.transform, false);
+			// The projector's one shot puts up the shield, which hides its owner while it stands.
+			ShooterBeam projector = Build.Add<ShooterBeam>("ShieldProjector", ability.transform);
+			projector.fireRate = 6f;
+			ForceFieldSimple shield = Build.Add<ForceFieldSimple>("ForceField", projector.transform, false);
 			shield.gameObject.layer = 21;
 			shield.totalLifeTime = 6f;
 			shield.gameObject.AddComponent<SphereCollider>().radius = 4f;
@@ -527,8 +530,7 @@ public static class BattlePrefabs
 			InvisibilityField cloak = Build.Add<InvisibilityField>("Invisibility", shield.transform);
 			cloak.invisibleMaterial = new Material { name = "Invisible" };
 			cloak.totalLifeTime = 6f;
-			ability.graphicsEffect = shield.gameObject;
-			ability.fireTime = 6f;
+			projector.bulletStatic = shield.gameObject;
 		}
 		else
 		{
@@ -626,7 +628,7 @@ public static class BattlePrefabs
 		GameObject go = Build.Object("Dispenser");
 		go.AddComponent<PhotonView>();
 		go.AddComponent<BoxCollider>();
-		go.AddComponent<ComponentFinder>();
+		go.AddComponent<ComponentFinder>().battlePlatform = Build.Object("BattlePlatform", go.transform).transform;
 		CharacterStats stats = go.AddComponent<CharacterStats>();
 		stats.actorType = CharacterStats.ActorType.Default;
 		stats.maxHealth = stats.currentHealth = 50f;

@@ -14,6 +14,18 @@ public class ArmoryItemVisualiser : MonoBehaviour
 
 	private GameObject activeModel;
 
+	/// <summary>
+	/// The weapon models are held by the stand's weapon manager, as on a mech.
+	/// </summary>
+	private void Awake()
+	{
+		WeaponManager weaponManager = GetComponent<WeaponManager>();
+		foreach (Shooter shooter in GetComponentsInChildren<Shooter>(true))
+		{
+			shooter.WeaponManager = weaponManager;
+		}
+	}
+
 	private static bool IsWeapon(ArmoryManager.ItemType it)
 	{
 		return it == ArmoryManager.ItemType.Primary || it == ArmoryManager.ItemType.Secondary || it == ArmoryManager.ItemType.Special;

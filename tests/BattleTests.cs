@@ -5,30 +5,6 @@ using Xunit;
 
 public class BattleTests : GameTest
 {
-	/// <summary>From the menu, as the player does: pick the mission on the map and launch it.</summary>
-	void StartMission(int levelButton)
-	{
-		Boot();
-		Run("press PlayButton");
-		Run("press LevelButton" + levelButton + "");
-		Run("press StartMissionButton");
-		Run("wait 3");
-	}
-
-	static GameObject Player { get { return PlayerSpawner.myActivePlayer; } }
-
-	static CharacterStats[] Actors(string prefab)
-	{
-		return Object.FindObjectsOfType<CharacterStats>().Where(c => c.name == prefab + "(Clone)").ToArray();
-	}
-
-	static CharacterStats SpawnEnemy(Vector3 position, string prefab = "EnemyT1")
-	{
-		GameObject enemy = PhotonNetwork.InstantiateSceneObject(prefab, position, Quaternion.identity, 0, null);
-		enemy.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 0);
-		return enemy.GetComponent<CharacterStats>();
-	}
-
 	[Fact]
 	public void M10_B1_LaunchedMissionStartsWithDirectorBasesPlayerAndHud()
 	{

@@ -38,6 +38,30 @@ public abstract class GameTest : IDisposable
 	/// <summary>The command is refused: no control of that name that a finger reaches, or no such command.</summary>
 	protected static void Refused(string command) { Assert.Throws<ArgumentException>(() => Commands.Run(command)); }
 
+	/// <summary>From the menu, as the player does: pick the mission on the map and launch it.</summary>
+	protected void StartMission(int levelButton)
+	{
+		Boot();
+		Run("press PlayButton");
+		Run("press LevelButton" + levelButton);
+		Run("press StartMissionButton");
+		Run("wait 3");
+	}
+
+	protected static GameObject Player { get { return PlayerSpawner.myActivePlayer; } }
+
+	protected static CharacterStats[] Actors(string prefab)
+	{
+		return UnityEngine.Object.FindObjectsOfType<CharacterStats>().Where(c => c.name == prefab + "(Clone)").ToArray();
+	}
+
+	protected static CharacterStats SpawnEnemy(Vector3 position, string prefab = "EnemyT1")
+	{
+		GameObject enemy = PhotonNetwork.InstantiateSceneObject(prefab, position, Quaternion.identity, 0, null);
+		enemy.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 0);
+		return enemy.GetComponent<CharacterStats>();
+	}
+
 	protected static T Find<T>(string objectName = null) where T : Component
 	{
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => objectName == null || c.name == objectName);

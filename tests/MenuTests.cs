@@ -101,9 +101,9 @@ public class MenuTests : GameTest
 		Assert.False(Find<MenuManager>().getCrystalsScreen.ScreenActivated);
 		Run("press BuyButton");
 		Assert.Equal(2, ItemUnlocksData.GetWeaponData(11).unl);
-		Assert.Equal(10, CurrencyExpManager.GetCurrencyCount());
+		Assert.Equal(75, CurrencyExpManager.GetCurrencyCount());
 		Assert.Equal(11, PlayerPrefs.GetInt(ArmoryManager.primaryWeaponPrefsKey));
-		Assert.Equal("10", TextOf("CrystalCoutText"));
+		Assert.Equal("75", TextOf("CrystalCoutText"));
 	}
 
 	[Fact]
@@ -119,6 +119,7 @@ public class MenuTests : GameTest
 		string damageBefore = TextOf("DamageText");
 		Run("press SwipeRight");
 		Assert.NotEqual(damageBefore, TextOf("DamageText"));
+		Assert.Equal("BulletFastFire", Find<ShooterBullet>("PrimaryModel10").bulletPrefab.name);
 		Assert.True(Active("PurchaseButton"));
 		int price = int.Parse(TextOf("ModPrice"));
 		Run("press PurchaseButton");

@@ -16,10 +16,9 @@ public class RulesTests : GameTest
 
 	static CharacterStats SpawnEnemy(Vector3 position, float dropChance)
 	{
-		GameObject enemy = PhotonNetwork.InstantiateSceneObject("EnemyT1", position, Quaternion.identity, 0, null);
+		CharacterStats enemy = SpawnEnemy(position);
 		enemy.GetComponent<BonusSpawner>().overallDropChance = dropChance;
-		enemy.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 0);
-		return enemy.GetComponent<CharacterStats>();
+		return enemy;
 	}
 
 	[Fact]
