@@ -48,7 +48,7 @@ public static class BattlePrefabs
 		Reg("NuclearExplosion", NuclearExplosion);
 		Reg("FakeRocket", () => { var r = Build.Add<FakeRocketFlyUp>("FakeRocket"); r.maxLifeTime = 1f; Build.Add<MeshRenderer>("Mesh", r.transform); return r.gameObject; });
 		Reg("StrikeExplosion", () => { var e = Build.Add<BulletExplosion>("StrikeExplosion"); e.damageType = Bullet.DamageType.Explosive; e.explosionRadius = 4f; e.hitEffectPrefab = Prefabs.Get("ExplosionEffect"); return e.gameObject; });
-		Reg("NukeShell", () => { BulletSlow shell = Rocket<BulletSlow>("NukeShell", Bullet.DamageType.Explosive); shell.explosionRadius = 8f; shell.hitEffectPrefab = Prefabs.Get("NuclearExplosion"); return shell.gameObject; });
+		Reg("NukeShell", NukeShell);
 		Reg("AirStrike", AirStrike);
 		Reg("ArtStrike", ArtStrike);
 		Reg("BurnZone", () => { var b = Build.Add<BulletBurning>("BurnZone"); b.damageType = Bullet.DamageType.Fire; b.explosionRadius = 4f; b.burnDuration = 5f; b.tickCount = 5; b.effectTime = 4f; return b.gameObject; });
@@ -331,6 +331,7 @@ public static class BattlePrefabs
 		BulletBlades blades = Build.Add<BulletBlades>("Blades", parent);
 		blades.totalDamageTime = 3f;
 		blades.prewarmTime = 0.3f;
+		blades.hitEffectPrefab = Prefabs.Get("HitEffect");
 		SphereCollider edge = blades.gameObject.AddComponent<SphereCollider>();
 		edge.isTrigger = true;
 		edge.radius = 3f;
@@ -365,12 +366,8 @@ public static class BattlePrefabs
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
 		EnemyGun(platform, "Gun", 4f * tier, 300f, 25f);
 		EnemyGun(platform, "GunClose", 6f * tier, 200f, 10f);
-		if (tier == 5)
-		{
-			// The boss leaves fields that burn whoever is not of its team.
-			EnemyGun(platform, "FieldGun", 10f, 6f, 20f);
-			platform.Find("FieldGun").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("DamagingField");
-		}
+		// Close up, the boss leaves fields that burn whoever is not of its team.
+		if (tier == 5) platform.Find("GunClose").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("DamagingField");
 		BonusSpawner drops = go.AddComponent<BonusSpawner>();
 		drops.overallDropChance = 30f;
 		drops.bonusDropCount = 1;
@@ -590,6 +587,23 @@ public static class BattlePrefabs
 		effect.mushroomHead = Build.Object("MushroomHead", effect.transform).transform;
 		Build.Add<Light>("Flash", effect.transform);
 		return effect.gameObject;
+	}
+
+	// A shell that falls and blows up where it lands.
+	static GameObject NukeShell()
+	{
+		BulletSlowNetworked shell = Build.Add<BulletSlowNetworked>("NukeShell");
+		shell.gameObject.AddComponent<PhotonView>();
+		shell.gameObject.AddComponent<NetworkAgentBullet>();
+		shell.damageType = Bullet.DamageType.Explosive;
+		shell.explosionRadius = 8f;
+		shell.startVelocity = 30f;
+		shell.detonationBehaviour = BulletSlowNetworked.DetonationBehaviour.DetonateAnyCollision;
+		shell.hitEffectPrefab = Prefabs.Get("NuclearExplosion");
+		shell.gameObject.AddComponent<SphereCollider>().radius = 0.5f;
+		shell.bodyRenderer = shell.gameObject.AddComponent<MeshRenderer>();
+		shell.gameObject.AddComponent<Rigidbody>().useGravity = true;
+		return shell.gameObject;
 	}
 
 	// The orbital strikes: a line of blasts along its path, and shells on three points.
