@@ -22,6 +22,11 @@ public static class Armory
 	{
 		ArmoryManager armory = global::Build.Add<ArmoryManager>("ArmoryManager", screen);
 		armory.demotransform = Stands();
+		// A finger on the preview turns the models round.
+		var rotator = global::Build.Add<UnityStandardAssets.CrossPlatformInput.ObjectTouchRotator>("PreviewTouchArea", screen);
+		rotator.gameObject.AddComponent<Image>();
+		rotator.targetItem = armory.demotransform.transform;
+		rotator.rotationRate = 5f;
 		armory.btnBuy = global::Build.Button("BuyButton", armory.transform, armory.EquipItem).gameObject.AddComponent<RectTransform>();
 		armory.btnLevelReq = global::Build.Button("LevelReqButton", armory.transform, null).gameObject.AddComponent<RectTransform>();
 		armory.itemPriceText = global::Build.Text("ItemPriceText", armory.btnBuy);

@@ -56,6 +56,7 @@ public static class BattlePrefabs
 		Reg("HackField", () => { var h = Build.Add<HackField>("HackField"); h.hackDistance = 25f; h.hackTime = 10f; h.totalLifeTime = 1f; h.hitEffectPrefab = Prefabs.Get("HackEffect"); return h.gameObject; });
 		Reg("DamagingField", () => { var d = Build.Add<DamagingForceField>("DamagingField"); d.shootDistance = 6f; d.damage = 10f; return d.gameObject; });
 		Reg("Dispenser", Dispenser);
+		Reg("Debris", () => { var d = Build.Add<ObjectLifetime>("Debris"); d.maxLifeTime = 3f; d.collapse = true; d.ps = Build.Object("Smoke", d.transform, false); Build.Add<LineRenderer>("Spark", d.transform); return d.gameObject; });
 		Reg("DeadBody", () => DeadBody("DeadBody"));
 		Reg("DeadMech", () => DeadBody("DeadMech"));
 		foreach (global::Bonus.Bonus_type type in Enum.GetValues(typeof(global::Bonus.Bonus_type))) { var t = type; Reg("Bonus_" + t, () => Bonus(t)); }
@@ -121,8 +122,10 @@ public static class BattlePrefabs
 		finder.factLookAt = Build.Object("FactLookAt", finder.weaponPlatformVertical).transform;
 		finder.factLookAt.localPosition = new Vector3(0f, 0f, 50f);
 		finder.controlLookAt = Build.Object("ControlLookAt", finder.weaponPlatformVertical).transform;
-		finder.healthBarPos = Build.Object("HealthBarPos", go.transform).transform;
+		finder.healthBarPos = Build.Add<RotationStabilisator>("HealthBarPos", go.transform).transform;
 		finder.healthBarPos.localPosition = new Vector3(0f, 4f, 0f);
+		go.AddComponent<NetworkTransformAgent>();
+		go.AddComponent<BattlePlatformSpeed>();
 		finder.vehicleExit = Build.Object("VehicleExit", go.transform).transform;
 		finder.vehicleExit.localPosition = new Vector3(3f, 0f, 0f);
 		finder.forceField = shieldHp > 0f ? Shield(go.transform, shieldHp).transform : Build.Add<ForceField>("ForceField", go.transform).transform;
@@ -171,8 +174,18 @@ public static class BattlePrefabs
 		finder.gunSocket = Build.Object("GunSocket", finder.weaponPlatformVertical).transform;
 		finder.cameraPositionController = Build.Add<CameraPositionController>("CameraPosition", finder.weaponPlatformHorizontal);
 		finder.cameraPositionController.transform.localPosition = new Vector3(1f, 2f, -6f);
-		finder.playerAnimationControl = Build.Add<PlayerAnimationControl>("Animation", finder.body);
-		finder.playerAnimationControl.animator = finder.playerAnimationControl.gameObject.AddComponent<Animator>();
+		finder.playerAnimationControl = MechAnimation(finder);
+		SphereCollider contact = Build.Add<SphereCollider>("CollisionChecker", go.transform);
+		contact.isTrigger = true;
+		contact.gameObject.AddComponent<CollisionChecker>();
+		finder.collisionChecker = contact.transform;
+		finder.body.Find("BodyMesh").gameObject.AddComponent<VisibilityChecker>();
+		CameraCollisionDetector cameraCollision = finder.cameraPositionController.gameObject.AddComponent<CameraCollisionDetector>();
+		cameraCollision.cameraPositionController = finder.cameraPositionController;
+		cameraCollision.networkAgent = go.GetComponent<NetworkAgent>();
+		SphereCollider cameraSphere = cameraCollision.gameObject.AddComponent<SphereCollider>();
+		cameraSphere.isTrigger = true;
+		cameraSphere.radius = 0.5f;
 		CharacterStats stats = go.GetComponent<CharacterStats>();
 		stats.deadBodyPrefab = Prefabs.Get("DeadMech");
 		stats.regenRate = 0.02f;
@@ -193,6 +206,37 @@ public static class BattlePrefabs
 		for (int i = 0; i < 3; i++)
 			Build.Add<DronePositionHelper>("DroneSlot" + i, finder.droneFormationHelper.transform).transform.localPosition = new Vector3(-4f + 4f * i, 4f, i == 1 ? -4f : 0f);
 		return go;
+	}
+
+	// The mech's animation: the hands' targets of each weapon pose, aimed through IK, and the steps'
+	// sound.
+	static HumanoidAnimationControl MechAnimation(ComponentFinder finder)
+	{
+		HumanoidAnimationControl animation = Build.Add<HumanoidAnimationControl>("Animation", finder.body);
+		animation.animator = animation.gameObject.AddComponent<Animator>();
+		animation.ikActive = true;
+		animation.lookAtObj = finder.factLookAt;
+		Transform poses = finder.weaponPlatformVertical;
+		animation.rightHandTargetUpper = HandTarget(poses, "Upper");
+		animation.rightHandTargetMiddle = HandTarget(poses, "Middle");
+		animation.rightHandTargetLower = HandTarget(poses, "Lower");
+		animation.rightHandTargetPistol = HandTarget(poses, "Pistol");
+		animation.rightHandTargetUpperSprint = HandTarget(poses, "UpperSprint");
+		animation.rightHandTargetMiddleSprint = HandTarget(poses, "MiddleSprint");
+		animation.rightHandTargetLowerSprint = HandTarget(poses, "LowerSprint");
+		animation.rightHandTargetPistolSprint = HandTarget(poses, "PistolSprint");
+		animation.gameObject.AddComponent<AnimEventSoundControl>().animEffectAudio = animation.gameObject.AddComponent<AudioSource>();
+		return animation;
+	}
+
+	// A weapon holder, its recoil animator, and the right hand's target with the left hand's.
+	static Transform HandTarget(Transform parent, string pose)
+	{
+		Transform recoil = Build.Object(pose + "Recoil", Build.Object(pose + "Holder", parent).transform).transform;
+		recoil.gameObject.AddComponent<Animator>();
+		Transform rightHand = Build.Object(pose + "RightHand", recoil).transform;
+		Build.Object(pose + "LeftHand", rightHand);
+		return rightHand;
 	}
 
 	// The owner's shield, grown back by the shield bonus.
@@ -361,6 +405,24 @@ public static class BattlePrefabs
 		go.transform.Find("Hitbox").gameObject.layer = 11;
 		CharacterStats stats = go.GetComponent<CharacterStats>();
 		stats.power = tier;
+		ComponentFinder finder = go.GetComponent<ComponentFinder>();
+		HumanoidAnimationControlSimple animation = Build.Add<HumanoidAnimationControlSimple>("Animation", finder.body);
+		animation.gameObject.AddComponent<Animator>();
+		animation.lookAtObj = finder.factLookAt;
+		animation.towerBone = Build.Object("TowerBone", animation.transform).transform;
+		animation.head = Build.Object("Head", animation.towerBone).transform;
+		animation.lookAtCompens = finder.factLookAt;
+		HacSimple hands = animation.gameObject.AddComponent<HacSimple>();
+		hands.lookAtObj = finder.factLookAt;
+		hands.rightHandTarget = Build.Object("RightHandTarget", animation.towerBone).transform;
+		hands.leftHandTarget = Build.Object("LeftHandTarget", animation.towerBone).transform;
+		finder.playerAnimationControl = animation;
+		// Fire and frost monsters wear their own paint.
+		MonsterCustomizer monster = go.AddComponent<MonsterCustomizer>();
+		monster.renderers1.Add(finder.body.Find("BodyMesh").GetComponent<Renderer>());
+		foreach (string type in Enum.GetNames(typeof(Bullet.DamageType))) monster.customMaterials1.Add(new Material { name = "Monster" + type });
+		monster.deadBodyMaterial = new Material { name = "MonsterDead" };
+		monster.deadBodySize = tier >= 5 ? 2f : 1f;
 		Ai ai = AddAi(go, 3f, 20f);
 		ai.healer = medic;
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
@@ -386,6 +448,7 @@ public static class BattlePrefabs
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
 		EnemyGun(platform, "Turret", 15f, 120f, 25f);
 		EnemyGun(platform, "TurretHeavy", 30f, 60f, 25f);
+		Build.Add<Light>("Beacon", go.transform).gameObject.AddComponent<LightBlink>();
 		T spawner = go.AddComponent<T>();
 		spawner.forceField = go.GetComponent<ComponentFinder>().forceField.GetComponent<ForceFieldNetworked>();
 		spawner.startReinforcementsCooldownTime = 20f;
@@ -408,6 +471,13 @@ public static class BattlePrefabs
 	{
 		GameObject go = Actor("TrainingTarget", CharacterStats.ActorType.Default, 0, 50f, SearchableCharacter.SearchableCharacterType.Default);
 		go.GetComponent<CharacterStats>().power = 1;
+		// The dummy strikes a random pose when it shows, through its animator's state machine.
+		Animator dummy = Build.Add<Animator>("Dummy", go.transform);
+		dummy.gameObject.AddComponent<RandomActionOnStart>().actionsCount = 3;
+		RandomActionStateMachine actions = ScriptableObject.CreateInstance<RandomActionStateMachine>();
+		actions.actionsCount = 3;
+		EngineHost.AddStateMachineBehaviour(dummy, actions);
+		EngineHost.AddStateMachineBehaviour(dummy, ScriptableObject.CreateInstance<RandomAttackStateMachime>());
 		return go;
 	}
 
@@ -417,6 +487,10 @@ public static class BattlePrefabs
 		GameObject go = Actor("Drone" + id, CharacterStats.ActorType.Drone, id, item.armor, SearchableCharacter.SearchableCharacterType.Drone);
 		go.GetComponent<CharacterStats>().power = 1;
 		AddAi(go, item.speed, 20f, true);
+		go.transform.Find("NavMeshAgent").gameObject.AddComponent<Hover>().startY = 3f;
+		SpaceshipAnimationControl flight = go.AddComponent<SpaceshipAnimationControl>();
+		flight.krengenPlatform = go.GetComponent<ComponentFinder>().body;
+		flight.tangagePlatform = go.GetComponent<ComponentFinder>().battlePlatform;
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
 		if (id == 2)
 		{
@@ -453,6 +527,16 @@ public static class BattlePrefabs
 		go.AddComponent<ActionsController>();
 		go.AddComponent<AbilitiesManager>();
 		EnemyGun(finder.weaponPlatformVertical, "VehicleGun", item.damage, 300f, 25f);
+		// The turret follows the aim, the tracks roll and the engine sounds.
+		VehicleAnimationControl animation = Build.Add<VehicleAnimationControl>("Animation", finder.body);
+		animation.lookAtObj = finder.factLookAt;
+		animation.towerHorizontal = Build.Object("WeaponPlatform", animation.transform).transform;
+		animation.towerVertical = Build.Object("Tower", animation.towerHorizontal).transform;
+		Build.Add<FreezeRotation>("TurretShadow", animation.towerHorizontal);
+		finder.playerAnimationControl = animation;
+		go.AddComponent<TankTrackControl>().rend = Build.Add<MeshRenderer>("Tracks", finder.body);
+		go.AddComponent<EngineSoundManager>().engineSound = go.AddComponent<AudioSource>();
+		go.AddComponent<CameraPositionHelper>().cameraPosition = finder.cameraPositionController.transform;
 		SphereCollider zone = Build.Add<SphereCollider>("ControlChangeSphere", go.transform);
 		zone.isTrigger = true;
 		zone.radius = 4f;
@@ -668,6 +752,9 @@ public static class BattlePrefabs
 		pickup.isTrigger = true;
 		pickup.radius = 2f;
 		bonus.gameObject.AddComponent<Rigidbody>();
+		Transform model = Build.Add<LocalHover>("Model", bonus.transform).transform;
+		model.gameObject.AddComponent<Rotate>();
+		Build.Add<MeshRenderer>("Mesh", model);
 		return bonus.gameObject;
 	}
 
@@ -677,6 +764,9 @@ public static class BattlePrefabs
 		DeadBodyLifetime body = Build.Add<DeadBodyLifetime>(name);
 		MeshRenderer mesh = Build.Add<MeshRenderer>("Mesh", body.transform);
 		body.gameObject.AddComponent<CharacterCustomizer>().renderers = new System.Collections.Generic.List<Transform> { mesh.transform };
+		MonsterCustomizer monster = body.gameObject.AddComponent<MonsterCustomizer>();
+		monster.renderers1.Add(mesh);
+		monster.deadBodyTransform = mesh.transform;
 		body.gameObject.AddComponent<BoxCollider>().enabled = false;
 		body.rootRigidbody = body.gameObject.AddComponent<Rigidbody>();
 		body.rootRigidbody.isKinematic = true;

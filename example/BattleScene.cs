@@ -20,6 +20,7 @@ public static class BattleScene
 		MenuScene.MusicManager();
 		Points();
 		Weather();
+		Props();
 		GameObject ground = global::Build.Object("Ground");
 		ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
@@ -42,6 +43,9 @@ public static class BattleScene
 		Hud(game);
 		RespawnScreen(game);
 		Screen<UIScreenPause>(game, "GamePauseUI", UIScreen.UIScreenType.GamePauseUI).forcedTimeScale = 0f;
+		// The pause screen's hint shows half a second after it opens.
+		global::Build.Add<EnablePause>("PauseHintTimer", GameObject.Find("GamePauseUI").transform).target = global::Build.Text("PauseHint", GameObject.Find("GamePauseUI").transform, "PauseHintText", true).gameObject;
+		GameObject.Find("GamePauseUI/PauseHint").SetActive(false);
 		global::Build.Button("ResumeButton", GameObject.Find("GamePauseUI").transform, () => game.ChangeMode(UIScreen.UIScreenType.GameMainUI));
 		global::Build.Button("SettingsButton", GameObject.Find("GamePauseUI").transform, () => game.ShowSettingsScreen(true));
 		global::Build.Button("ExitButton", GameObject.Find("GamePauseUI").transform, game.exit);
@@ -73,15 +77,57 @@ public static class BattleScene
 		WeatherManager weather = global::Build.Add<WeatherManager>("WeatherManager");
 		weather.maxStepTime = 30f;
 		weather.weatherEffect = global::Build.Object("Rain", weather.transform, false);
+		weather.weatherEffect.AddComponent<FollowTheCamera>();
 		global::Build.Add<ParticleSystem>("RainDrops", weather.weatherEffect.transform);
 		weather.mainGameLight = global::Build.Add<Light>("Sun");
 		weather.effectOffLightPower = 1f;
 		weather.effectOnLightPower = 0.4f;
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "game_level1")
+		{
+			// This map has storms: lightning flashes and thunder.
+			WeatherManagerStorm storm = global::Build.Add<WeatherManagerStorm>("Storm");
+			storm.maxStepTime = 10f;
+			storm.mainGameLight = weather.mainGameLight;
+			storm.thunderSounds = new[] { global::Build.Add<AudioSource>("Thunder", storm.transform) };
+		}
 		GraphicsSettingsHelper graphics = global::Build.Add<GraphicsSettingsHelper>("GraphicsSettingsHelper");
 		graphics.weatherManager = weather;
 		graphics.shadowRenderers = new Renderer[] { global::Build.Add<MeshRenderer>("Terrain") };
 		graphics.highSettingsWater = global::Build.Object("WaterHigh");
 		graphics.lowSettingsWater = global::Build.Object("WaterLow", null, false);
+	}
+
+	// Props round the map: rocks merged into one mesh, a local spawner throwing up debris, and a
+	// bonus dropper.
+	static void Props()
+	{
+		MeshCombiner rocks = global::Build.Add<MeshCombiner>("Rocks");
+		rocks.transform.position = new Vector3(20f, 0f, 0f);
+		rocks.sources = new[] { Rock("RockA", rocks.transform), Rock("RockB", rocks.transform) };
+
+		SpawnerLocal debris = global::Build.Add<SpawnerLocal>("DebrisSpawner");
+		debris.transform.position = new Vector3(-20f, 0f, 0f);
+		debris.enemyPrefab = Prefabs.Get("Debris");
+		debris.flashPrefab = Prefabs.Get("HitEffect");
+		debris.spownRate = 12f;
+		debris.startSpownResource = 10;
+		global::Build.Object("BarrelEnd", debris.transform);
+		global::Build.Object("SpownPoint", debris.transform);
+
+		Spawner drops = global::Build.Add<Spawner>("BonusDropper");
+		drops.spawnObjType = Spawner.SpawnObjType.Bonus;
+		drops.enemyPrefab = Prefabs.Get("Bonus_health");
+		drops.startSpownResource = 3;
+		global::Build.Object("BarrelEnd", drops.transform);
+		global::Build.Object("SpownPoint", drops.transform);
+	}
+
+	static GameObject Rock(string name, Transform parent)
+	{
+		GameObject rock = global::Build.Object(name, parent);
+		rock.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
+		rock.AddComponent<MeshRenderer>();
+		return rock;
 	}
 
 	static T Screen<T>(GameManager game, string name, UIScreen.UIScreenType type) where T : UIScreen
@@ -123,10 +169,20 @@ public static class BattleScene
 		exp.levelText = global::Build.Text("LevelText", exp.transform);
 		global::Build.Text("CrystalCoutText", hud, "0");
 		global::Build.Image("ScreenFlash", hud).gameObject.AddComponent<ScreenFlash>();
+		DamageVisualiser damage = global::Build.Add<DamageVisualiser>("DamageVisualiser", hud);
+		damage.canvasGroup = damage.gameObject.AddComponent<CanvasGroup>();
+		damage.damageText = global::Build.Text("DamageText", damage.transform);
+		damage.damageText.gameObject.AddComponent<RectTransform>();
+		damage.crossHairDamageInd = global::Build.Image("CrosshairDamage", damage.transform).gameObject.AddComponent<CanvasGroup>();
+		damage.crossHairDamageInd.gameObject.AddComponent<RectTransform>();
+		damage.damageAudio = damage.gameObject.AddComponent<AudioSource>();
+		// The objective's marker stays over the enemy base's place; the compass turns with the camera.
+		global::Build.Add<FollowUI>("ObjectiveMarker", hud).target = GameObject.Find("BaseSpawnPos2").transform;
 
 		Radar radar = global::Build.Add<Radar>("Radar", hud);
 		radar.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
 		radar.arrowPrefab = Prefabs.Get("RadarArrow");
+		global::Build.Add<RotationRepeater>("Compass", radar.transform).target = GameObject.Find("Main Camera").transform;
 
 		DynamicCrosshair crosshair = global::Build.Add<DynamicCrosshair>("DynamicCrosshair", hud);
 		crosshair.gameObject.AddComponent<RectTransform>();

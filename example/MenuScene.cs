@@ -11,8 +11,15 @@ public static class MenuScene
 {
 	public static void Register()
 	{
-		EngineHost.RegisterScene("boot", () => Build.Add<AutoSceneLoader>("AutoSceneLoader"));
+		EngineHost.RegisterScene("boot", BuildBoot);
 		EngineHost.RegisterScene("menu", BuildMenu);
+	}
+
+	// The boot scene: the scene loader's start, the splash screen and the player's id.
+	static void BuildBoot()
+	{
+		Build.Add<AutoSceneLoader>("AutoSceneLoader").gameObject.AddComponent<UserIdGenerator>();
+		Build.Add<SplashScreenVisualisation>("Splash").gameObject.AddComponent<CanvasGroup>();
 	}
 
 	static void BuildMenu()
@@ -45,6 +52,7 @@ public static class MenuScene
 
 		GDPR(menu.transform);
 		MenuParts.Notifications(menu.transform);
+		Build.Add<MenuCreator>("MenuCreator").menuPrefab = Prefabs.Get("FPSCounter");
 		AdManager ads = Build.Add<AdManager>("AdManager");
 		PurchasesManager(ads.transform);
 	}
@@ -94,6 +102,7 @@ public static class MenuScene
 		Build.Button("MoreGamesButton", main.transform, menu.MoreGames);
 		Build.Button("ShareButton", main.transform, menu.Share);
 		Build.Button("ExitButton", main.transform, menu.exit);
+		Build.Add<Text>("VersionText", main.transform).gameObject.AddComponent<VersionVisualizer>();
 		ButtonsListener buttons = Build.Add<ButtonsListener>("ButtonsListener", main.transform);
 		Build.Button("GPSaveButton", main.transform, buttons.SaveGame);
 		Build.Button("GPLoadButton", main.transform, buttons.LoadGame);
@@ -130,6 +139,19 @@ public static class MenuScene
 		missions.markerRectTransform = Build.Rect("Marker", missions.transform);
 		missions.startMissionButton = Build.Button("StartMissionButton", missions.transform, missions.LeadLevel).gameObject;
 		MissionData[] data = Data.Singleplayer;
+		// The missions' list beside the map snaps its nearest row to the centre; the arrows step it.
+		SimpleScrollSnap list = Build.Add<SimpleScrollSnap>("MissionList", missions.transform);
+		list.panel = Build.Rect("ListPanel", list.transform);
+		list.center = Build.Rect("ListCenter", list.transform);
+		list.elements = new GameObject[data.Length];
+		Build.Button("ListUpButton", list.transform, () => list.GoToElement(-1));
+		Build.Button("ListDownButton", list.transform, () => list.GoToElement(1));
+		for (int i = 0; i < data.Length; i++)
+		{
+			list.elements[i] = Build.Rect("Row" + i, list.panel).gameObject;
+			list.elements[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 100f * i);
+			Build.Text("RowName", list.elements[i].transform, data[i].missionName, true);
+		}
 		for (int i = 0; i < data.Length; i++)
 		{
 			LevelButton button = Build.Add<LevelButton>("LevelButton" + i, missions.transform);

@@ -77,6 +77,15 @@ public static class MultiplayerScreen
 			if (!scenes.Contains(mission.sceneData)) scenes.Add(mission.sceneData);
 		create.multiplayerScenes = scenes.ToArray();
 		global::Build.Button("CreateServerButton", create.transform, create.CreateRoom);
+		InputField fragLimit = global::Build.Add<InputField>("FragLimitInput", create.transform);
+		fragLimit.textComponent = global::Build.Text("FragLimitText", fragLimit.transform);
+		FragCountHandler frags = fragLimit.gameObject.AddComponent<FragCountHandler>();
+		frags.fragCountText = fragLimit.textComponent;
+		fragLimit.onEndEdit.AddListener(v => frags.SetFragsCount());
+		GameModePanelHelper modes = global::Build.Add<GameModePanelHelper>("GameModePanel", create.transform);
+		modes.pvpText = global::Build.Text("PvpText", modes.transform, "PVP", true);
+		modes.pveText = global::Build.Text("PveText", modes.transform, "PVE", true);
+		modes.assaultText = global::Build.Text("AssaultText", modes.transform, "ASSAULT", true);
 	}
 
 	static Dropdown Dropdown(Transform parent, string name, UnityEngine.Events.UnityAction onChange)

@@ -22,6 +22,7 @@ public static class Prefabs
 		EngineHost.RegisterPrefab("NotificationRowPlus", () => NotificationRow(true));
 		EngineHost.RegisterPrefab("NotificationNewLevel", NotificationNewLevel);
 		EngineHost.RegisterPrefab("ServerRow", ServerRow);
+		EngineHost.RegisterPrefab("FPSCounter", () => Build.Add<FPS>("FPSCounter").gameObject);
 	}
 
 	static GameObject SceneLoader()
@@ -36,6 +37,7 @@ public static class Prefabs
 		loader.sceneNameText = Build.Text("SceneNameText", screen);
 		loader.gameModeText = Build.Text("GameModeText", screen);
 		loader.loadingStatusText = Build.Text("LoadingStatusText", screen);
+		Build.Rect("LoadingSpinner", screen).gameObject.AddComponent<LoadingAnimator>();
 		loader.gameTitleText = Build.Text("GameTitleText", screen);
 		Slider bar = Build.Add<Slider>("LoadingBar", screen);
 		bar.maxValue = 100f;

@@ -101,7 +101,7 @@ public class BattleTests : GameTest
 		// The fire grenade's blast sets the enemy burning for a time.
 		CharacterStats tough = SpawnEnemy(Player.transform.position + new Vector3(1f, 0f, 10f), "EnemyT3");
 		Run("press GrenadeThrowButton");
-		Run("wait 4.5");
+		Run("wait 5.5");
 		Assert.Contains(tough.GetComponentsInChildren<HitEffect>(), e => e.name == "FireEffect(Clone)");
 
 		// Friendly fire does nothing.

@@ -25,11 +25,17 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		// The controller's state machine behaviours: a trigger enters the state machine they sit on.
+		internal List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 		public float speed = 1f;
 
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
-		public void SetTrigger(int id) { parameters[id] = true; }
+		public void SetTrigger(int id)
+		{
+			parameters[id] = true;
+			foreach (StateMachineBehaviour b in behaviours) b.OnStateMachineEnter(this, id);
+		}
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void ResetTrigger(int id) { parameters[id] = false; }
 		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }

@@ -32,6 +32,8 @@ namespace UnityEngine
 		public static bool ThrowExceptions;
 
 		public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }
+		/// <summary>Puts a state machine behaviour on the animator's controller, as the editor's controller asset holds it.</summary>
+		public static void AddStateMachineBehaviour(Animator animator, StateMachineBehaviour behaviour) { animator.behaviours.Add(behaviour); }
 		public static void RegisterPrefab(string path, Func<GameObject> build) { prefabBuilders[path] = build; prefabs.Remove(path); }
 
 		/// <summary>Destroys every object, drops the built prefabs and restarts time: a fresh player.</summary>
@@ -248,6 +250,11 @@ namespace UnityEngine
 			StartNew();
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.Send(mb, "Update");
 			foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>()) agent.Step(Time.deltaTime);
+			// The animators' IK pass, on the behaviours beside each animator.
+			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+				if (animator.enabled)
+					foreach (MonoBehaviour mb in animator.GetComponents<MonoBehaviour>())
+						if (mb.isActiveAndEnabled && !Messages.Send(mb, "OnAnimatorIK", 0)) Messages.Send(mb, "OnAnimatorIK");
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.Send(mb, "LateUpdate");
 			RunCoroutines(true);

@@ -297,7 +297,13 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			T so = (T)Activator.CreateInstance(typeof(T), true);
+			MethodInfo onEnable = typeof(T).GetMethod("OnEnable", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (onEnable != null) onEnable.Invoke(so, null);
+			return so;
+		}
 	}
 
 	// Finds and calls the engine's messages (Awake, Update, OnTriggerEnter...) by reflection,

@@ -195,11 +195,17 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		public SubmitEvent onEndEdit = new SubmitEvent();
+		// The Text that shows what is typed.
+		public Text textComponent;
 		string current = "";
 		public string text
 		{
 			get { return current; }
-			set { current = value ?? ""; }
+			set
+			{
+				current = value ?? "";
+				if (textComponent != null) textComponent.text = current;
+			}
 		}
 		/// <summary>What typing and leaving the field does.</summary>
 		public void EndEdit(string typed) { text = typed; onEndEdit.Invoke(current); }
