@@ -385,7 +385,7 @@ public static class BattlePrefabs
 
 	static float EffectTime(Bullet.DamageType type) { return type == Bullet.DamageType.Fire || type == Bullet.DamageType.Frost ? 3f : 0f; }
 
-	static void EnemyGun(Transform parent, string name, float damage, float fireRate, float distance)
+	static ShooterBullet EnemyGun(Transform parent, string name, float damage, float fireRate, float distance)
 	{
 		ShooterBullet gun = Build.Add<ShooterBullet>(name, parent);
 		gun.damage = damage;
@@ -397,6 +397,7 @@ public static class BattlePrefabs
 		gun.spreadX = gun.spreadY = 2f;
 		gun.bulletPrefab = Prefabs.Get("BulletFast");
 		Build.Object("BarrelEnd", gun.transform).transform.localPosition = new Vector3(0f, 0f, 1f);
+		return gun;
 	}
 
 	static GameObject Enemy(string name, int tier, bool medic)
@@ -427,9 +428,9 @@ public static class BattlePrefabs
 		ai.healer = medic;
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
 		EnemyGun(platform, "Gun", 4f * tier, 300f, 25f);
-		EnemyGun(platform, "GunClose", 6f * tier, 200f, 10f);
+		ShooterBullet gunClose = EnemyGun(platform, "GunClose", 6f * tier, 200f, 10f);
 		// Close up, the boss leaves fields that burn whoever is not of its team.
-		if (tier == 5) platform.Find("GunClose").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("DamagingField");
+		if (tier == 5) gunClose.bulletPrefab = Prefabs.Get("DamagingField");
 		BonusSpawner drops = go.AddComponent<BonusSpawner>();
 		drops.overallDropChance = 30f;
 		drops.bonusDropCount = 1;
@@ -505,8 +506,7 @@ public static class BattlePrefabs
 		else if (id == 1)
 		{
 			// The hacker drone turns the enemies round it, for a lifetime.
-			EnemyGun(platform, "HackGun", 0f, 6f, 20f);
-			platform.Find("HackGun").GetComponent<ShooterBullet>().bulletPrefab = Prefabs.Get("HackField");
+			EnemyGun(platform, "HackGun", 0f, 6f, 20f).bulletPrefab = Prefabs.Get("HackField");
 			go.AddComponent<DroneSelfDestrucor>().totalLifeTime = 30f;
 		}
 		else EnemyGun(platform, "DroneGun", item.damage, item.fireRate, 20f);

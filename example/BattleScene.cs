@@ -206,8 +206,7 @@ public static class BattleScene
 		swipe.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(300f, 100f);
 		swipe.weaponImage = global::Build.Image("WeaponImage", swipe.transform);
 		swipe.overheatImage = global::Build.Image("OverheatImage", swipe.transform);
-		swipe.errorImage = global::Build.Image("WeaponErrorImage", swipe.transform);
-		swipe.errorImage.gameObject.AddComponent<CanvasGroup>();
+		swipe.errorImage = FlashImage("WeaponErrorImage", swipe.transform);
 		swipe.reloadImage = global::Build.Image("ReloadImage", swipe.transform);
 		swipe.ammoText = global::Build.Text("AmmoText", swipe.transform);
 
@@ -219,8 +218,7 @@ public static class BattleScene
 			button.myText = global::Build.Text("Text", button.transform);
 			button.itemImage = global::Build.Image("ItemImage", button.transform);
 			button.cooldownImage = global::Build.Image("Cooldown", button.transform);
-			button.flashImage = global::Build.Image("Flash", button.transform);
-			button.flashImage.gameObject.AddComponent<CanvasGroup>();
+			button.flashImage = FlashImage("Flash", button.transform);
 		}
 		VehicleButton vehicle = global::Build.Add<VehicleButton>("VehicleButton", hud);
 		global::Build.AddButton(vehicle.gameObject, null);
@@ -283,6 +281,7 @@ public static class BattleScene
 		MenuParts.Notifications(hud);
 	}
 
+	// An image that flashes by fading its CanvasGroup.
 	static Image FlashImage(string name, Transform parent)
 	{
 		Image image = global::Build.Image(name, parent);
