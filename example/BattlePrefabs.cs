@@ -54,7 +54,6 @@ public static class BattlePrefabs
 		Reg("BurnZone", () => { var b = Build.Add<BulletBurning>("BurnZone"); b.damageType = Bullet.DamageType.Fire; b.explosionRadius = 4f; b.burnDuration = 5f; b.tickCount = 5; b.effectTime = 4f; return b.gameObject; });
 		Reg("FrozenField", () => { var f = Build.Add<FrozenField>("FrozenField"); f.damageType = Bullet.DamageType.Frost; f.gameObject.AddComponent<HitEffect>().maxLifeTime = 3f; return f.gameObject; });
 		Reg("HackField", () => { var h = Build.Add<HackField>("HackField"); h.hackDistance = 25f; h.hackTime = 10f; h.totalLifeTime = 1f; h.hitEffectPrefab = Prefabs.Get("HackEffect"); return h.gameObject; });
-		Reg("DamagingField", () => { var d = Build.Add<DamagingForceField>("DamagingField"); d.shootDistance = 6f; d.damage = 10f; return d.gameObject; });
 		Reg("Dispenser", Dispenser);
 		Reg("Debris", () => { var d = Build.Add<ObjectLifetime>("Debris"); d.maxLifeTime = 3f; d.collapse = true; d.ps = Build.Object("Smoke", d.transform, false); Build.Add<LineRenderer>("Spark", d.transform); return d.gameObject; });
 		Reg("DeadBody", () => DeadBody("DeadBody"));
@@ -104,10 +103,10 @@ public static class BattlePrefabs
 		GameObject go = Build.Object(name);
 		go.layer = 19;
 		go.AddComponent<PhotonView>();
-		go.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 2f);
+		Stand(go.AddComponent<BoxCollider>(), new Vector3(2f, 3f, 2f));
 		GameObject hitbox = Build.Object("Hitbox", go.transform);
 		hitbox.layer = 12;
-		hitbox.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 2f);
+		Stand(hitbox.AddComponent<BoxCollider>(), new Vector3(2f, 3f, 2f));
 		hitbox.AddComponent<DamageReciever>();
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		ComponentFinder finder = go.AddComponent<ComponentFinder>();
@@ -125,6 +124,7 @@ public static class BattlePrefabs
 		finder.healthBarPos = Build.Add<RotationStabilisator>("HealthBarPos", go.transform).transform;
 		finder.healthBarPos.localPosition = new Vector3(0f, 4f, 0f);
 		go.AddComponent<NetworkTransformAgent>();
+		go.AddComponent<Animator>();
 		go.AddComponent<BattlePlatformSpeed>();
 		finder.vehicleExit = Build.Object("VehicleExit", go.transform).transform;
 		finder.vehicleExit.localPosition = new Vector3(3f, 0f, 0f);
@@ -147,6 +147,13 @@ public static class BattlePrefabs
 		effects.healingEffectPrefab = Prefabs.Get("HealingEffect");
 		go.AddComponent<WeaponManager>();
 		return go;
+	}
+
+	// A box that stands on the ground at the actor's feet.
+	static void Stand(BoxCollider box, Vector3 size)
+	{
+		box.size = size;
+		box.center = new Vector3(0f, size.y / 2f, 0f);
 	}
 
 	// Drives the actor when no player does, with its NavMeshAgent (a flyer's on a child it hovers
@@ -334,10 +341,14 @@ public static class BattlePrefabs
 		customizer.barrelAttachmentsModPrefabs.AddRange(new[] { null, Prefabs.Get("WeaponModBarrel1") });
 		customizer.laserSightModPrefabs.AddRange(new[] { null, Prefabs.Get("WeaponModLaser1") });
 		customizer.targetingSystemModPrefabs.AddRange(new[] { Prefabs.Get("WeaponModScope0"), Prefabs.Get("WeaponModScope1") });
-		if (shot != "Blades")
-			foreach (Bullet.DamageType type in AmmoTypes)
-				customizer.ammoTypeDataList.Add(new AmmoTypeData(type, Prefabs.Get(AmmoName(shot, type)), null, Prefabs.Get("MuzzleFlash"), 1f));
+		if (shot != "Blades") AddAmmoTypes(customizer, shot);
 		return go;
+	}
+
+	static void AddAmmoTypes(WeaponCustomizer customizer, string shot)
+	{
+		foreach (Bullet.DamageType type in AmmoTypes)
+			customizer.ammoTypeDataList.Add(new AmmoTypeData(type, Prefabs.Get(AmmoName(shot, type)), null, Prefabs.Get("MuzzleFlash"), 1f));
 	}
 
 	// A part a mod or the weapon's body is made of: a mesh to merge, and the behaviour it carries.
@@ -397,6 +408,8 @@ public static class BattlePrefabs
 		gun.spreadX = gun.spreadY = 2f;
 		gun.bulletPrefab = Prefabs.Get("BulletFast");
 		Build.Object("BarrelEnd", gun.transform).transform.localPosition = new Vector3(0f, 0f, 1f);
+		// A monster type switches the gun to its ammo.
+		AddAmmoTypes(gun.gameObject.AddComponent<WeaponCustomizer>(), "BulletFast");
 		return gun;
 	}
 
@@ -427,11 +440,22 @@ public static class BattlePrefabs
 		Ai ai = AddAi(go, 3f, 20f);
 		ai.healer = medic;
 		Transform platform = go.GetComponent<ComponentFinder>().weaponPlatformVertical;
-		EnemyGun(platform, "Gun", 4f * tier, 300f, 25f);
-		ShooterBullet gunClose = EnemyGun(platform, "GunClose", 6f * tier, 200f, 10f);
-		// Close up, the boss leaves fields that burn whoever is not of its team.
-		if (tier == 5) gunClose.bulletPrefab = Prefabs.Get("DamagingField");
-		BonusSpawner drops = go.AddComponent<BonusSpawner>();
+		// The two guns' barrels turn to the aim point.
+		GunsTargetingSystem barrels = platform.gameObject.AddComponent<GunsTargetingSystem>();
+		barrels.gun1 = EnemyGun(platform, "Gun", 4f * tier, 300f, 25f).transform;
+		barrels.gun1.localPosition = new Vector3(-0.5f, 0f, 0f);
+		barrels.gun2 = EnemyGun(platform, "GunClose", 6f * tier, 200f, 10f).transform;
+		barrels.gun2.localPosition = new Vector3(0.5f, 0f, 0f);
+		barrels.localTarget = Build.Object("LocalTarget", platform).transform;
+		// The boss's field burns whoever near it is not of its team.
+		if (tier == 5)
+		{
+			DamagingForceField field = Build.Add<DamagingForceField>("DamagingField", go.transform);
+			field.shootDistance = 6f;
+			field.damage = 10f;
+		}
+		// The drop point, which raises itself above the ground.
+		BonusSpawner drops = Build.Add<BonusSpawner>("BonusSpawner", go.transform);
 		drops.overallDropChance = 30f;
 		drops.bonusDropCount = 1;
 		foreach (global::Bonus.Bonus_type type in new[] { global::Bonus.Bonus_type.health, global::Bonus.Bonus_type.ammo_primary, global::Bonus.Bonus_type.currency })
@@ -442,7 +466,8 @@ public static class BattlePrefabs
 	static GameObject Base<T>(string name) where T : BaseSpawner
 	{
 		GameObject go = Actor(name, CharacterStats.ActorType.Default, 0, 2000f, SearchableCharacter.SearchableCharacterType.Base, 500f);
-		go.GetComponent<BoxCollider>().size = go.transform.Find("Hitbox").GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 6f);
+		Stand(go.GetComponent<BoxCollider>(), new Vector3(6f, 6f, 6f));
+		Stand(go.transform.Find("Hitbox").GetComponent<BoxCollider>(), new Vector3(6f, 6f, 6f));
 		go.GetComponent<CharacterStats>().power = 0;
 		Ai ai = AddAi(go, 0f, 25f);
 		ai.rotateOnlyHorizontal = true;
@@ -522,8 +547,10 @@ public static class BattlePrefabs
 		ComponentFinder finder = go.GetComponent<ComponentFinder>();
 		finder.cameraPositionController = Build.Add<CameraPositionController>("CameraPosition", finder.weaponPlatformHorizontal);
 		AddAi(go, item.speed, 25f);
-		go.AddComponent<PlayerController>().enabled = false;
-		go.GetComponent<PlayerController>().moveSpeed = item.speed;
+		PlayerController controller = go.AddComponent<PlayerController>();
+		controller.enabled = false;
+		controller.moveSpeed = item.speed;
+		controller.orbitalStrikes = new[] { Prefabs.Get("AirStrike"), Prefabs.Get("ArtStrike") };
 		go.AddComponent<ActionsController>();
 		go.AddComponent<AbilitiesManager>();
 		EnemyGun(finder.weaponPlatformVertical, "VehicleGun", item.damage, 300f, 25f);
@@ -584,7 +611,7 @@ public static class BattlePrefabs
 			AbilityAimingEffect aim = Build.Add<AbilityAimingEffect>("AimingEffect", ability.transform);
 			aim.upperPosition = Build.Object("UpperPosition", aim.transform).transform;
 			aim.upperPosition.localPosition = new Vector3(0f, 20f, 0f);
-			aim.hitPositionVertical = Build.Object("HitPositionVertical", aim.transform).transform;
+			aim.hitPositionVertical = Build.Object("HitPositionVertical", aim.upperPosition).transform;
 			Build.Object("SpawnPoint", aim.hitPositionVertical);
 			ability.aimingEffect = aim.gameObject;
 			ability.graphicsEffect = Build.Add<TargetingSystemEffect>("TargetingSystem", ability.transform).gameObject;

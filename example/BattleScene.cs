@@ -213,7 +213,7 @@ public static class BattleScene
 		foreach (ActionsController.ActionType action in new[] { ActionsController.ActionType.GrenadeThrow, ActionsController.ActionType.Drone, ActionsController.ActionType.Ultimate, ActionsController.ActionType.ClassAbility })
 		{
 			WeaponSpecialButtonHelper button = global::Build.Add<WeaponSpecialButtonHelper>(action + "Button", hud);
-			global::Build.AddButton(button.gameObject, () => buttons.PlayerAction(action));
+			global::Build.AddButton(button.gameObject, null);
 			button.actionType = action;
 			button.myText = global::Build.Text("Text", button.transform);
 			button.itemImage = global::Build.Image("ItemImage", button.transform);

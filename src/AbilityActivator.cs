@@ -369,6 +369,7 @@ public class AbilityActivator : MonoBehaviour
 	protected virtual void FindComponents()
 	{
 		this.ammo = this.startAmmo;
+		this.UpdateButtonText();
 		this.playerController = base.GetComponentInParent<PlayerController>();
 		if (this.playerController != null)
 		{

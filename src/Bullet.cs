@@ -484,13 +484,17 @@ public class Bullet : MonoBehaviour
         {
             sc = searchableCharactersToHit[i];
 
-            // Targets within a third of the radius pass even when the ray misses, but rcHit then
-            // still holds the previous raycast's result.
+            // Targets within a third of the radius pass even when the ray misses; a missed ray leaves
+            // an empty hit, so such a target is hit on its own collider where it stands.
             if (Physics.Raycast(_explosionPos, sc.scTransform.position - _explosionPos, out rcHit, explosionRadius, layerMaskHittable) ||
                 Vector3.Distance(sc.scTransform.position, _explosionPos) < (explosionRadius / 3))
 
             {
-                hittedCol = rcHit.collider;
+                if (rcHit.collider == null)
+                {
+                    rcHit.point = sc.scTransform.position;
+                }
+                hittedCol = rcHit.collider != null ? rcHit.collider : sc.GetComponent<Collider>();
 
                 damageReciever = hittedCol.GetComponent<DamageReciever>();
 

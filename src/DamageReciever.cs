@@ -12,7 +12,7 @@ public class DamageReciever : MonoBehaviour
 
     public float damageCoeff = 1;
 
-    void Start()
+    void Awake()
     {
         characterStats = GetComponentInParent<CharacterStats>();
         networkAgent = characterStats.GetComponent<NetworkAgent>();

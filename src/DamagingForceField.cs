@@ -18,6 +18,7 @@ public class DamagingForceField : Bullet
         StartCoroutine(DamageAllInCollider());
         TeamId = -777;
         PlayerId = -777;
+        damageCorrected = damage;
     }
 
     private IEnumerator DamageAllInCollider()

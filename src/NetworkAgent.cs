@@ -411,14 +411,14 @@ public class NetworkAgent : Photon.PunBehaviour, IPunObservable
 
     private void DropBonuses()
     {
-        BonusSpawner bonusSpawner = GetComponent<BonusSpawner>();
+        BonusSpawner bonusSpawner = GetComponentInChildren<BonusSpawner>();
         if (bonusSpawner == null || !PhotonNetwork.isMasterClient) return;
         System.Collections.Generic.List<GameObject> bonusPack = bonusSpawner.GetBonusPack();
         if (bonusPack == null) return;
         foreach (GameObject bonus in bonusPack)
         {
             Vector2 offset = Random.insideUnitCircle;
-            PhotonNetwork.InstantiateSceneObject(bonus.name, transform.position + new Vector3(offset.x, 1f, offset.y), Quaternion.identity, 0, null);
+            PhotonNetwork.InstantiateSceneObject(bonus.name, bonusSpawner.transform.position + new Vector3(offset.x, 0f, offset.y), Quaternion.identity, 0, null);
         }
         bonusPack.Clear();
     }

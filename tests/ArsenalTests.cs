@@ -88,6 +88,19 @@ public class ArsenalTests : GameTest
 	}
 
 	[Fact]
+	public void Grenades_AFragBlastHurtsWhatLandsWithinItsRadius()
+	{
+		PlayerPrefs.SetInt("enableAutoFire", 0);
+		StartMission(3);
+		Run("press GrenadeThrowButton");
+		Run("wait 1.5");
+		Transform grenade = Object.FindObjectsOfType<BulletSlowNetworked>().Single().transform;
+		CharacterStats enemy = SpawnEnemy(grenade.position + new Vector3(5f, 0f, 0f), "EnemyT3");
+		Run("wait 3");
+		Assert.True(enemy.currentHealth < enemy.maxHealth);
+	}
+
+	[Fact]
 	public void Dispenser_TheSupportDroneDropsOneThatHealsItsTeamEachTick()
 	{
 		PlayerPrefs.SetInt("enableAutoFire", 0);
@@ -142,9 +155,14 @@ public class ArsenalTests : GameTest
 	}
 
 	[Fact]
-	public void OrbitalSupport_ReadyAfterItsCooldownCallsAStrikeWhereThePlayerAims()
+	public void OrbitalSupport_ReadyAfterItsCooldownCallsAStrikeWhereThePlayerAimsFromAVehicleToo()
 	{
 		StartMission(0);
+		Run("press ClassAbilityButton");
+		Run("wait 1");
+		Player.transform.position = Actors("Vehicle0")[0].transform.position + new Vector3(2f, 0f, 0f);
+		Run("wait 0.2");
+		Run("press VehicleButton");
 		Run("press OrbitalSupportButton");
 		Refused("press AirStrikeButton");
 		Run("wait 60");

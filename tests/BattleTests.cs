@@ -25,13 +25,24 @@ public class BattleTests : GameTest
 	{
 		StartMission(0);
 		Run("wait 4");
-		CharacterStats[] enemies = Actors("EnemyT1").Where(e => e.GetComponent<NetworkAgent>().TeamId == -777).ToArray();
-		Assert.NotEmpty(enemies);
-		Vector3 start = enemies[0].transform.position;
-		float baseHealth = Actors("AllyBase")[0].currentHealth;
-		Run("wait 15");
-		Assert.True(!enemies[0] || Vector3.Distance(start, enemies[0].transform.position) > 3f);
-		Assert.True(Actors("AllyBase")[0].currentHealth < baseHealth || Player.GetComponent<CharacterStats>().currentHealth < Player.GetComponent<CharacterStats>().maxHealth);
+		CharacterStats enemy = Actors("EnemyT1").First(e => e.GetComponent<NetworkAgent>().TeamId == -777);
+		Vector3 start = enemy.transform.position;
+		Run("wait 2");
+		Assert.True(Vector3.Distance(start, enemy.transform.position) > 3f);
+		// Its two barrels turn to its aim point.
+		GunsTargetingSystem barrels = enemy.GetComponentInChildren<GunsTargetingSystem>();
+		Assert.True(Vector3.Angle(barrels.gun1.forward, barrels.localTarget.position - barrels.gun1.position) < 1f);
+		Assert.True(Vector3.Angle(barrels.gun1.forward, barrels.gun2.forward) > 1f);
+
+		// The enemies' fire reaches the player's side.
+		CharacterStats[] allies = Object.FindObjectsOfType<CharacterStats>().Where(c => c.GetComponent<NetworkAgent>().TeamId != -777).ToArray();
+		bool hurt = false;
+		for (int i = 0; i < 13 && !hurt; i++)
+		{
+			Run("wait 1");
+			hurt = allies.Any(a => a && a.currentHealth < a.maxHealth);
+		}
+		Assert.True(hurt);
 	}
 
 	[Fact]
@@ -42,6 +53,7 @@ public class BattleTests : GameTest
 		Vector3 start = Player.transform.position;
 		Run("touch Joystick 0 50");
 		Run("wait 1");
+		Assert.True(Player.GetComponent<Animator>().speed > 0f);
 		Run("release Joystick");
 		Assert.True(Player.transform.position.z - start.z > 3f);
 		Assert.Equal(0f, UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("v"));
@@ -81,15 +93,17 @@ public class BattleTests : GameTest
 		PlayerPrefs.SetInt(ArmoryManager.grenadePrefsKey, 1);
 		StartMission(0);
 		CharacterStats enemy = SpawnEnemy(Player.transform.position + new Vector3(0f, 0f, 10f));
+		// A shot can reach it in the frame it arrives, before its Start.
+		Assert.True(enemy.GetComponent<DamageReciever>().RecieveDamage(Bullet.DamageType.Ballistic, 10f, Vector3.zero, Vector3.zero, 0f, 0f, PlayerSpawner.TeamId, PlayerSpawner.PlayerId));
 		Run("wait 0.1");
 		enemy.damageCoeffExplosive = 0.5f;
 		enemy.TakeDamage(Bullet.DamageType.Explosive, 20f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
-		Assert.Equal(50f, enemy.currentHealth);
+		Assert.Equal(40f, enemy.currentHealth);
 
 		enemy.TakeDamage(Bullet.DamageType.Fire, 10f, 1f, enemy.transform.position, Vector3.zero, 0.4f, 2f, PlayerSpawner.PlayerId);
-		Assert.Equal(40f, enemy.currentHealth);
+		Assert.Equal(30f, enemy.currentHealth);
 		Run("wait 3");
-		Assert.True(enemy.currentHealth < 40f);
+		Assert.True(enemy.currentHealth < 30f);
 
 		// A shot of the player's weapon reaches the enemy in front through its DamageReciever.
 		float before = enemy.currentHealth;
@@ -104,6 +118,10 @@ public class BattleTests : GameTest
 		Run("wait 5.5");
 		Assert.Contains(tough.GetComponentsInChildren<HitEffect>(), e => e.name == "FireEffect(Clone)");
 
+		// A frost monster's guns fire frost.
+		tough.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 2);
+		Assert.All(tough.GetComponentsInChildren<ShooterBullet>(true), gun => Assert.Equal("BulletFastFrost", gun.bulletPrefab.name));
+
 		// Friendly fire does nothing.
 		CharacterStats allyBase = Actors("AllyBase")[0];
 		float baseHealth = allyBase.currentHealth;
@@ -116,6 +134,7 @@ public class BattleTests : GameTest
 	{
 		PlayerPrefs.SetInt("enableAutoFire", 0);
 		StartMission(3);
+		Assert.Equal(new[] { "3", "2", "1", "2" }, new[] { "GrenadeThrowButton", "DroneButton", "UltimateButton", "ClassAbilityButton" }.Select(b => TextOf(b + "/Text")));
 		WeaponManager weapons = Player.GetComponent<WeaponManager>();
 		Run("touch TouchPadLook 0 0");
 		Run("wait 0.5");
@@ -127,7 +146,12 @@ public class BattleTests : GameTest
 		Run("wait 1.2");
 		Assert.Equal("30/", Find<WeaponSwipeManager>().ammoText.text.Substring(0, 3));
 
+		int actions = 0;
+		ButtonsListener.playerAction count = (action, interrupt, time, fireTime) => actions++;
+		ButtonsListener.OnPlayerAction += count;
 		Run("press GrenadeThrowButton");
+		ButtonsListener.OnPlayerAction -= count;
+		Assert.Equal(1, actions);
 		Run("wait 1");
 		Assert.NotEmpty(Object.FindObjectsOfType<BulletSlowNetworked>());
 		Assert.Equal("2", TextOf("GrenadeThrowButton/Text"));
@@ -143,9 +167,15 @@ public class BattleTests : GameTest
 		Run("wait 20");
 		Assert.True(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
 		Run("press UltimateButton");
-		Run("wait 1.2");
+		Run("wait 0.3");
+		// The strike comes down on the ground where the player aims.
+		Vector3 aim = Find<AbilityAimingEffect>().HitPositionAim;
+		CharacterStats struck = SpawnEnemy(new Vector3(aim.x, 0f, aim.z), "EnemyT3");
+		Run("wait 0.9");
 		Assert.NotEmpty(Object.FindObjectsOfType<BulletAirStrike>());
 		Assert.False(abilities.ReadyToFire(ActionsController.ActionType.Ultimate));
+		Run("wait 2");
+		Assert.True(struck.currentHealth < struck.maxHealth);
 		Run("press ClassAbilityButton");
 		Run("wait 1");
 		Assert.Single(Actors("Vehicle0"));
@@ -294,6 +324,7 @@ public class BattleTests : GameTest
 		Run("press ClassAbilityButton");
 		Run("wait 1");
 		GameObject vehicle = Actors("Vehicle0")[0].gameObject;
+		Assert.False(vehicle.GetComponent<PlayerController>().enabled);
 		Player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
 		Run("wait 0.2");
 		Run("press VehicleButton");

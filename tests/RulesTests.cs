@@ -17,7 +17,7 @@ public class RulesTests : GameTest
 	static CharacterStats SpawnEnemy(Vector3 position, float dropChance)
 	{
 		CharacterStats enemy = SpawnEnemy(position);
-		enemy.GetComponent<BonusSpawner>().overallDropChance = dropChance;
+		enemy.GetComponentInChildren<BonusSpawner>().overallDropChance = dropChance;
 		return enemy;
 	}
 
@@ -70,6 +70,33 @@ public class RulesTests : GameTest
 		enemy.TakeDamage(Bullet.DamageType.Ballistic, 1000f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
 		Run("wait 0.1");
 		Assert.Single(Object.FindObjectsOfType<Bonus>());
+	}
+
+	[Fact]
+	public void Blasts_HitATargetWithinAThirdOfTheRadiusThatTheirRayMisses()
+	{
+		StartTraining();
+		CharacterStats enemy = SpawnEnemy(new Vector3(30f, 0f, 30f), 0f);
+		enemy.GetComponent<Ai>().enabled = false;
+		Run("wait 0.1");
+		// The burning zone starts inside the enemy's collider, so its line-of-sight ray misses it.
+		Prefabs.Get("BurnZone").Spawn(enemy.transform.position + Vector3.up).GetComponent<Bullet>().SetBullet(PlayerSpawner.PlayerId, PlayerSpawner.TeamId, 10f, 0f, -1);
+		Run("wait 1.5");
+		Assert.True(enemy.currentHealth < enemy.maxHealth);
+	}
+
+	[Fact]
+	public void BossField_BurnsWhoeverNearItIsNotOfItsTeam()
+	{
+		StartTraining();
+		Vector3 at = PlayerSpawner.myActivePlayer.transform.position;
+		CharacterStats boss = SpawnEnemy(at + new Vector3(3f, 0f, 0f), "EnemyT5");
+		CharacterStats minion = SpawnEnemy(at + new Vector3(-3f, 0f, 0f), 0f);
+		boss.GetComponent<Ai>().enabled = minion.GetComponent<Ai>().enabled = false;
+		CharacterStats player = PlayerSpawner.myActivePlayer.GetComponent<CharacterStats>();
+		Run("wait 1.5");
+		Assert.True(player.currentHealth < player.maxHealth);
+		Assert.Equal(minion.maxHealth, minion.currentHealth);
 	}
 
 	[Fact]

@@ -383,6 +383,7 @@ namespace UnityEngine
 			{
 				if (c is Transform || c.destroyed) continue;
 				var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+				if (c is Behaviour b) ((Behaviour)copy).enabled = b.enabled;
 				clone.Attach(copy);
 				map[c] = copy;
 			}

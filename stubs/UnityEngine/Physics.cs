@@ -42,8 +42,9 @@ namespace UnityEngine
 				tMax = Mathf.Min(tMax, t2);
 				if (tMin > tMax) return false;
 			}
+			// A ray that starts inside the box does not hit it, as in the engine.
 			distance = tMin;
-			return true;
+			return tMin > 0f;
 		}
 
 		internal virtual float DistanceTo(Vector3 p)
@@ -81,7 +82,7 @@ namespace UnityEngine
 			Vector3 oc = origin - bounds.center;
 			float r = WorldRadius, b = Vector3.Dot(oc, dir), c = oc.sqrMagnitude - r * r;
 			distance = 0f;
-			if (c <= 0f) return true;
+			if (c <= 0f) return false;
 			float disc = b * b - c;
 			if (b > 0f || disc < 0f) return false;
 			distance = -b - Mathf.Sqrt(disc);
@@ -102,7 +103,7 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public float distance { get; internal set; }
-		public Vector3 point { get; internal set; }
+		public Vector3 point { get; set; }
 		public Vector3 normal { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
