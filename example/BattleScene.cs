@@ -43,9 +43,9 @@ public static class BattleScene
 		Hud(game);
 		RespawnScreen(game);
 		Screen<UIScreenPause>(game, "GamePauseUI", UIScreen.UIScreenType.GamePauseUI).forcedTimeScale = 0f;
-		// The pause screen's hint shows half a second after it opens.
-		global::Build.Add<EnablePause>("PauseHintTimer", GameObject.Find("GamePauseUI").transform).target = global::Build.Text("PauseHint", GameObject.Find("GamePauseUI").transform, "PauseHintText", true).gameObject;
-		GameObject.Find("GamePauseUI/PauseHint").SetActive(false);
+		// The pause screen's title, active from the start so that it is translated; its timer shows it
+		// again half a second after the screen opens, if it was hidden.
+		global::Build.Add<EnablePause>("PauseTextTimer", GameObject.Find("GamePauseUI").transform).target = global::Build.Text("PauseText", GameObject.Find("GamePauseUI").transform, "", true).gameObject;
 		global::Build.Button("ResumeButton", GameObject.Find("GamePauseUI").transform, () => game.ChangeMode(UIScreen.UIScreenType.GameMainUI));
 		global::Build.Button("SettingsButton", GameObject.Find("GamePauseUI").transform, () => game.ShowSettingsScreen(true));
 		global::Build.Button("ExitButton", GameObject.Find("GamePauseUI").transform, game.exit);
@@ -360,10 +360,12 @@ public static class BattleScene
 		UIScreenTutorial screen = Screen<UIScreenTutorial>(game, "GameTutorialUI", UIScreen.UIScreenType.GameTutorialUI);
 		screen.overlayScreen = true;
 		TutorialUIManager tutorial = global::Build.Add<TutorialUIManager>("TutorialUIManager", screen.transform);
-		tutorial.orbitalSupportTutorial = global::Build.Object("OrbitalSupportTutorial", tutorial.transform, false);
-		tutorial.supportDroneTutorial = global::Build.Object("SupportDroneTutorial", tutorial.transform, false);
-		tutorial.specialAbilityTutorial = global::Build.Object("SpecialAbilityTutorial", tutorial.transform, false);
-		tutorial.weaponSelectTutorial = global::Build.Object("WeaponSelectTutorial", tutorial.transform, false);
+		// The panels start active, as the screens do, so that the texts are translated at the scene's
+		// start; the manager hides all but the one it shows.
+		tutorial.orbitalSupportTutorial = global::Build.Object("OrbitalSupportTutorial", tutorial.transform);
+		tutorial.supportDroneTutorial = global::Build.Object("SupportDroneTutorial", tutorial.transform);
+		tutorial.specialAbilityTutorial = global::Build.Object("SpecialAbilityTutorial", tutorial.transform);
+		tutorial.weaponSelectTutorial = global::Build.Object("WeaponSelectTutorial", tutorial.transform);
 		foreach (GameObject panel in new[] { tutorial.orbitalSupportTutorial, tutorial.supportDroneTutorial, tutorial.specialAbilityTutorial, tutorial.weaponSelectTutorial })
 		{
 			string key = panel.name;

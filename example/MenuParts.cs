@@ -54,16 +54,16 @@ public static class MenuParts
 		NotificationsManager nm = Build.Add<NotificationsManager>("NotificationsManager", parent);
 		nm.notificationsRowsPanel = Build.Rect("NotificationsRows", nm.transform);
 		nm.notificationsScreenPanel = Build.Rect("NotificationsScreen", nm.transform);
-		nm.wavePanel = Prefabs.Get("NotificationRow");
-		nm.waveBossPanel = Prefabs.Get("NotificationRow");
-		nm.minusCrystal = Prefabs.Get("NotificationRow");
-		nm.plusCrystal = Prefabs.Get("NotificationRowPlus");
-		nm.missionComplete = Prefabs.Get("NotificationRow");
-		nm.dataSaved = Prefabs.Get("NotificationRow");
-		nm.GPError = Prefabs.Get("NotificationRow");
-		nm.redPanel = Prefabs.Get("NotificationRow");
-		nm.bluePanel = Prefabs.Get("NotificationRow");
-		nm.baseUnderAttackPanel = Prefabs.Get("NotificationRow");
+		nm.wavePanel = Prefabs.Get("NotificationWaveText");
+		nm.waveBossPanel = Prefabs.Get("NotificationWaveBossText");
+		nm.minusCrystal = Prefabs.Get("NotificationCrystalMinusText");
+		nm.plusCrystal = Prefabs.Get("NotificationCrystalPlusText");
+		nm.missionComplete = Prefabs.Get("NotificationMissionCompleteText");
+		nm.dataSaved = Prefabs.Get("NotificationDataSavedText");
+		nm.GPError = Prefabs.Get("NotificationGPErrorText");
+		nm.redPanel = Prefabs.Get("NotificationRedTeamText");
+		nm.bluePanel = Prefabs.Get("NotificationBlueTeamText");
+		nm.baseUnderAttackPanel = Prefabs.Get("NotificationBaseAttackText");
 		nm.newLevelPanel = Prefabs.Get("NotificationNewLevel");
 		return nm;
 	}

@@ -139,17 +139,18 @@ public static class MenuScene
 		missions.markerRectTransform = Build.Rect("Marker", missions.transform);
 		missions.startMissionButton = Build.Button("StartMissionButton", missions.transform, missions.LeadLevel).gameObject;
 		MissionData[] data = Data.Singleplayer;
-		// The missions' list beside the map snaps its nearest row to the centre; the arrows step it.
+		// The missions' list beside the map: its panel, a frame that carries the centre, slides to the
+		// row nearest it, or to the row the arrows step to.
 		SimpleScrollSnap list = Build.Add<SimpleScrollSnap>("MissionList", missions.transform);
 		list.panel = Build.Rect("ListPanel", list.transform);
-		list.center = Build.Rect("ListCenter", list.transform);
+		list.center = Build.Rect("ListCenter", list.panel);
 		list.elements = new GameObject[data.Length];
 		Build.Button("ListUpButton", list.transform, () => list.GoToElement(-1));
 		Build.Button("ListDownButton", list.transform, () => list.GoToElement(1));
 		for (int i = 0; i < data.Length; i++)
 		{
-			list.elements[i] = Build.Rect("Row" + i, list.panel).gameObject;
-			list.elements[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 100f * i);
+			list.elements[i] = Build.Rect("Row" + i, list.transform).gameObject;
+			list.elements[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -100f * i);
 			Build.Text("RowName", list.elements[i].transform, data[i].missionName, true);
 		}
 		for (int i = 0; i < data.Length; i++)
@@ -213,6 +214,7 @@ public static class MenuScene
 		gdpr.GDPRconsentYes = Build.Add<UISingleScreenBase>("GDPRconsentYes", gdpr.transform, false);
 		gdpr.GDPRconsentYes.gameObject.AddComponent<CanvasGroup>();
 		Build.Text("YesText", gdpr.GDPRconsentYes.transform, "", true);
+		Build.Button("OkButton", gdpr.GDPRconsentYes.transform, gdpr.GDPRconsentYes.DeactivateScreen);
 	}
 
 	static void ArmoryScreen(MenuManager menu)

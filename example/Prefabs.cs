@@ -18,8 +18,9 @@ public static class Prefabs
 		EngineHost.RegisterPrefab("LocalisationManager", () => Build.Add<LocalisationManager>("LocalisationManager").gameObject);
 		EngineHost.RegisterPrefab("ScoreManager", () => Build.Add<ScoreManager>("ScoreManager").gameObject);
 		EngineHost.RegisterPrefab("Test", () => Build.Add<SoundManager>("Test").gameObject);
-		EngineHost.RegisterPrefab("NotificationRow", () => NotificationRow(false));
-		EngineHost.RegisterPrefab("NotificationRowPlus", () => NotificationRow(true));
+		// A row for each kind of notification, labelled with its text's key.
+		foreach (string label in new[] { "WaveText", "WaveBossText", "CrystalMinusText", "CrystalPlusText", "MissionCompleteText", "DataSavedText", "GPErrorText", "RedTeamText", "BlueTeamText", "BaseAttackText" })
+			EngineHost.RegisterPrefab("Notification" + label, () => NotificationRow(label, label == "CrystalPlusText"));
 		EngineHost.RegisterPrefab("NotificationNewLevel", NotificationNewLevel);
 		EngineHost.RegisterPrefab("ServerRow", ServerRow);
 		EngineHost.RegisterPrefab("FPSCounter", () => Build.Add<FPS>("FPSCounter").gameObject);
@@ -99,9 +100,10 @@ public static class Prefabs
 		return mdc.gameObject;
 	}
 
-	static GameObject NotificationRow(bool addPlus)
+	static GameObject NotificationRow(string label, bool addPlus)
 	{
 		NotificationPanelRow row = Build.Add<NotificationPanelRow>("NotificationRow");
+		Build.Text(label, row.transform, "", true);
 		row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(400, 40);
 		row.gameObject.AddComponent<CanvasGroup>();
 		row.addPlus = addPlus;

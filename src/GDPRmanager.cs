@@ -26,6 +26,11 @@ public class GDPRmanager : MonoBehaviour {
         instance = this;
     }
 
+    // A player with no stored choice is asked once the menu starts.
+    void Start() {
+        ShowGDPRconsentDialogInstance();
+    }
+
     //================================================
     //************************
     public void ShowGDPRconsentDialogInstance() {

@@ -243,8 +243,7 @@ public class WeaponCustomizer : MonoBehaviour
 			}
 		}
 
-		// Id 0 is the base ammo and adds no bonus. Ammo is the only mod type here that also adds
-		// distanceBonus.
+		// Id 0 is the base ammo and adds no bonus.
 		if (modId > 0 && !demoMode && _applyBonusStats)
 		{
 			tempModStats = ItemsStatsContainer.GetModsStats(ItemUnlocksData.ModType.WeaponAmmoType, modId);
@@ -296,6 +295,7 @@ public class WeaponCustomizer : MonoBehaviour
 			fireRateBonus += tempModStats.fireRateBonus;
 			overheatBonus += tempModStats.overheatBonus;
 			weightBonus += tempModStats.weightBonus;
+			distanceBonus += tempModStats.distanceBonus;
 		}
 	}
 
@@ -334,6 +334,7 @@ public class WeaponCustomizer : MonoBehaviour
 			fireRateBonus += tempModStats.fireRateBonus;
 			overheatBonus += tempModStats.overheatBonus;
 			weightBonus += tempModStats.weightBonus;
+			distanceBonus += tempModStats.distanceBonus;
 		}
 	}
 
@@ -393,6 +394,7 @@ public class WeaponCustomizer : MonoBehaviour
 			fireRateBonus += tempModStats.fireRateBonus;
 			overheatBonus += tempModStats.overheatBonus;
 			weightBonus += tempModStats.weightBonus;
+			distanceBonus += tempModStats.distanceBonus;
 		}
 	}
 

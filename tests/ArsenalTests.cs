@@ -13,12 +13,13 @@ public class ArsenalTests : GameTest
 		Boot();
 		ItemUnlocksData.UnlockMod(ItemUnlocksData.ItemType.Weapon, ItemUnlocksData.ModType.WeaponBarrelAttachment, 10, 1, 3);
 		ItemUnlocksData.UnlockMod(ItemUnlocksData.ItemType.Weapon, ItemUnlocksData.ModType.WeaponAmmoType, 10, 1, 3);
+		ItemUnlocksData.UnlockMod(ItemUnlocksData.ItemType.Weapon, ItemUnlocksData.ModType.WeaponLaserSight, 10, 1, 3);
 		StartMission(0);
 		ShooterBullet gun = (ShooterBullet)Gun(10);
 		ItemStatsModel item = ItemsStatsContainer.GetItemStats(ItemUnlocksData.ItemType.Weapon, 10);
 		Assert.Equal(item.damage * 1.15f, gun.damage, 3);
-		Assert.Equal(item.recoil.x * 1.2f, gun.recoilValues.x, 3);
-		Assert.Equal(item.distance, gun.distance, 3);
+		Assert.Equal(item.recoil.x * 0.8f, gun.recoilValues.x, 3);
+		Assert.Equal(item.distance * 1.15f, gun.distance, 3);
 		Assert.Equal("BulletFastFire", gun.bulletPrefab.name);
 		Assert.Equal(1, gun.GetComponent<WeaponCustomizer>().barrelAttachmantPos.childCount);
 	}

@@ -349,6 +349,7 @@ public class BattleTests : GameTest
 		Assert.False(Active("WaterHigh"));
 		Run("key Escape");
 		Assert.True(Find<UIScreenPause>().ScreenActivated);
+		Assert.Equal("PAUSE", TextOf("PauseText"));
 		Assert.Equal(0f, Time.timeScale);
 		Run("press SettingsButton");
 		Assert.True(Find<GameManager>().settingsScreen.ScreenActivated);
@@ -399,6 +400,7 @@ public class BattleTests : GameTest
 		Run("press TutorialButton");
 		TutorialUIManager tutorial = Find<TutorialUIManager>();
 		Assert.True(tutorial.supportDroneTutorial.activeSelf);
+		Assert.NotEqual("", TextOf("SupportDroneTutorial/TutorialText"));
 		Run("press SupportDroneTutorial/OkButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("SupportDroneTutorial"));
 		Assert.False(tutorial.supportDroneTutorial.activeSelf);

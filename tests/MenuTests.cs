@@ -16,7 +16,7 @@ public class MenuTests : GameTest
 		Assert.True(Active("LoadingScreen"));
 		EngineHost.Run(2f);
 		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Assert.Equal("screens: MenuMainUI", Screens());
+		Assert.Equal("screens: MenuMainUI, GDPRconsentMain", Screens());
 		Assert.False(Active("LoadingScreen"));
 		Assert.False(AppodealAds.Unity.Api.Appodeal.consent.Value);
 	}
@@ -25,6 +25,7 @@ public class MenuTests : GameTest
 	public void M2_ScreensChangeAndBackReturnsClosingPopupFirst()
 	{
 		Boot();
+		Run("press NoButton");
 		Run("press GetCrystalsButton");
 		Assert.True(Active("BackButton"));
 		Run("key Escape");
@@ -269,14 +270,15 @@ public class MenuTests : GameTest
 	public void M17_ConsentIsSavedAndPassedAtNextBoot()
 	{
 		Boot();
-		Run("press SettingsButton");
-		Run("press GDPRButton");
 		Assert.True(Active("GDPRconsentMain"));
 		Run("press YesButton");
 		Assert.Equal(2, PlayerPrefs.GetInt(GDPRmanager.GDPRConsentKey));
-		Assert.True(Active("GDPRconsentYes"));
+		Run("press OkButton");
+		Run("wait 0.5");
+		Assert.False(Active("GDPRconsentYes"));
 		Boot();
 		Assert.True(AppodealAds.Unity.Api.Appodeal.consent.Value);
+		Assert.False(Active("GDPRconsentMain"));
 		Run("press SettingsButton");
 		Run("press GDPRButton");
 		Run("press NoButton");
@@ -290,6 +292,7 @@ public class MenuTests : GameTest
 		Run("press GPSaveButton");
 		Transform rows = Find<NotificationsManager>().notificationsRowsPanel;
 		Assert.Equal(1, rows.childCount);
+		Assert.Equal("GOOGLE PLAY ERROR", TextOf("GPErrorText"));
 		EngineHost.Run(2f);
 		Assert.True(rows.GetChild(0).GetComponent<CanvasGroup>().alpha > 0.9f);
 		EngineHost.Run(3f);

@@ -23,19 +23,22 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void ScrollSnap_ArrowsStepFromTheNearestRowAndWrapRound()
+	public void ScrollSnap_ArrowsStepThroughEveryRowAndWrapRound()
 	{
 		Boot();
 		Run("press PlayButton");
 		Run("wait 0.5");
 		RectTransform panel = Find<SimpleScrollSnap>().panel;
 		Assert.Equal(0f, panel.anchoredPosition.y, 1);
+		foreach (float row in new[] { -100f, -200f, -300f, 0f })
+		{
+			Run("press ListDownButton");
+			Run("wait 1");
+			Assert.Equal(row, panel.anchoredPosition.y, 1);
+		}
 		Run("press ListUpButton");
 		Run("wait 1");
-		Assert.Equal(300f, panel.anchoredPosition.y, 1);
-		Run("press ListDownButton");
-		Run("wait 1");
-		Assert.Equal(100f, panel.anchoredPosition.y, 1);
+		Assert.Equal(-300f, panel.anchoredPosition.y, 1);
 	}
 
 	[Fact]
