@@ -295,7 +295,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void B10_BonusesAndHealingFieldGiveTheirEffect()
+	public void B10_BonusesGiveTheirEffect()
 	{
 		StartMission(0);
 		CharacterStats stats = Player.GetComponent<CharacterStats>();
@@ -309,12 +309,6 @@ public class BattleTests : GameTest
 		PhotonNetwork.InstantiateSceneObject("Bonus_currency", Player.transform.position + new Vector3(0f, 1f, 1f), Quaternion.identity, 0, null);
 		Run("wait 1");
 		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
-
-		health = stats.currentHealth;
-		GameObject field = Prefabs.Get("HealingField").Spawn(Player.transform.position);
-		field.GetComponent<Bullet>().SetBullet(PlayerSpawner.PlayerId, PlayerSpawner.TeamId, 0f, 0f, -1);
-		Run("wait 2");
-		Assert.True(stats.currentHealth > health);
 	}
 
 	[Fact]

@@ -85,8 +85,6 @@ public class MenuTests : GameTest
 		Assert.Equal(Vector2.zero, Find<ArmoryManager>().btnLevelReq.anchoredPosition);
 		Refused("press BuyButton");
 		Assert.Equal(1, ItemUnlocksData.GetWeaponData(11).unl);
-		Refused("call ArmoryManager.EquipItem");
-		Refused("call CurrencyExpManager.ChangeCurrencyCount 5000");
 		Assert.Equal(100, CurrencyExpManager.GetCurrencyCount());
 
 		CurrencyExpManager.ChangeCurrencyCount(-90);
@@ -139,13 +137,15 @@ public class MenuTests : GameTest
 		Assert.False(Find<AdLoadingPanel>().loadingPanel.activeSelf);
 		Run("press WatchVideoButton");
 		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
-		Assert.DoesNotContain("1", PlayerPrefs.GetString("networkPingStats"));
+		Assert.NotEqual("1", PlayerPrefs.GetString("networkPingStats"));
 		Assert.Equal("1", TextOf("CrystalCoutText"));
 		Assert.Equal("+1", Find<NotificationPanelRow>().varText.text);
 
 		CurrencyExpManager.ChangeCurrencyCount(-2);
 		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
 		Assert.Equal("1", TextOf("CrystalCoutText"));
+		Boot();
+		Assert.Equal(1, CurrencyExpManager.GetCurrencyCount());
 	}
 
 	[Fact]

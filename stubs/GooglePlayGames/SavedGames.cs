@@ -20,18 +20,14 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	{
 		string Filename { get; }
 		bool IsOpen { get; }
-		string Description { get; }
 	}
 
 	public struct SavedGameMetadataUpdate
 	{
-		public string UpdatedDescription { get; private set; }
-
 		public class Builder
 		{
-			string description;
-			public Builder WithUpdatedDescription(string description) { this.description = description; return this; }
-			public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate { UpdatedDescription = description }; }
+			public Builder WithUpdatedDescription(string description) { return this; }
+			public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate(); }
 		}
 	}
 
@@ -48,7 +44,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		{
 			public string Filename { get; set; }
 			public bool IsOpen { get; set; }
-			public string Description { get; set; }
 		}
 
 		readonly Func<bool> signedIn;
@@ -82,7 +77,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			Dictionary<string, string> store = Load();
 			store[metadata.Filename] = Convert.ToBase64String(updatedBinaryData);
 			File.WriteAllText(StorePath, JsonSerializer.Serialize(store));
-			completedCallback(SavedGameRequestStatus.Success, new Metadata { Filename = metadata.Filename, IsOpen = false, Description = updateForMetadata.UpdatedDescription });
+			completedCallback(SavedGameRequestStatus.Success, new Metadata { Filename = metadata.Filename, IsOpen = false });
 		}
 	}
 }

@@ -216,7 +216,7 @@ namespace UnityEngine
 		static void Pointer<T>(GameObject target, Vector2 position, Action<T, EventSystems.PointerEventData> call, TouchPhase phase = TouchPhase.Moved)
 		{
 			Input.mousePosition = position;
-			Input.touches = new[] { new Touch { fingerId = 0, position = position, phase = phase } };
+			Input.touches = new[] { new Touch { position = position, phase = phase } };
 			var data = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { pointerId = 0, position = position };
 			foreach (Component c in target.components.ToList())
 				if (c is T handler && c is Behaviour b && b.isActiveAndEnabled) call(handler, data);

@@ -108,7 +108,6 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite;
 		public float fillAmount = 1f;
 	}
