@@ -490,11 +490,12 @@ public class Bullet : MonoBehaviour
                 Vector3.Distance(sc.scTransform.position, _explosionPos) < (explosionRadius / 3))
 
             {
-                if (rcHit.collider == null)
+                hittedCol = rcHit.collider;
+                if (hittedCol == null)
                 {
+                    hittedCol = sc.GetComponent<Collider>();
                     rcHit.point = sc.scTransform.position;
                 }
-                hittedCol = rcHit.collider != null ? rcHit.collider : sc.GetComponent<Collider>();
 
                 damageReciever = hittedCol.GetComponent<DamageReciever>();
 
