@@ -162,6 +162,7 @@ public static class BattlePrefabs
 	{
 		NavMeshAgent agent = flyer ? Build.Add<NavMeshAgent>("NavMeshAgent", go.transform) : go.AddComponent<NavMeshAgent>();
 		agent.speed = speed;
+		agent.radius = 1f;
 		Ai ai = go.AddComponent<Ai>();
 		ai.isFlyer = flyer;
 		ai.scanRadius = 100f;
@@ -477,7 +478,6 @@ public static class BattlePrefabs
 		Build.Add<Light>("Beacon", go.transform).gameObject.AddComponent<LightBlink>();
 		T spawner = go.AddComponent<T>();
 		spawner.forceField = go.GetComponent<ComponentFinder>().forceField.GetComponent<ForceFieldNetworked>();
-		spawner.startReinforcementsCooldownTime = 20f;
 		spawner.respawnPositions = new Transform[3];
 		for (int i = 0; i < 3; i++)
 		{

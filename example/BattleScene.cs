@@ -369,7 +369,7 @@ public static class BattleScene
 		foreach (GameObject panel in new[] { tutorial.orbitalSupportTutorial, tutorial.supportDroneTutorial, tutorial.specialAbilityTutorial, tutorial.weaponSelectTutorial })
 		{
 			string key = panel.name;
-			global::Build.Text("TutorialText", panel.transform, "", true);
+			global::Build.Text(key + "Text", panel.transform, "", true);
 			global::Build.Button("OkButton", panel.transform, () => tutorial.TutorialFinished(key));
 		}
 	}

@@ -168,10 +168,12 @@ public class ArsenalTests : GameTest
 		Refused("press AirStrikeButton");
 		Run("wait 60");
 		Run("press OrbitalSupportButton");
-		Run("press AirStrikeButton");
-		Assert.NotEmpty(Object.FindObjectsOfType<BulletAirStrike>());
+		Run("press ArtStrikeButton");
+		Assert.NotEmpty(Object.FindObjectsOfType<BulletArtStrike>());
 		Assert.True(Find<UIScreenGame>().ScreenActivated);
-		Run("wait 0.5");
+		// The first shell falls from 0.5 s and blows up where it lands, not at its 3 s timer.
+		Run("wait 1.5");
+		Assert.NotEmpty(Object.FindObjectsOfType<NuclearExplosionEffect>());
 		Run("press OrbitalSupportButton");
 		Refused("press AirStrikeButton");
 	}

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.AI;
 using Xunit;
 
 public class BattleTests : GameTest
@@ -34,13 +35,21 @@ public class BattleTests : GameTest
 		Assert.True(Vector3.Angle(barrels.gun1.forward, barrels.localTarget.position - barrels.gun1.position) < 1f);
 		Assert.True(Vector3.Angle(barrels.gun1.forward, barrels.gun2.forward) > 1f);
 
-		// The enemies' fire reaches the player's side.
+		// The enemies' fire reaches the player's side, and no two actors close in on one spot.
 		CharacterStats[] allies = Object.FindObjectsOfType<CharacterStats>().Where(c => c.GetComponent<NetworkAgent>().TeamId != -777).ToArray();
 		bool hurt = false;
-		for (int i = 0; i < 13 && !hurt; i++)
+		for (int i = 0; i < 13; i++)
 		{
 			Run("wait 1");
-			hurt = allies.Any(a => a && a.currentHealth < a.maxHealth);
+			hurt |= allies.Any(a => a && a.currentHealth < a.maxHealth);
+			NavMeshAgent[] agents = Object.FindObjectsOfType<NavMeshAgent>().Where(a => a.isActiveAndEnabled).ToArray();
+			foreach (NavMeshAgent a in agents)
+				foreach (NavMeshAgent b in agents.Where(b => b != a))
+				{
+					Vector3 apart = a.transform.position - b.transform.position;
+					apart.y = 0f;
+					Assert.True(apart.magnitude > a.radius + b.radius - 0.01f);
+				}
 		}
 		Assert.True(hurt);
 	}
@@ -394,7 +403,7 @@ public class BattleTests : GameTest
 		Run("press TutorialButton");
 		TutorialUIManager tutorial = Find<TutorialUIManager>();
 		Assert.True(tutorial.supportDroneTutorial.activeSelf);
-		Assert.NotEqual("", TextOf("SupportDroneTutorial/TutorialText"));
+		Assert.Contains("support drone", TextOf("SupportDroneTutorial/SupportDroneTutorialText"));
 		Run("press SupportDroneTutorial/OkButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("SupportDroneTutorial"));
 		Assert.False(tutorial.supportDroneTutorial.activeSelf);

@@ -249,7 +249,8 @@ namespace UnityEngine
 			}
 			StartNew();
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.Send(mb, "Update");
-			foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>()) agent.Step(Time.deltaTime);
+			AI.NavMeshAgent[] agents = Object.FindObjectsOfType<AI.NavMeshAgent>();
+			foreach (AI.NavMeshAgent agent in agents) agent.Step(Time.deltaTime, agents);
 			// The animators' IK pass, on the behaviours beside each animator.
 			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
 				if (animator.enabled)

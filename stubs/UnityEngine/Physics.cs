@@ -181,6 +181,7 @@ namespace UnityEngine
 			// Each collider's body is looked up once a step, not once a pair.
 			Dictionary<Collider, Rigidbody> bodies = all.ToDictionary(c => c, c => c.attachedRigidbody);
 			List<Collider> statics = all.Where(c => !c.isTrigger && bodies[c] == null).ToList();
+			var now = new HashSet<(Collider, Collider)>();
 			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
 			{
 				if (rb.isKinematic) continue;
@@ -188,15 +189,18 @@ namespace UnityEngine
 				if (rb.drag > 0f) rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
 				Vector3 before = rb.transform.position;
 				rb.transform.position += rb.velocity * dt;
-				// A body comes to rest on a static collider instead of passing through it.
+				// A body comes to rest on a static collider instead of passing through it, and touches it.
 				Collider[] own = rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToArray();
-				if (own.Any(c => statics.Any(s => c.Overlaps(s))))
+				var hits = own.SelectMany(c => statics.Where(s => c.Overlaps(s)).Select(s => Pair(c, s))).ToList();
+				if (hits.Count > 0)
 				{
 					rb.transform.position = before;
 					rb.velocity = Vector3.zero;
+					now.UnionWith(hits);
 				}
 			}
-			var now = new HashSet<(Collider, Collider)>();
+			foreach (var pair in now.ToList())
+				if (!touching.Contains(pair)) SendPair(pair.Item1, pair.Item2, "OnCollisionEnter", true);
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
@@ -204,8 +208,8 @@ namespace UnityEngine
 					Rigidbody ra = bodies[a], rb = bodies[b];
 					if (a.gameObject == b.gameObject || (ra == null && rb == null) || ra == rb) continue;
 					if (!a.Overlaps(b)) continue;
-					var pair = a.instanceId < b.instanceId ? (a, b) : (b, a);
-					now.Add(pair);
+					var pair = Pair(a, b);
+					if (!now.Add(pair)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					bool entered = !touching.Contains(pair);
 					if (trigger) SendPair(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay", false);
@@ -217,6 +221,11 @@ namespace UnityEngine
 				if (pair.Item1.isTrigger || pair.Item2.isTrigger) SendPair(pair.Item1, pair.Item2, "OnTriggerExit", false);
 			}
 			touching = now;
+		}
+
+		static (Collider, Collider) Pair(Collider a, Collider b)
+		{
+			return a.instanceId < b.instanceId ? (a, b) : (b, a);
 		}
 
 		static void SendPair(Collider a, Collider b, string message, bool collision)
@@ -255,10 +264,10 @@ namespace UnityEngine.AI
 		}
 	}
 
-	// Walks straight to its destination at its speed.
+	// Walks straight to its destination at its speed, keeping its radius clear of the other agents.
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, angularSpeed = 120f, baseOffset;
+		public float speed = 3.5f, angularSpeed = 120f, baseOffset, radius = 0.5f;
 		public bool isStopped;
 		public Vector3 destination { get; private set; }
 		bool hasPath;
@@ -271,14 +280,25 @@ namespace UnityEngine.AI
 			return true;
 		}
 
-		internal void Step(float dt)
+		internal void Step(float dt, NavMeshAgent[] agents)
 		{
 			if (!hasPath || isStopped || !isActiveAndEnabled || speed <= 0f) return;
 			Vector3 d = destination - transform.position;
 			d.y = 0f;
 			if (d.magnitude <= 0.01f) return;
 			transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(d), angularSpeed * dt);
-			transform.position = Vector3.MoveTowards(transform.position, new Vector3(destination.x, transform.position.y, destination.z), speed * dt);
+			Vector3 next = Vector3.MoveTowards(transform.position, new Vector3(destination.x, transform.position.y, destination.z), speed * dt);
+			foreach (NavMeshAgent other in agents)
+			{
+				if (other == this || !other.isActiveAndEnabled) continue;
+				Vector3 apart = next - other.transform.position;
+				apart.y = 0f;
+				float clear = radius + other.radius;
+				if (apart.magnitude >= clear) continue;
+				if (apart.magnitude < 0.01f) apart = -transform.forward;
+				next = new Vector3(other.transform.position.x, next.y, other.transform.position.z) + apart.normalized * clear;
+			}
+			transform.position = next;
 		}
 	}
 }
