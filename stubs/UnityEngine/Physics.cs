@@ -199,7 +199,7 @@ namespace UnityEngine
 					now.UnionWith(hits);
 				}
 			}
-			foreach (var pair in now.ToList())
+			foreach (var pair in now)
 				if (!touching.Contains(pair)) SendPair(pair.Item1, pair.Item2, "OnCollisionEnter", true);
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
