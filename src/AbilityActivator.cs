@@ -169,7 +169,10 @@ public class AbilityActivator : MonoBehaviour
 	{
 		if (this.cooldown)
 		{
-			this.myButton.VisualiseError();
+			if (this.myButton != null)
+			{
+				this.myButton.VisualiseError();
+			}
 			return;
 		}
 		if (!base.gameObject.activeSelf)
@@ -270,10 +273,17 @@ public class AbilityActivator : MonoBehaviour
 		while (this.cooldownTimePassed < this.cooldownTime)
 		{
 			this.cooldownTimePassed += Time.deltaTime;
-			this.myButton.VisualiseCooldown(1f - this.cooldownTimePassed / this.cooldownTime);
+			// An activator with no button of its own, a bot's, shows nothing.
+			if (this.myButton != null)
+			{
+				this.myButton.VisualiseCooldown(1f - this.cooldownTimePassed / this.cooldownTime);
+			}
 			yield return null;
 		}
-		this.myButton.VisualiseCooldown(0f);
+		if (this.myButton != null)
+		{
+			this.myButton.VisualiseCooldown(0f);
+		}
 		// Regen restores exactly one charge only when ammo is at zero.
 		if (this.ammo == 0)
 		{
@@ -401,7 +411,7 @@ public class AbilityActivator : MonoBehaviour
 		if (this.localControl && !demoMode && this.energyDependent)
 		{
 			// Only this client's own player listens for kill rewards; OnDisable unsubscribes it.
-			if (this.networkAgent.PlayerId == PlayerSpawner.PlayerId)
+			if (this.networkAgent != null && this.networkAgent.PlayerId == PlayerSpawner.PlayerId)
 			{
 				NetworkAgent.OnSendKillEnergyReward += this.AddEnergy;
 			}

@@ -49,10 +49,10 @@ public class AbilityActivatorDrone : AbilityActivator
 		this.scTemp = SearchableCharacter.GetSearchableCharacters(this.networkAgent.PlayerId, false, this.searchableCharacterType);
 		int spawnedCount = this.scTemp.Count;
 		// Kills enough existing actors, in list order, to leave room for the new ones; e.g. 2 on
-		// scene, spawning 1, max 2, kills 1.
+		// scene, spawning 1, max 2, kills 1. There are never more to kill than are on scene.
 		if (spawnedCount + this.spawnCount > this.maxActorsOnScene)
 		{
-			for (int i = 0; i < spawnedCount + this.spawnCount - this.maxActorsOnScene; i++)
+			for (int i = 0; i < Mathf.Min(spawnedCount, spawnedCount + this.spawnCount - this.maxActorsOnScene); i++)
 			{
 				CharacterStats cs = this.scTemp[i].csCharacterStats;
 				// Damage large enough to destroy the actor.

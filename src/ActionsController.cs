@@ -117,7 +117,8 @@ public class ActionsController : MonoBehaviour {
         bool fireTimePassed = false;
         bool middleFireTimePassed = false;
 
-        while (lifeTime < _actionTime) {
+        // The stages run at least one frame, so an action of zero time still fires.
+        do {
             lifeTime += Time.deltaTime;
             if (!fireTimePassed && lifeTime > (_actionTime - _fireTime)) {
                 fireTimePassed = true;
@@ -132,7 +133,7 @@ public class ActionsController : MonoBehaviour {
             }
 
             yield return null;
-        }
+        } while (lifeTime < _actionTime);
 
         runningAction = ActionType.None;
         OnEndAction(_actionType);

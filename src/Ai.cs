@@ -607,10 +607,10 @@ public class Ai : TerraKnightForce.TKFCharacterController
                         networkAgent.WeaponPlatformVerticalRotation = weaponPlatformHorizontal.localEulerAngles.x;
                         networkAgent.WeaponPlatformHorizontallRotation = weaponPlatformHorizontal.localEulerAngles.y;
                     }
-                    if (factLookAt != null)
+                    if (factLookAt != null && networkAgent.LookAtTargetId == -1)
                     {
-                        // This overwrites the compensation set above with the look-at marker's
-                        // local position.
+                        // With no target engaged, the compensation carries the look-at marker's
+                        // local position; an engaged target keeps the one set above.
                         networkAgent.LookAtTargetIdCompensationV3 = factLookAt.localPosition;
                     }
                 }
@@ -938,7 +938,8 @@ public class Ai : TerraKnightForce.TKFCharacterController
     }
     private Transform FindProtectableTarget()
     {
-        target = null;
+        // A local of its own: a FindNewTarget that waits between frames still reads the field.
+        Transform target = null;
         if (networkAgent == null)
         {
             return null;
@@ -1163,9 +1164,7 @@ public class Ai : TerraKnightForce.TKFCharacterController
     {
         myTransform = GetComponent<Transform>();
         navMeshAgent = myTransform.GetComponentInChildren<NavMeshAgent>();
-        // Assumes a NavMeshAgent child exists. The later null checks on navMeshAgent come after
-        // this dereference.
-        nmaToFollow = navMeshAgent.transform;
+        nmaToFollow = navMeshAgent != null ? navMeshAgent.transform : null;
         cf = GetComponent<ComponentFinder>();
         weaponPlatformHorizontal = cf.WeaponPlatformHorizontal();
         weaponPlatformVertical = cf.WeaponPlatformVertical();

@@ -424,8 +424,10 @@ public class BaseSpawner : Photon.PunBehaviour, IPunObservable
 		if (stream.isWriting) {
 			stream.SendNext (gameTime);
 		} else {
-			// Clients overwrite gameTime with the master's value; floatTime is not synced.
+			// Clients overwrite gameTime with the master's value, and floatTime with it, so a client
+			// that becomes master counts on from there.
 			gameTime = (int)stream.ReceiveNext ();
+			floatTime = gameTime;
 		}
 	}
 }

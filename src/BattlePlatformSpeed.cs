@@ -118,13 +118,14 @@ public class BattlePlatformSpeed: MonoBehaviour {
         {
             if (animMultipleStates)
             {
-                // Floors the speed to 0.99, so with coefficient 0.9 the parameter never drops
-                // below about 0.89 in multi-state mode.
-                if (linearSpeed < 1.01f)
+                // Floors the animation speed to 0.99, so with coefficient 0.9 the parameter never
+                // drops below about 0.89 in multi-state mode; the particles below read the real one.
+                float animSpeed = linearSpeed;
+                if (animSpeed < 1.01f)
                 {
-                    linearSpeed = 0.99f;
+                    animSpeed = 0.99f;
                 }
-                animator.SetFloat(speedId, (linearSpeed * coefficient));
+                animator.SetFloat(speedId, (animSpeed * coefficient));
             }
             else
             {

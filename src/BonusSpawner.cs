@@ -36,6 +36,7 @@ public class BonusSpawner : MonoBehaviour
             return null;
         }
 
+        bonusPack.Clear();
         totalDropChance = 0;
         foreach (BonusPrefab bp in bonusPrefabs) {
             totalDropChance += bp.dropChance;
@@ -54,8 +55,8 @@ public class BonusSpawner : MonoBehaviour
                 }
             }
         }
-        // The same list instance is returned each call and is never cleared, so earlier drops stay
-        // in it.
+        // The same list instance is returned each call, cleared first, so it holds this roll's
+        // drops only.
         return bonusPack;
     }
 }

@@ -346,7 +346,7 @@ public class Bullet : MonoBehaviour
 
             if (directHit)
             {
-                SetDamage(_directHitCol, myTransform.position, _explosionPos, 1, false, false, true);
+                SetDamage(_directHitCol, myTransform.position, _explosionPos == Vector3.zero ? myTransform.position : _explosionPos, 1, false, false, true);
             }
         }
 

@@ -64,7 +64,6 @@ public class BulletSlowNetworked : Bullet
             startVelocityV3 = myTransform.forward * startVelocity;
             rb.velocity = startVelocityV3;
             networkAgentBullet.SetBulletNetworked(playerId, teamId, newDamage, startVelocityV3);
-            StartCoroutine(BulletLifetime());
         }
         if (localControl) startCameraPos = ObjectFinder.GetCamera().transform.position;
         bodyRenderer.enabled = true;
@@ -254,7 +253,8 @@ public class BulletSlowNetworked : Bullet
         posOffset = (posTest - posTemp) / delta;
         posTest = posTemp;
 
-        if (CheckCollisionAtPos(posTest))
+        // A lag shorter than one step has nothing to make up.
+        if (steps == 0 || CheckCollisionAtPos(posTest))
         {
             //Fly at normal
             rb.velocity = _startVelocityV3;

@@ -67,9 +67,9 @@ public class CameraPositionController : MonoBehaviour 					//a helper controller
         }
 
         lastAutoZoomVal = _autoZoomValue;
-        // Zero means no auto zoom and the default position returns to where it started.
+        // Zero means no auto zoom and the default position returns to where it started. The
+        // player's own zoom offset is left as it is.
         autoZoomed = _autoZoomValue == 0 ? false : true;
-        targetPositionOffset = _autoZoomValue;
 
         if (autoZoomed)
         {
@@ -162,5 +162,8 @@ public class CameraPositionController : MonoBehaviour 					//a helper controller
 		{
 			StopAllCoroutines();
 		}
+		// The stopped moves start again with the next zoom.
+		zoomCorRunning = false;
+		defaultCorRunning = false;
 	}
 }

@@ -860,6 +860,11 @@ public class CharacterStats : MonoBehaviour
         // the network value that was just set.
         currentHealth = PlayerPrefs.GetFloat("TempPlayerHealth");
         networkAgent.CurrentHealth = currentHealth;
+        if (isPlayer && networkAgent.LocalControl)
+        {
+            // The value UpdateHealth checks follows the loaded health.
+            playerStateData = B64X.Encrypt((currentHealth + maxHealth).ToString(), SceneLoader.SessionId);
+        }
 
         UpdateHealth(0);
     }

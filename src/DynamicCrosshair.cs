@@ -45,6 +45,7 @@ public class DynamicCrosshair : MonoBehaviour {
 		crossHair = GetComponent<RectTransform>();
         
         initialSize = crossHair.sizeDelta;
+        currentSize = targetSize = initialSize;
 
         aimIndicatorImage = aimIndicator.GetComponent<Image>();
         aimIndicatorImage.enabled = false;
@@ -171,6 +172,9 @@ public class DynamicCrosshair : MonoBehaviour {
         if(changeSizeCor != null || changeSizeCorTemp != null) {
             StopAllCoroutines();
         }
+        // The stopped resizes start again with the next change.
+        visCorRunning = false;
+        visCorTempRunning = false;
     }
 
 

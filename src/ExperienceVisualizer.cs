@@ -151,7 +151,8 @@ void GenerateExpTable(int _levelCap) {
       }
     }
     
-    return 0f;
+    // At the cap, as GetLevelInstance, the top level.
+    return maxLevel - 1;
   }
   
   int GetExpCountInstance(float _levProp) {

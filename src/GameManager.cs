@@ -349,7 +349,8 @@ public class GameManager : UIManager {
         if (Input.GetKeyDown(KeyCode.Escape)) {
             if (activeUiScreen.screenType  == UIScreen.UIScreenType.GameMainUI) {
                 ChangeMode(UIScreen.UIScreenType.GamePauseUI);
-            } else {
+            } else if (activeUiScreen.screenType != UIScreen.UIScreenType.GameOverUI && activeUiScreen.screenType != UIScreen.UIScreenType.GameRespawnUI) {
+                // The game over and respawn screens stay until the match moves on.
                 ChangeMode(UIScreen.UIScreenType.GameMainUI);
             }
         }

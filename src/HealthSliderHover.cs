@@ -202,13 +202,27 @@ public class HealthSliderHover : HealthSlider
 			DisableHealthSlider();
 			return;
 		}
-		if (!showCorRunning)
+		// A permanent bar is shown as Initialize shows it, with no timed fade to hide it.
+		if (showCor != null)
 		{
-			showCor = StartCoroutine(Show());
+			StopCoroutine(showCor);
 		}
-		// Starts a new FollowOwner without checking followCorRunning; callers reaching here
-		// repeatedly get extra loops.
-		followOwnerCor = StartCoroutine(FollowOwner());
+		SetShown();
+		canvasGroup.alpha = maxAlpha;
+		showCorRunning = true;
+		if (!followCorRunning)
+		{
+			followOwnerCor = StartCoroutine(FollowOwner());
+		}
+	}
+
+	private void SetShown()
+	{
+		myTransform.gameObject.SetActive(true);
+		if (textTransform != null)
+		{
+			textTransform.gameObject.SetActive(true);
+		}
 	}
 
 	private void OnEnable()
@@ -228,7 +242,7 @@ public class HealthSliderHover : HealthSlider
 		{
 			if (!myTransform.gameObject.activeSelf)
 			{
-				myTransform.gameObject.SetActive(true);
+				SetShown();
 			}
 			if (!showCorRunning)
 			{
@@ -361,6 +375,7 @@ public class HealthSliderHover : HealthSlider
 		// hand below.
 		StopAllCoroutines();
 		followCorRunning = false;
+		showCorRunning = false;
 		myTransform.gameObject.SetActive(false);
 		if (nameText != null)
 		{

@@ -505,9 +505,15 @@ public class HumanoidAnimationControl: PlayerAnimationControl
         }
 
         // When not visible the IK pass returns early, so the weapon still aims here.
-        if(!isVisible && lookAtObj != null)
+        if(!isVisible && lookAtObj != null && weaponHolder != null)
         {
             weaponHolder.LookAt(lookAtObj);
+        }
+
+        if (parent != null)
+        {
+            // Body keeps only the platform's yaw, standing or moving.
+            body.eulerAngles = new Vector3(0f, parent.eulerAngles.y, 0f);
         }
 
 
@@ -535,12 +541,6 @@ public class HumanoidAnimationControl: PlayerAnimationControl
 
             linearMovingSpeedFrameAgo = linearMovingSpeed;
             directionV3FrameAgo = directionV3;
-        }
-
-        if (parent != null)
-        {
-            // Body keeps only the platform's yaw.
-            body.eulerAngles = new Vector3(0f, parent.eulerAngles.y, 0f);
         }
     }
 

@@ -177,7 +177,7 @@ public class ItemModificationButton : MonoBehaviour
 	{
 		// Only material mods are rebuilt from the stats pack, using the list index as modId; other
 		// types keep their serialized elements.
-		if (modType == ItemUnlocksData.ModType.CharacterMaterial || modType == ItemUnlocksData.ModType.WeaponMaterial || modType == ItemUnlocksData.ModType.DroneMaterial)
+		if (modType == ItemUnlocksData.ModType.CharacterMaterial || modType == ItemUnlocksData.ModType.WeaponMaterial || modType == ItemUnlocksData.ModType.DroneMaterial || modType == ItemUnlocksData.ModType.VehicleMaterial)
 		{
 			panelElements.Clear();
 			int activeItemId = armoryManager.ActiveItemId;

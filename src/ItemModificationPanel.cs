@@ -479,7 +479,7 @@ public class ItemModificationPanel : MonoBehaviour
         {
             gameObject.SetActive(true);
         }
-        else if (savedModData.Length == 0 && gameObject.activeInHierarchy)
+        else if (savedModData.Length == 0)
         {
             gameObject.SetActive(false);
             return false;

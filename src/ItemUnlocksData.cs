@@ -443,9 +443,10 @@ public class ItemUnlocksData : MonoBehaviour {
 	private int[] tempArr;
 	/// <summary>
 	/// Turns each mtd array into the list of indexes whose value is above 1, which DecompressArray
-	/// later expands again. Example: {2, 1, 1, 2} becomes {0, 3}. The models are changed in place,
-	/// and the shared tempWeaponDataList is cleared and refilled. Values of 1 are not stored; they
-	/// come back from the defaults on load.
+	/// later expands again. Example: {2, 1, 1, 2} becomes {0, 3}. The models are structs, so the
+	/// compressed copies go to the shared tempWeaponDataList, which is cleared and refilled, and the
+	/// live models keep their whole arrays. Values of 1 are not stored; they come back from the
+	/// defaults on load.
 	/// </summary>
 	public List <WeaponDataModel> CompressWeaponData(List <WeaponDataModel> _data)
 	{
@@ -545,8 +546,8 @@ public class ItemUnlocksData : MonoBehaviour {
 	{
         
 		// Weapon, character, drone and vehicle data is compressed before it is serialized.
-		// Abilities and grenades are serialized as they are. Compression rewrites mtd on the live
-		// models too, so the in-memory mtd arrays hold indexes after any save.
+		// Abilities and grenades are serialized as they are. Compression works on copies, so the
+		// in-memory mtd arrays stay whole.
 		switch(_itemType)
 		{
 		case ItemType.Weapon:
@@ -1060,10 +1061,10 @@ public class ItemUnlocksData : MonoBehaviour {
 			}
 		}
 
-		// Saved weapons are placed by id onto a full default list. This keeps the list as long as
-		// the defaults, even when older saves hold fewer weapons. Saved ids beyond the default
-		// range are dropped.
-		List <WeaponDataModel> _weaponModels = CreateEmptyWeaponList();
+		// Saved weapons are placed by id onto a full default list, compressed as a save holds it.
+		// This keeps the list as long as the defaults, even when older saves hold fewer weapons.
+		// Saved ids beyond the default range are dropped.
+		List <WeaponDataModel> _weaponModels = new List <WeaponDataModel> (CompressWeaponData(CreateEmptyWeaponList()));
 		List <WeaponDataModel> newWeaponsModels = WeaponDataDeserializeFromJson (_json);
 
 		//to avoid list size exception if a new weapon is added to the list, but the userdata is older and has fewer members to a list

@@ -232,12 +232,11 @@ public class ItemsStatsContainer : MonoBehaviour
                 if (reload)
                     tempWeaponDataModel = ItemUnlocksData.GetWeaponData(id);
 
-                // Weapon material is not in this sum, so a WeaponMaterial change set by
-                // ChangeModsStats has no effect on these totals.
                 tempModStatsModel = CombineModStatsModels(tempModStatsModel, weaponBarrelAttachmentTypes[tempWeaponDataModel.ba]);
                 tempModStatsModel = CombineModStatsModels(tempModStatsModel, weaponLaserSightTypes[tempWeaponDataModel.ls]);
                 tempModStatsModel = CombineModStatsModels(tempModStatsModel, weaponTargetingSystemTypes[tempWeaponDataModel.ts]);
                 tempModStatsModel = CombineModStatsModels(tempModStatsModel, weaponAmmoTypeTypes[tempWeaponDataModel.aa]);
+                tempModStatsModel = CombineModStatsModels(tempModStatsModel, weaponMaterialTypes[tempWeaponDataModel.mt]);
                 break;
 
             case ItemUnlocksData.ItemType.Character:
@@ -297,8 +296,8 @@ public class ItemsStatsContainer : MonoBehaviour
 
     /// <summary>
     /// For character, drone and vehicle material the item's own customMaterials is used when it has
-    /// entries; otherwise the shared weapon material table is used. A null customMaterials throws
-    /// here.
+    /// entries; otherwise the shared material table of that kind is used. A null customMaterials
+    /// throws here.
     /// </summary>
     private ModStatsModel[] GetModsStatsPackInstance(ItemUnlocksData.ItemType itemType, int itemId, ItemUnlocksData.ModType modType)
     {
@@ -324,7 +323,7 @@ public class ItemsStatsContainer : MonoBehaviour
                 }
                 else
                 {
-                    return weaponMaterialTypes;
+                    return characterMaterialTypes;
                 }
 
             case ItemUnlocksData.ModType.DroneMaterial:
@@ -337,7 +336,7 @@ public class ItemsStatsContainer : MonoBehaviour
                 }
                 else
                 {
-                    return weaponMaterialTypes;
+                    return droneMaterialTypes;
                 }
 
             case ItemUnlocksData.ModType.VehicleMaterial:
@@ -350,7 +349,7 @@ public class ItemsStatsContainer : MonoBehaviour
                 }
                 else
                 {
-                    return weaponMaterialTypes;
+                    return vehicleMaterialTypes;
                 }
 
             default:

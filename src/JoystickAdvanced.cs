@@ -81,7 +81,13 @@ public class JoystickAdvanced : MonoBehaviour, IPointerDownHandler, IPointerUpHa
     {
         CreateVirtualAxes();
 
-        
+        // Enabled again after Start: the setting is shown and followed again, as GetRectWifth
+        // first did.
+        if (joystickImage != null)
+        {
+            SetStaticJoystick(SettingsManager.enableStaticJoystick);
+            SettingsManager.OnStaticJoystickSettingsChange += SetStaticJoystick;
+        }
     }
 
     public void SetStaticJoystick(bool _static)
@@ -189,17 +195,17 @@ public class JoystickAdvanced : MonoBehaviour, IPointerDownHandler, IPointerUpHa
         }
         pointerDelta = new Vector2(data.position.x - m_Center.x, data.position.y - m_Center.y);
 
+        // The knob and the axes are clamped to the ring, so full deflection gives 1.
+        if (pointerDelta.magnitude > joystickMoveRadius)
+        {
+            pointerDelta = pointerDelta.normalized * joystickMoveRadius;
+        }
+
         direction = (pointerDelta.normalized) * pointerDelta.magnitude / (joystickMoveRadius);
 
 
         UpdateVirtualAxes(direction);
 
-        // The knob graphic is clamped to the ring, but the axis value was already sent unclamped
-        // above.
-        if (pointerDelta.magnitude > joystickMoveRadius)
-        {
-            pointerDelta = pointerDelta.normalized * joystickMoveRadius;
-        }
         joyPosV2 = m_Center + pointerDelta;
         joystickImageTransform.position = new Vector3(joyPosV2.x, joyPosV2.y, 0);
 
@@ -234,6 +240,9 @@ public class JoystickAdvanced : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
     void OnDisable()
     {
+        // A finger still down lets go.
+        UpdateVirtualAxes(Vector2.zero);
+        touched = false;
         joystickImage.enabled = false;
         joystickBorderGo.SetActive(false);
         correctJoystickStart = false;

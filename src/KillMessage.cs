@@ -106,10 +106,18 @@ public class KillMessage : MonoBehaviour
     }
 
     /// <summary>
-    /// A disabled message stops fading and is never destroyed.
+    /// A disabled message stops fading; shown again, it runs its lifetime anew.
     /// </summary>
     private void OnDisable()
     {
         StopAllCoroutines();
+    }
+
+    private void OnEnable()
+    {
+        if (canvasGroup != null)
+        {
+            StartCoroutine(KillMessageLifeTime());
+        }
     }
 }

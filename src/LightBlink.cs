@@ -20,6 +20,7 @@ public class LightBlink : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
+        courWork = false;
     }
     IEnumerator blink()
     {

@@ -521,7 +521,7 @@ public class MenuManager : UIManager
 	void Update()
     {
         // backward compatibility with Android app controls
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             GoBack();
         }

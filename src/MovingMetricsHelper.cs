@@ -423,8 +423,8 @@ public class MovingMetricsHelper : MonoBehaviour
 
     /// <summary>
     /// Waits two frames before reading NetworkAgent, so its LocalControl value is read after its
-    /// own setup has had a chance to run. Only then does CheckMetrics start, so CheckMetrics may
-    /// assume networkAgent was looked up.
+    /// own setup has had a chance to run. Only then, and only with an agent, does CheckMetrics
+    /// start, so CheckMetrics may assume networkAgent was found.
     /// </summary>
     IEnumerator findNetworkAgent()
     {
@@ -439,6 +439,8 @@ public class MovingMetricsHelper : MonoBehaviour
         else
         {
             localControl = false;
+            // Both sides of CheckMetrics go through the agent, so without one no metrics run.
+            yield break;
         }
 
         StartCoroutine(CheckMetrics());

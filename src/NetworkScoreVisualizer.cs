@@ -33,6 +33,8 @@ public class NetworkScoreVisualizer : MonoBehaviour {
     private int lastTotalScore;
     private int totalKills;
     private int lastTotalKills;
+    private int totalDeaths;
+    private int lastTotalDeaths;
     private int totalRank;
     private int lastTotalRank;
     private int playerRank;
@@ -81,6 +83,7 @@ public class NetworkScoreVisualizer : MonoBehaviour {
         playersCount = networkScoreCounters.Count;
         totalScore = 0;
         totalKills = 0;
+        totalDeaths = 0;
         // Team counts stay at zero outside team mode, so they never trigger a rebuild there.
         if(teamBasedMode) {
             playersCountTeamRed = 0;
@@ -94,6 +97,7 @@ public class NetworkScoreVisualizer : MonoBehaviour {
             playerScore = player.score;
             totalScore += playerScore;
             totalKills += player.kills;
+            totalDeaths += player.deaths;
             totalRank += player.playerRank;
             if (teamBasedMode) {
                 if(player.teamId == 0) {
@@ -105,12 +109,13 @@ public class NetworkScoreVisualizer : MonoBehaviour {
         }
 
         //initial checks to prevent more data to be made and percentages to be recalculated
-        if (lastPlayerCount == playersCount && lastTotalScore == totalScore &&  lastTotalKills == totalKills && lastTotalRank == totalRank && lastPlayersCountTeamRed == playersCountTeamRed && lastPlayersCountTeamBlue == playersCountTeamBlue) {
+        if (lastPlayerCount == playersCount && lastTotalScore == totalScore &&  lastTotalKills == totalKills && lastTotalDeaths == totalDeaths && lastTotalRank == totalRank && lastPlayersCountTeamRed == playersCountTeamRed && lastPlayersCountTeamBlue == playersCountTeamBlue) {
             return;
         }
         lastPlayerCount = playersCount;
         lastTotalScore = totalScore;
         lastTotalKills = totalKills;
+        lastTotalDeaths = totalDeaths;
         lastTotalRank = totalRank;
         lastPlayersCountTeamRed = playersCountTeamRed;
         lastPlayersCountTeamBlue = playersCountTeamBlue;

@@ -39,6 +39,7 @@ public class NetworkTransformAgent : UnityEngine.MonoBehaviour, IPunObservable
     private Vector3 posOneFrameAgo;
     private Vector3 movingVector;
     private Vector3 m_NetworkPosition;
+    private Quaternion m_NetworkRotation;
     private double m_LastSerializeTime;
     private float estimatedSpeed;    
     #endregion
@@ -97,6 +98,10 @@ public class NetworkTransformAgent : UnityEngine.MonoBehaviour, IPunObservable
             return;
         }                
         myTransform.localPosition = UpdatePosition(myTransform.localPosition);
+        if (syncRotation)
+        {
+            myTransform.localRotation = Quaternion.Lerp(myTransform.localRotation, m_NetworkRotation, Time.deltaTime * interpolateRotationSpeed);
+        }
     }
     public Vector3 UpdatePosition(Vector3 currentPosition)
     {
@@ -145,6 +150,17 @@ public class NetworkTransformAgent : UnityEngine.MonoBehaviour, IPunObservable
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {
         OnPhotonSerializeViewPosition(myTransform.localPosition, stream, info);
+        if (syncRotation)
+        {
+            if (stream.isWriting)
+            {
+                stream.SendNext(myTransform.localRotation);
+            }
+            else
+            {
+                m_NetworkRotation = (Quaternion)stream.ReceiveNext();
+            }
+        }
         if (stream.isReading)            
         {
             m_ReceivedNetworkUpdate = true;
@@ -154,6 +170,10 @@ public class NetworkTransformAgent : UnityEngine.MonoBehaviour, IPunObservable
                 if (syncPosition)
                 {
                     myTransform.localPosition = m_NetworkPosition;
+                }
+                if (syncRotation)
+                {
+                    myTransform.localRotation = m_NetworkRotation;
                 }
             }
         }

@@ -36,6 +36,11 @@ public class ObjectLifetime : MonoBehaviour
 
     void OnEnable()
     {
+        // A collapsed copy back from the pool starts at its full size again.
+        if (collapse)
+        {
+            myTransform.localScale = Vector3.one * startSize;
+        }
         StartCoroutine(LifeTime());
         if (SettingsManager.enableSounds && audioEffect != null)
         {

@@ -55,7 +55,9 @@ public class PlayerAnimationControl : MonoBehaviour {
         // Falls back to the Animator on this object when none was assigned.
         if (animator == null) animator = GetComponent<Animator>();
         animator.enabled = isVisible;
-        // weapon
+        // weapon, where the character has a gun socket
+        if (gunSocket == null)
+            return;
         if (visible) {
             gunSocket.SetParent(gunSocketBaseIk);
         }

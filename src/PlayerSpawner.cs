@@ -369,6 +369,7 @@ public class PlayerSpawner : Photon.PunBehaviour
 
     public void PlayerSpawn(int modelNum)
     {
+        playerPrefab = ItemsStatsContainer.GetItemStats(ItemUnlocksData.ItemType.Character, modelNum).prefab;
         PlayerSpawn();
     }
 
@@ -678,6 +679,11 @@ public class PlayerSpawner : Photon.PunBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
+    }
+
+    void OnDestroy()
+    {
+        ButtonsListener.PlayerModelChangeEvent -= PlayerSpawn;
     }
 
     void OnApplicationQuit()

@@ -8,7 +8,8 @@ public partial class SafePlayerPrefs {
     List<string> properties = new List<string>();
 
     /// <summary>
-    /// Saving here accepts whatever values are stored now as valid.
+    /// The first run saves the checksum; later runs keep the saved one, so HasBeenEdited can tell
+    /// an edit made while the game was closed.
     /// </summary>
     public SafePlayerPrefs(string key, params string[] properties) {
         this.key = key;
@@ -16,7 +17,8 @@ public partial class SafePlayerPrefs {
             this.properties.Add(s);
         }
 
-        Save();
+        if (!PlayerPrefs.HasKey("CHECKSUM" + key))
+            Save();
     }
 
     /// <summary>

@@ -322,6 +322,7 @@ public class SearchableCharacter : MonoBehaviour
         for (int i = 0; i < maxCount; i++)
         {
             sc = CharacterStats.searhableCharacters[i];
+            if (sc == null) { continue; }
 
             if (sc.scPlayerId == playerId)
             {

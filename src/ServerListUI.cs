@@ -36,7 +36,10 @@ public class ServerListUI : MonoBehaviour
         for(int i = 0; i < list.Length; i++)
         {
             list[i].ServerListUI = this;
-            serverList.Add(list[i]);
+            // Rows that the list already holds, from a populate that ended at once or an earlier
+            // enable, are not added twice.
+            if (!serverList.Contains(list[i]))
+                serverList.Add(list[i]);
         }
 
         if (!DNSChecker.CheckDNS())
@@ -121,7 +124,7 @@ public class ServerListUI : MonoBehaviour
                 roomDifficultyObj = host.CustomProperties["diff"];
 
                 if (roomVersion != null && serverPassObj != null && serverNameObj != null 
-                    && roomMapObj != null && roomModeObj != null)
+                    && roomMapObj != null && roomModeObj != null && roomDifficultyObj != null)
                 {
                     hostDataCount++;
                     rowsInFrame++;

@@ -132,7 +132,7 @@ public class SettingsManager : MonoBehaviour
         UpdateRegionSettings();
         SetGraphics(graphicsQualityLevel);
         // enableSounds has not been set by ApplySoundsVolume yet, because that runs a frame later
-        // in AudioMixerCor.
+        // in AudioMixerCor; it sets both flags again from the volume.
         enableClicks = enableSounds;
 
         if (ObjectFinder.GetDemoMode())
@@ -196,6 +196,13 @@ public class SettingsManager : MonoBehaviour
         else
         {
             enableSounds = true;
+        }
+
+        // Clicks follow the volume, while the menu's demo mode keeps the other sounds off.
+        enableClicks = enableSounds;
+        if (ObjectFinder.GetDemoMode())
+        {
+            enableSounds = false;
         }
 
         masterMixer.SetFloat("soundsVol", dBFSVolume);

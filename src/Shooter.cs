@@ -139,6 +139,7 @@ public class Shooter : MonoBehaviour
 	
 	bool ShootingFact { set
 	{
+		shootingFact = value;
 		if (specialWeapon)
 			return;
 		weaponManager.ShootingFact = value;
@@ -214,7 +215,7 @@ public class Shooter : MonoBehaviour
 		myTransform = transform;
 
 		ComponentFinder componentFinder = GetComponentInParent<ComponentFinder>();
-		playerController = componentFinder.GetComponent<PlayerController>(); ;
+		playerController = componentFinder != null ? componentFinder.GetComponent<PlayerController>() : null;
 		isPlayer = playerController == null ? false : true;
 		if (componentFinder != null)
 		{
@@ -339,7 +340,7 @@ public class Shooter : MonoBehaviour
 
 		// Remote copies of fast weapons simulate fire locally, so the burst counter is refilled
 		// here; slow weapons wait for shot RPCs instead.
-		if (!networkAgent.LocalControl)
+		if (!localControl)
 		{
 			if (shootByRPC)
 				return;
@@ -361,6 +362,7 @@ public class Shooter : MonoBehaviour
 		
 	}
 	Coroutine shootCor;
+	Coroutine reloadCor;
 	public void StopFire()
 	{
 		if (shooting)
@@ -378,7 +380,7 @@ public class Shooter : MonoBehaviour
 	public void ReloadWeapon(bool manual)
 	{
 		// The argument is never read; the wait inside always lasts reloadTime.
-		StartCoroutine (ReloadCor(manual ? 0.0f : reloadTime) );
+		reloadCor = StartCoroutine (ReloadCor(manual ? 0.0f : reloadTime) );
 	}
 
 	public void CancelReload()
@@ -400,12 +402,11 @@ public class Shooter : MonoBehaviour
 			if (!reloadAudio.isPlaying)
 				reloadAudio.Play();
 		}
-		cooldownTimePassed = 0f;
-		// Shares cooldownTimePassed with the fire loop, so a reload during cooldown restarts that
-		// timer.
-		while (cooldownTimePassed < reloadTime)
+		// A timer of its own, so a reload and the fire loop's cooldown don't shorten each other.
+		float reloadTimePassed = 0f;
+		while (reloadTimePassed < reloadTime)
 		{
-			cooldownTimePassed += Time.deltaTime;
+			reloadTimePassed += Time.deltaTime;
 			yield return null;
 		}
 		ammoInClip = clipSize;
@@ -529,6 +530,11 @@ public class Shooter : MonoBehaviour
 		{
 			StopCoroutine(shootCor);
 		}
+		if (reloadCor != null)
+		{
+			StopCoroutine(reloadCor);
+		}
+		reloading = false;
         shootingCorRunning = false;
 		ShootingFact = false;
 		cooldownTimePassed = 0f;

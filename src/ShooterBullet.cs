@@ -90,8 +90,8 @@ public class ShooterBullet : Shooter
 			else
 			{
 				// Pellets fan evenly across spreadY, e.g. 3 pellets and spreadY 6 give -3, 0, 3
-				// degrees. With one pellet the divisor is zero.
-				barrelEndRotation = Quaternion.Euler(0.0f, spreadY * ((bulletNum * 1.0f) / (bulletsAtOnce * 1.0f - 1.0f) - 0.5f), 0f);
+				// degrees. A single bullet flies straight.
+				barrelEndRotation = bulletsAtOnce > 1 ? Quaternion.Euler(0.0f, spreadY * ((bulletNum * 1.0f) / (bulletsAtOnce * 1.0f - 1.0f) - 0.5f), 0f) : Quaternion.identity;
 			}
 
 			// A non-identity RPC direction or non-zero RPC position overrides the local barrel, so
@@ -149,9 +149,9 @@ public class ShooterBullet : Shooter
 
 		if (shootByRPC)
 		{
-			// Multi-pellet weapons send identity so receivers roll their own spread instead of
-			// copying the last pellet.
-			rpcRotation = rpcSendRotation || bulletsAtOnce > 1 ? Quaternion.identity : barrelEndRotation;
+			// The aim is sent only with the option on; multi-pellet weapons send identity so
+			// receivers roll their own spread instead of copying the last pellet.
+			rpcRotation = !rpcSendRotation || bulletsAtOnce > 1 ? Quaternion.identity : barrelEndRotation;
 			rpcCoord = rpcSendPosition ? barrelEndTransform.position : Vector3.zero;
 			networkAgent.SendShootRPC(specialWeapon, weaponIndex, rpcRotation, rpcCoord, _targetId);
 		}

@@ -28,6 +28,10 @@ public class SpaceshipAnimationControl : MonoBehaviour {
             maxHeight = 1.8f;
         }
         ChackLocalControl();
+    }
+
+    void OnEnable() {
+        // Started on each enable, since OnDisable stops it.
         StartCoroutine(CheckKrengen());
     }
 

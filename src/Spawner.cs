@@ -60,15 +60,15 @@ public class Spawner : MonoBehaviour
 			flashPrefab.Spawn(barrelEndTransform.position, barrelEndTransform.rotation);
 		}
 
-		// Only the master client creates the scene object; on other clients spawnedObject stays as
-		// it was and may be null.
+		// Only the master client creates the scene object and sets it up; other clients get it
+		// through the network.
 		if (PhotonNetwork.isMasterClient)	{
 			spawnedObject = PhotonNetwork.InstantiateSceneObject( enemyPrefab.name, barrelEndTransform.position, spownPointTransform.rotation, 0, null );
-		}
 
-		na = spawnedObject.GetComponent<NetworkAgent>();
-		if (na != null)	{
-			na.SetCharacter( playerId, teamId, 0 );
+			na = spawnedObject.GetComponent<NetworkAgent>();
+			if (na != null)	{
+				na.SetCharacter( playerId, teamId, 0 );
+			}
 		}
 
 		// Angle and resource change, but this spawner never reads spownResource or spownRate

@@ -70,6 +70,20 @@ public class SpecialBulletEffectApplyer : MonoBehaviour {
     private void OnDisable()
     {
         StopAllCoroutines();
+        // The stopped freeze gives the speed back, and later hits start their effects again.
+        if (frostCorRunning)
+        {
+            if (isPlayer)
+            {
+                playerController.SetSpeedEffect(1f);
+            }
+            else if (navMeshAgent != null && ai != null)
+            {
+                navMeshAgent.speed = ai.MaxSpeed;
+            }
+        }
+        frostCorRunning = false;
+        fireCorRunning = false;
     }
     public void ApplyEffect(Bullet.DamageType effectType, float effectPower, float effectTime, int playerId)
     {
@@ -95,8 +109,8 @@ public class SpecialBulletEffectApplyer : MonoBehaviour {
             return;
         }
         // A live healing effect is recharged and its lifetime reset instead of spawning a second
-        // one.
-        if (spawnedHealingEffect == null)
+        // one; one back in the pool is replaced with a new spawn.
+        if (spawnedHealingEffect == null || !spawnedHealingEffect.activeSelf)
         {
             spawnedHealingEffect = ObjectPoolExtensions.Spawn(healingEffectPrefab, effectBaseTransform.position, Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0));
             spawnedHealingEffect.transform.SetParent(transform);

@@ -16,6 +16,7 @@ public class UISingleScreenBase : MonoBehaviour
 
     private CanvasGroup canvasGroup;
     private bool screenLocalized;
+    private Coroutine deactivateCor;
     public bool ScreenActivated
     {
         get { return screenActivated; }
@@ -45,6 +46,9 @@ public class UISingleScreenBase : MonoBehaviour
         gameObject.SetActive(true);
 
         ActionsOnActivation();
+        // A fade-out still running would turn the screen off after this activation.
+        if (deactivateCor != null)
+            StopCoroutine(deactivateCor);
         StartCoroutine(ActivateScreenCor());
 
         return this;
@@ -69,7 +73,7 @@ public class UISingleScreenBase : MonoBehaviour
         screenActivated = false;
 
         //start the co-routine which will fade out the screen
-        StartCoroutine(DeactivateScreenCor());
+        deactivateCor = StartCoroutine(DeactivateScreenCor());
     }
     public virtual void Localize()
     {

@@ -69,6 +69,7 @@ public class WeaponCustomizer : MonoBehaviour
 
 	bool demoMode;
 	bool meshBaked;
+	Mesh bodyMesh;
 
 	public List<GameObject> meshesList = new List<GameObject>();
 	private List<CombineInstance> combines = new List<CombineInstance>();
@@ -113,9 +114,10 @@ public class WeaponCustomizer : MonoBehaviour
 		}
 
 		// The shooter is reset first, and ApplyShooterBonuses later overwrites its stats from the
-		// base item stats.
+		// base item stats and the bonuses summed anew here.
 		shooter.InitializeShooter();
 		ClearModel();
+		damageBonus = recoilBonus = fireRateBonus = overheatBonus = weightBonus = distanceBonus = 0f;
 
 		if (barrelAttachmentsIdTest != -1)
 		{
@@ -265,6 +267,7 @@ public class WeaponCustomizer : MonoBehaviour
 		{
 			barrelAttachment.GetComponent<WeaponMod>().Deactivate();
 			barrelAttachment.Recycle();
+			barrelAttachment = null;
 		}
 
 		if (modId >= barrelAttachmentsModPrefabs.Count)
@@ -305,6 +308,7 @@ public class WeaponCustomizer : MonoBehaviour
 		{
 			laserSight.GetComponent<WeaponMod>().Deactivate();
 			laserSight.Recycle();
+			laserSight = null;
 		}
 
 		if (modId >= laserSightModPrefabs.Count)
@@ -354,6 +358,7 @@ public class WeaponCustomizer : MonoBehaviour
 			{
 				targetingSystem.Recycle();
 			}
+			targetingSystem = null;
 		}
 
 		if (modId >= targetingSystemModPrefabs.Count)
@@ -480,7 +485,7 @@ public class WeaponCustomizer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs at most once per component, because meshBaked blocks later calls.
+	/// A later bake, after the mods changed, starts again from the body's own mesh.
 	/// </summary>
 	void BakeWeaponMesh()
 	{
@@ -491,8 +496,11 @@ public class WeaponCustomizer : MonoBehaviour
 
 		if (meshBaked)
 		{
-			return;
+			body.GetComponent<MeshFilter>().sharedMesh = bodyMesh;
+			meshBaked = false;
 		}
+		meshesList.Clear();
+		combines.Clear();
 
 		// The body must come first: its space is the frame for the merged mesh, and its filter
 		// receives the result.
@@ -553,7 +561,8 @@ public class WeaponCustomizer : MonoBehaviour
 
 		MeshFilter meshFilterMain = meshesList[0].GetComponent<MeshFilter>();
 		// A fresh Mesh is assigned so that the shared mesh asset is not overwritten by
-		// CombineMeshes.
+		// CombineMeshes; the asset is kept for the next bake.
+		bodyMesh = meshFilterMain.sharedMesh;
 		meshFilterMain.sharedMesh = null;
 		meshFilterMain.sharedMesh = new Mesh();
 		meshFilterMain.sharedMesh.CombineMeshes(combines.ToArray(), true, true);

@@ -70,10 +70,11 @@ public class WeaponSwipeManager : MonoBehaviour, IPointerDownHandler, IPointerUp
 
     public void OnPointerUp(PointerEventData data)
     {
-        // The delta is refreshed only when a touch exists at index m_Id. With a mouse it keeps its
-        // last value.
-        if (Input.touchCount >= m_Id + 1 && m_Id != -1)
-            pointerDelta = new Vector2(Input.touches[m_Id].position.x - m_Center.x, Input.touches[m_Id].position.y - m_Center.y);
+        // The delta is read from this pointer, as OnPointerDown read its centre.
+        if (touchSupported)
+            pointerDelta = data.position - m_Center;
+        else
+            pointerDelta = (Vector2)Input.mousePosition - m_Center;
 
 
         m_Id = -1;
@@ -176,6 +177,13 @@ public class WeaponSwipeManager : MonoBehaviour, IPointerDownHandler, IPointerUp
         }
     }
 
+
+    void OnDisable()
+    {
+        // A flash stopped by the disable starts again with the next error.
+        errorCorRunning = false;
+        errorImage.gameObject.SetActive(false);
+    }
 
     public void VisualiseError()
     {

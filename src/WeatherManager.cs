@@ -34,15 +34,20 @@ public class WeatherManager : MonoBehaviour
 
 		ParticleSystem[] emitters = weatherEffect.GetComponentsInChildren<ParticleSystem>(true);
 
-		for (int i = 0; i < emitters.Length; i++)
+		// The emitters are wrapped once, at the first enable, while they still emit at their
+		// own rates.
+		if (particleEmitters.Count == 0)
 		{
-			particleEmitters.Add(new MyParticleSystem(emitters[i]));
-
-			// Only the constant start lifetime is compared. The longest one sets how long the
-			// cycle waits for the last drops to die out.
-			if (emitters[i].main.startLifetime.constant > maxPsLifeTime)
+			for (int i = 0; i < emitters.Length; i++)
 			{
-				maxPsLifeTime = emitters[i].main.startLifetime.constant;
+				particleEmitters.Add(new MyParticleSystem(emitters[i]));
+
+				// Only the constant start lifetime is compared. The longest one sets how long the
+				// cycle waits for the last drops to die out.
+				if (emitters[i].main.startLifetime.constant > maxPsLifeTime)
+				{
+					maxPsLifeTime = emitters[i].main.startLifetime.constant;
+				}
 			}
 		}
 

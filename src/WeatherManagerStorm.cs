@@ -27,6 +27,8 @@ public class WeatherManagerStorm : MonoBehaviour
 	private void OnDisable()
 	{
 		StopAllCoroutines();
+		// A flash cut short leaves the light calm again.
+		mainGameLight.intensity = effectOffLightPower;
 	}
 
 	float GetNextRainTime()

@@ -75,13 +75,14 @@ namespace UnityStandardAssets.CrossPlatformInput
             {
                 touchSupported = true;
             }
+            // Made again on each enable, since OnDisable removes them.
+            CreateVirtualAxes();
         }
 
 
         void Start()
         {
             m_StartPos = myTransform.position;
-            CreateVirtualAxes();
         }
 
 
@@ -260,7 +261,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 
         /// <summary>
-        /// Assumes Start has run; disabling before then leaves the axis references null.
+        /// Removes the axes that OnEnable made.
         /// </summary>
         void OnDisable()
         {
