@@ -63,9 +63,6 @@ public static class Prefabs
 		isc.characterMaterialTypes = WithArt(items.characterMaterials);
 		isc.droneMaterialTypes = WithArt(items.droneMaterials);
 		isc.vehicleMaterialTypes = WithArt(items.vehicleMaterials);
-		foreach (ItemStatsModel c in isc.characterStatsModels) c.customMaterials = isc.characterMaterialTypes;
-		foreach (ItemStatsModel d in isc.droneStatsModels) d.customMaterials = isc.droneMaterialTypes;
-		foreach (ItemStatsModel v in isc.vehicleStatsModels) v.customMaterials = isc.vehicleMaterialTypes;
 		return isc.gameObject;
 	}
 

@@ -22,6 +22,10 @@ public class ArsenalTests : GameTest
 		Assert.Equal(item.distance * 1.15f, gun.distance, 3);
 		Assert.Equal("BulletFastFire", gun.bulletPrefab.name);
 		Assert.Equal(1, gun.GetComponent<WeaponCustomizer>().barrelAttachmantPos.childCount);
+
+		// Fitted again, the mods give their bonus once.
+		gun.GetComponent<WeaponCustomizer>().SetShooter();
+		Assert.Equal(item.damage * 1.15f, gun.damage, 3);
 	}
 
 	[Fact]
@@ -143,6 +147,14 @@ public class ArsenalTests : GameTest
 		Run("press DroneModeButton");
 		Assert.False(DroneModeControl.DefenceMode);
 		Assert.False(drone.GetComponent<Ai>().Protector);
+		// Taken off and put back, the drone still banks as it moves.
+		drone.gameObject.SetActive(false);
+		drone.gameObject.SetActive(true);
+		Transform hull = drone.GetComponent<ComponentFinder>().body;
+		Quaternion level = hull.localRotation;
+		drone.position += drone.right * 5f;
+		Run("wait 1");
+		Assert.NotEqual(level, hull.localRotation);
 
 		PlayerPrefs.SetInt("enableAutoFire", 0);
 		PlayerPrefs.SetInt(ArmoryManager.supportPrefsKey, 1);

@@ -93,6 +93,37 @@ public class BattleTests : GameTest
 		Run("press ZoomButton");
 		Run("wait 1");
 		Assert.True(Player.GetComponent<ComponentFinder>().cameraPositionController.ConrolZoomed);
+
+		// Turning where it stands, the body follows the platform.
+		Run("touch TouchPadLook -240 0");
+		Run("wait 0.3");
+		Run("release TouchPadLook");
+		Assert.Equal(Player.GetComponent<ComponentFinder>().weaponPlatformVertical.eulerAngles.y, Player.GetComponentInChildren<HumanoidAnimationControl>().transform.eulerAngles.y, 1);
+	}
+
+	[Fact]
+	public void Joystick_KeepsToItsRingLetsGoWhenHiddenAndFollowsTheSettingWhenBack()
+	{
+		StartMission(3);
+		GameObject joystick = Find<JoystickAdvanced>().gameObject;
+		Run("touch Joystick 0 5000");
+		Run("wait 0.1");
+		Assert.Equal(1f, UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("v"), 3);
+		joystick.SetActive(false);
+		Assert.Equal(0f, UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("v"));
+		Assert.False(JoystickAdvanced.touched);
+		joystick.SetActive(true);
+		Run("release Joystick");
+
+		GameObject ring = Find<JoystickAdvanced>().joystickBorderTransform.gameObject;
+		Run("key Escape");
+		Run("press SettingsButton");
+		Run("set StaticJoystick true");
+		Run("key Escape");
+		Assert.True(ring.activeSelf);
+		joystick.SetActive(false);
+		joystick.SetActive(true);
+		Assert.True(ring.activeSelf);
 	}
 
 	[Fact]
@@ -126,6 +157,27 @@ public class BattleTests : GameTest
 		Run("press GrenadeThrowButton");
 		Run("wait 5.5");
 		Assert.Contains(tough.GetComponentsInChildren<HitEffect>(), e => e.name == "FireEffect(Clone)");
+
+		// A frozen actor taken off and put back has its speed again, and freezes anew.
+		NavMeshAgent agent = tough.GetComponentInChildren<NavMeshAgent>();
+		float speed = agent.speed;
+		SpecialBulletEffectApplyer effects = tough.GetComponent<SpecialBulletEffectApplyer>();
+		effects.ApplyEffect(Bullet.DamageType.Frost, 0.5f, 1f, PlayerSpawner.PlayerId);
+		Assert.Equal(speed / 2f, agent.speed);
+		tough.gameObject.SetActive(false);
+		tough.gameObject.SetActive(true);
+		Assert.Equal(speed, agent.speed);
+		effects.ApplyEffect(Bullet.DamageType.Frost, 0.5f, 1f, PlayerSpawner.PlayerId);
+		Assert.Equal(speed / 2f, agent.speed);
+		Run("wait 1.5");
+		Assert.Equal(speed, agent.speed);
+
+		// A second heal, after the first one's effect is gone, shows its effect again.
+		effects = Player.GetComponent<SpecialBulletEffectApplyer>();
+		effects.ApplyEffect(Bullet.DamageType.Healing, 10f, 0.5f, PlayerSpawner.PlayerId);
+		Run("wait 1");
+		effects.ApplyEffect(Bullet.DamageType.Healing, 10f, 0.5f, PlayerSpawner.PlayerId);
+		Assert.Contains(Player.GetComponentsInChildren<HitEffect>(), e => e.name == "HealingEffect(Clone)");
 
 		// A frost monster's guns fire frost.
 		tough.GetComponent<NetworkAgent>().SetCharacter(-777, -777, 2);
@@ -213,6 +265,9 @@ public class BattleTests : GameTest
 		Assert.True(Player == null);
 		Assert.True(Find<UIScreenRespawn>().ScreenActivated);
 		Assert.Equal("[4]", TextOf("RespawnsLeft"));
+		Run("key Escape");
+		Run("wait 0.5");
+		Assert.True(Find<UIScreenRespawn>().ScreenActivated);
 		Refused("press RespawnButton");
 		Run("wait 6");
 		Run("press RespawnButton");
@@ -328,6 +383,7 @@ public class BattleTests : GameTest
 		Run("wait 1");
 		GameObject vehicle = Actors("Vehicle0")[0].gameObject;
 		Assert.False(vehicle.GetComponent<PlayerController>().enabled);
+		Player.GetComponent<CharacterStats>().TakeDamage(Bullet.DamageType.Ballistic, 50f, 1f, Player.transform.position, Vector3.zero, 0f, 0f, -777);
 		Player.transform.position = vehicle.transform.position + new Vector3(2f, 0f, 0f);
 		Run("wait 0.2");
 		Run("press VehicleButton");
@@ -340,6 +396,15 @@ public class BattleTests : GameTest
 		Assert.Equal("Mech0(Clone)", Player.name);
 		Assert.False(vehicle.GetComponent<PlayerController>().enabled);
 		Assert.True(Vector3.Distance(vehicle.transform.position, Player.transform.position) < 5f);
+
+		// The mech comes back with the health it had, and takes damage on from there.
+		CharacterStats stats = Player.GetComponent<CharacterStats>();
+		float health = stats.currentHealth;
+		Assert.True(health < stats.maxHealth);
+		stats.TakeDamage(Bullet.DamageType.Ballistic, 10f, 1f, Player.transform.position, Vector3.zero, 0f, 0f, -777);
+		Assert.Equal(health - 10f, stats.currentHealth);
+		Run("wait 3");
+		Assert.Equal("game_level0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
@@ -372,9 +437,64 @@ public class BattleTests : GameTest
 		Prefabs.Get("ExplosionEffect").Spawn(Player.transform.position);
 		Run("wait 0.05");
 		Assert.True(Vector3.Distance(camera.position, cameraPosition.position) > 0.01f);
-		SpawnEnemy(Player.transform.position + new Vector3(5f, 0f, 0f));
+		CharacterStats enemy = SpawnEnemy(Player.transform.position + new Vector3(5f, 0f, 0f));
 		Run("wait 1");
 		Assert.NotEmpty(Find<Radar>().GetComponentsInChildren<RadarArrow>());
+
+		// The player's zoom lands where the player set it, even with the camera pulled in by a
+		// wall meanwhile, and works again after the camera was off mid-move.
+		CameraPositionController zoom = Player.GetComponent<ComponentFinder>().cameraPositionController;
+		Run("press ZoomButton");
+		Run("wait 0.1");
+		zoom.SetAutoZoom(1f);
+		Run("wait 1.5");
+		Assert.Equal(4f, zoom.transform.localPosition.z, 2);
+		Run("press ZoomButton");
+		Run("wait 0.1");
+		zoom.gameObject.SetActive(false);
+		zoom.gameObject.SetActive(true);
+		Run("press ZoomButton");
+		Run("wait 1.5");
+		Assert.Equal(4f, zoom.transform.localPosition.z, 2);
+
+		// The crosshair, off mid-resize, takes the standing player's size again when back.
+		DynamicCrosshair crosshair = Find<DynamicCrosshair>();
+		Vector2 size = crosshair.crossHair.sizeDelta;
+		crosshair.ChangeSizeConstant(3f);
+		Run("wait 0.1");
+		crosshair.gameObject.SetActive(false);
+		crosshair.gameObject.SetActive(true);
+		Run("wait 1.5");
+		Assert.True((size - crosshair.crossHair.sizeDelta).magnitude < 0.5f);
+
+		// An enemy's bar shows with its name on a hit and fades; made an ally player's, it stays,
+		// and made an enemy's again it fades after the next hit.
+		enemy = SpawnEnemy(Player.transform.position + new Vector3(0f, 0f, 150f));
+		enemy.GetComponent<Ai>().enabled = false;
+		Run("wait 0.1");
+		HealthSliderHover bar = (HealthSliderHover)enemy.HealthSlider;
+		enemy.TakeDamage(Bullet.DamageType.Ballistic, 10f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+		Run("wait 0.5");
+		Assert.True(bar.gameObject.activeSelf && bar.nameText.gameObject.activeSelf);
+		Run("wait 2");
+		Assert.False(bar.gameObject.activeSelf);
+		bar.UpdateProps(true, true, false);
+		Run("wait 3");
+		Assert.True(bar.gameObject.activeSelf);
+		bar.UpdateProps(false, false, false);
+		enemy.TakeDamage(Bullet.DamageType.Ballistic, 10f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
+		Run("wait 3");
+		Assert.False(bar.gameObject.activeSelf);
+
+		// The weapon pad's error flash runs again after the pad was off mid-flash.
+		WeaponSwipeManager pad = Find<WeaponSwipeManager>();
+		pad.VisualiseError();
+		pad.gameObject.SetActive(false);
+		pad.gameObject.SetActive(true);
+		pad.VisualiseError();
+		Assert.True(pad.errorImage.gameObject.activeSelf);
+		Run("wait 0.5");
+		Assert.False(pad.errorImage.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -394,6 +514,39 @@ public class BattleTests : GameTest
 		MusicManager music = Find<MusicManager>();
 		Assert.True(music.intenceMusic.enabled);
 		Assert.False(music.regularMusic.enabled);
+
+		// Weather turned off in the settings after a rain and on again rains as before.
+		WeatherManager weather = Find<WeatherManager>();
+		ParticleSystem rain = weather.weatherEffect.GetComponentInChildren<ParticleSystem>(true);
+		float rate = rain.emission.rateOverTime.constant;
+		for (int i = 0; i < 200 && rain.emission.rateOverTime.constant != 0f; i++) Run("wait 0.5");
+		Run("key Escape");
+		Run("press SettingsButton");
+		Run("set GraphicsDropdown MINIMUM");
+		Run("set GraphicsDropdown MAXIMUM");
+		Run("key Escape");
+		for (int i = 0; i < 200 && !weather.weatherEffect.activeSelf; i++) Run("wait 0.5");
+		Assert.Equal(rate, rain.emission.rateOverTime.constant);
+
+		// A base's beacon taken off mid-blink blinks on when put back.
+		LightBlink beacon = Find<LightBlink>();
+		Light beaconLight = beacon.GetComponent<Light>();
+		for (int i = 0; i < 100 && beaconLight.intensity != 0f; i++) Run("wait 0.05");
+		Run("wait 0.5");
+		beacon.gameObject.SetActive(false);
+		beacon.gameObject.SetActive(true);
+		Run("wait 1.2");
+		Assert.Equal(1f, beaconLight.intensity);
+
+		// A storm stopped mid-flash leaves the light calm.
+		PlayerPrefs.SetInt("m0", 1);
+		StartMission(1);
+		WeatherManagerStorm storm = Find<WeatherManagerStorm>();
+		sun = Find<Light>("Sun");
+		for (int i = 0; i < 1000 && sun.intensity < 1.5f; i++) Run("wait 0.02");
+		Assert.True(sun.intensity >= 1.5f);
+		storm.enabled = false;
+		Assert.Equal(1f, sun.intensity);
 	}
 
 	[Fact]

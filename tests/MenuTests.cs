@@ -39,6 +39,14 @@ public class MenuTests : GameTest
 		Run("wait 0.5");
 		Assert.Equal("screens: MenuMainUI", Screens());
 		Assert.False(Active("BackButton"));
+
+		// A popup opened again while it still fades out stays open.
+		Run("press GetCrystalsButton");
+		Run("key Escape");
+		Run("wait 0.05");
+		Run("press GetCrystalsButton");
+		Run("wait 0.5");
+		Assert.True(Find<MenuManager>().getCrystalsScreen.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -126,6 +134,16 @@ public class MenuTests : GameTest
 		Assert.Equal(1, ItemUnlocksData.GetWeaponData(10).aa);
 		Assert.Equal(2, ItemUnlocksData.GetWeaponData(10).aad[1]);
 		Assert.True(Active("Activated"));
+
+		// Mechs, drones and vehicles take their paints from their own tables.
+		foreach (var (category, paint) in new[] { ("PlayerModel", "Mech"), ("SuppotDrone", "Drone"), ("Vehicle", "Vehicle") })
+		{
+			Run("press CloseShopButton");
+			Run("press " + category + "Button");
+			Run("press Item0");
+			Run("press CustomizeButton");
+			Assert.Equal(paint + "Paint0", TextOf(paint == "Mech" ? "CharacterMaterialButton/ModName" : paint + "MaterialButton/ModName"));
+		}
 	}
 
 	[Fact]
@@ -158,6 +176,10 @@ public class MenuTests : GameTest
 		Assert.Equal(1, ExperienceVisualizer.GetLevel());
 		Assert.Equal("Rank1", Find<ExperienceVisualizer>().rankImage.sprite.name);
 		Assert.Equal("NEW LEVEL: 2", Find<NotificationPanelNewLevel>().varText.text);
+
+		// At the experience cap the level is the top one.
+		CurrencyExpManager.ChangeExperienceCount(2000000);
+		Assert.Equal(39f, ExperienceVisualizer.GetLevelFloat());
 	}
 
 	[Fact]
@@ -221,6 +243,13 @@ public class MenuTests : GameTest
 		Boot();
 		Assert.Equal(2, ItemUnlocksData.GetDroneData(1).unl);
 		Assert.Equal(1, ItemUnlocksData.GetWeaponData(10).ls);
+
+		// A save from before the later weapons owns no paints on them.
+		WeaponListContainer saved = JsonUtility.FromJson<WeaponListContainer>(PlayerPrefs.GetString(ItemUnlocksData.wpPPKey));
+		saved.dataList.RemoveRange(1, saved.dataList.Count - 1);
+		PlayerPrefs.SetString(ItemUnlocksData.wpPPKey, JsonUtility.ToJson(saved));
+		Boot();
+		Assert.Equal(new[] { 2, 1, 1 }, ItemUnlocksData.GetWeaponData(1).mtd.Take(3));
 	}
 
 	[Fact]

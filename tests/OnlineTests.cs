@@ -24,18 +24,22 @@ public class OnlineTests : GameTest
 
 	/// <summary>Rooms other hosts made and left open, as the lobby lists them; made before the
 	/// player opens the multiplayer screen.</summary>
-	void BootWithRooms(params (string version, string password)[] rooms)
+	void BootWithRooms(params (string version, string password)[] rooms) { BootWithRooms(true, rooms); }
+
+	void BootWithRooms(bool withDifficulty, params (string version, string password)[] rooms)
 	{
 		Boot();
 		PhotonNetwork.ConnectUsingSettings("1");
 		EngineHost.Run(0.1f);
 		foreach (var r in rooms)
 		{
+			var properties = new ExitGames.Client.Photon.Hashtable { { "game", "tpsgame" }, { "version", r.version }, { "pass", r.password }, { "name", "Other" }, { "map", "2" }, { "mode", "1" }, { "diff", "3" } };
+			if (!withDifficulty) properties.Remove("diff");
 			PhotonNetwork.CreateRoom(null, new RoomOptions
 			{
 				MaxPlayers = 4,
 				CustomRoomPropertiesForLobby = new[] { "game", "version", "pass", "name", "map", "mode", "diff" },
-				CustomRoomProperties = new ExitGames.Client.Photon.Hashtable { { "game", "tpsgame" }, { "version", r.version }, { "pass", r.password }, { "name", "Other" }, { "map", "2" }, { "mode", "1" }, { "diff", "3" } }
+				CustomRoomProperties = properties
 			}, null);
 			EngineHost.Run(0.1f);
 			PhotonNetwork.LeaveRoom();
@@ -95,6 +99,20 @@ public class OnlineTests : GameTest
 		Run("press ServerRow(Clone) 0");
 		Assert.Equal(row.highlightedColor, row.backgroundImage.color);
 		Assert.Equal(Object.FindObjectsOfType<ServerListElementUI>()[0].RoomName, Find<NetworkLauncher>().SelectedRoomName);
+
+		// Shown again, the list holds its row once, so a refresh keeps it.
+		GameObject list = Find<ServerListUI>().gameObject;
+		list.SetActive(false);
+		list.SetActive(true);
+		Run("wait 3.5");
+		Run("press RefreshButton");
+		Run("wait 0.2");
+		Assert.Single(Object.FindObjectsOfType<ServerListElementUI>());
+
+		// A room made without a difficulty is left out of the list.
+		BootWithRooms(false, ("0", ""));
+		Browse();
+		Assert.Empty(Object.FindObjectsOfType<ServerListElementUI>());
 	}
 
 	[Fact]
@@ -161,6 +179,11 @@ public class OnlineTests : GameTest
 		Run("wait 11");
 		Assert.Equal(150f, PhotonNetwork.player.CustomProperties["Ping"]);
 		Assert.True(PhotonNetwork.connected);
+
+		// A death that no one is credited for shows on the scoreboard.
+		Player.GetComponent<CharacterStats>().TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, Vector3.zero, Vector3.zero, 0f, 0f, -777);
+		Run("wait 1");
+		Assert.Contains(Object.FindObjectsOfType<ScoreRow>(), r => r.nameText.text == PhotonNetwork.player.NickName && r.deathsText.text == "1");
 
 		PhotonNetwork.Disconnect();
 		Run("wait 3");

@@ -58,7 +58,13 @@ public class RulesTests : GameTest
 		PlayerSpawner.myActivePlayer.GetComponent<CharacterStats>().TakeDamage(Bullet.DamageType.Ballistic, 10000f, 1f, Vector3.zero, Vector3.zero, 0f, 0f, -777);
 		Run("wait 0.1");
 		Assert.Equal(1, PlayerSpawner.myScoreCounter.deaths);
-		Assert.Equal(1, Find<NetworkMsgVisualizer>().killMessagePanelPlayer.childCount);
+		Transform feed = Find<NetworkMsgVisualizer>().killMessagePanelPlayer;
+		Assert.Equal(1, feed.childCount);
+		// Hidden and shown again, the message still runs out.
+		feed.gameObject.SetActive(false);
+		feed.gameObject.SetActive(true);
+		Run("wait 4");
+		Assert.Equal(0, feed.childCount);
 	}
 
 	[Fact]
@@ -70,6 +76,11 @@ public class RulesTests : GameTest
 		enemy.TakeDamage(Bullet.DamageType.Ballistic, 1000f, 1f, enemy.transform.position, Vector3.zero, 0f, 0f, PlayerSpawner.PlayerId);
 		Run("wait 0.1");
 		Assert.Single(Object.FindObjectsOfType<Bonus>());
+
+		// Each roll hands out its own drops only.
+		BonusSpawner spawner = SpawnEnemy(new Vector3(30f, 0f, 30f), 100f).GetComponentInChildren<BonusSpawner>();
+		Assert.Equal(spawner.bonusDropCount, spawner.GetBonusPack().Count);
+		Assert.Equal(spawner.bonusDropCount, spawner.GetBonusPack().Count);
 	}
 
 	[Fact]

@@ -50,8 +50,14 @@ public class WorldTests : GameTest
 		for (int step = 0; step < 140; step++)
 		{
 			Run("wait 0.5");
-			bool now = Object.FindObjectsOfType<ObjectLifetime>().Length > 0;
-			if (now && !shown) thrown++;
+			ObjectLifetime[] debris = Object.FindObjectsOfType<ObjectLifetime>();
+			bool now = debris.Length > 0;
+			if (now && !shown)
+			{
+				thrown++;
+				// Each one seen thrown, a pooled one too, starts at its full size.
+				if (step > 0) Assert.Equal(debris[0].startSize, debris[0].transform.localScale.x);
+			}
 			shown = now;
 			if (step == 40) Assert.True(thrown <= 5);
 		}
