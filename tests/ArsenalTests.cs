@@ -24,8 +24,15 @@ public class ArsenalTests : GameTest
 		Assert.Equal(1, gun.GetComponent<WeaponCustomizer>().barrelAttachmantPos.childCount);
 
 		// Fitted again, the mods give their bonus once.
-		gun.GetComponent<WeaponCustomizer>().SetShooter();
+		WeaponCustomizer customizer = gun.GetComponent<WeaponCustomizer>();
+		customizer.SetShooter();
 		Assert.Equal(item.damage * 1.15f, gun.damage, 3);
+		// A barrel taken off stays off through the next fitting, and the one fitted after stays.
+		customizer.SetShooter(0, 1, 0, 1, 0);
+		customizer.SetShooter(0, 1, 0, 1, 0);
+		customizer.SetShooter(1, 1, 0, 1, 0);
+		Run("wait 0.1");
+		Assert.Equal(1, customizer.barrelAttachmantPos.childCount);
 	}
 
 	[Fact]
