@@ -516,7 +516,6 @@ public class HumanoidAnimationControl: PlayerAnimationControl
             body.eulerAngles = new Vector3(0f, parent.eulerAngles.y, 0f);
         }
 
-
         // A turning unit standing still gets a small walk speed, 0.2, to animate the turn; turning
         // at exactly 10 matches neither branch.
         if (linearMovingSpeed < 0.01f && wpRotSpeed < 10f)

@@ -252,8 +252,8 @@ public class JoystickAdvanced : MonoBehaviour, IPointerDownHandler, IPointerUpHa
             joystickBorderGo.SetActive(false);
         }
 
-        // Pairs with the subscription in GetRectWifth; if that coroutine has not finished, the
-        // removal does nothing and the later add stays active.
+        // Pairs with the subscription in GetRectWifth or OnEnable; if that coroutine has not
+        // finished, the removal does nothing and the later add stays active.
         SettingsManager.OnStaticJoystickSettingsChange -= SetStaticJoystick;
     }
 }
