@@ -324,6 +324,13 @@ public class Bullet : MonoBehaviour
         hittedActorIds.Clear();
         directHit = false;
 
+        // Vector3.zero means "use this object's position", for the direct hit too; an explosion
+        // truly at the world origin is therefore moved.
+        if (_explosionPos == Vector3.zero)
+        {
+            _explosionPos = myTransform.position;
+        }
+
         if (_directHitCol != null)
         {
             damageReciever = _directHitCol.GetComponent<DamageReciever>();
@@ -346,15 +353,8 @@ public class Bullet : MonoBehaviour
 
             if (directHit)
             {
-                SetDamage(_directHitCol, myTransform.position, _explosionPos == Vector3.zero ? myTransform.position : _explosionPos, 1, false, false, true);
+                SetDamage(_directHitCol, myTransform.position, _explosionPos, 1, false, false, true);
             }
-        }
-
-        // Vector3.zero means "use this object's position"; an explosion truly at the world origin
-        // is therefore moved.
-        if (_explosionPos == Vector3.zero)
-        {
-            _explosionPos = myTransform.position;
         }
 
         if (hitEffectPrefab != null)
