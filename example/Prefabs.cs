@@ -104,7 +104,7 @@ public static class Prefabs
 		row.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(400, 40);
 		row.gameObject.AddComponent<CanvasGroup>();
 		row.addPlus = addPlus;
-		row.lanrevexShowTime = 4f;
+		row.showTime = 4f;
 		row.varText = Build.Text("Value", row.transform);
 		return row.gameObject;
 	}
@@ -131,7 +131,7 @@ public static class Prefabs
 		NotificationPanelNewLevel panel = Build.Add<NotificationPanelNewLevel>("NotificationNewLevel");
 		panel.gameObject.AddComponent<RectTransform>();
 		panel.gameObject.AddComponent<CanvasGroup>();
-		panel.lanrevexShowTime = 3f;
+		panel.showTime = 3f;
 		panel.varText = Build.Text("Value", panel.transform);
 		return panel.gameObject;
 	}

@@ -672,7 +672,7 @@ public class ArmoryManager : MonoBehaviour
 	{
 		// Joins the three weapon ids without separators, for example 10, 0 and 30 give "10030",
 		// then stores the encoded result.
-		appId = Assets.Scripts.Common.B64X.Encrypt((activePrimaryWeaponId + "" + activeSecondaryWeaponId + "" + activeSpecialWeaponId).ToString(), MenuManager.MidState);
+		appId = Assets.Scripts.Common.B64X.Encrypt(activePrimaryWeaponId + "" + activeSecondaryWeaponId + "" + activeSpecialWeaponId, MenuManager.MidState);
 		PlayerPrefs.SetString("TempAppData", appId);
 		PlayerPrefs.Save();
 	}

@@ -231,7 +231,7 @@ public class CurrencyExpManager : MonoBehaviour {
 			if (_instance == null)	{
 				_instance = (CurrencyExpManager) FindObjectOfType(typeof(CurrencyExpManager));
 				if (_instance == null)	{
-					GameObject o = Instantiate(Resources.Load<GameObject>("CurrencyExpManager")) as GameObject;
+					GameObject o = Instantiate(Resources.Load<GameObject>("CurrencyExpManager"));
 					_instance = o.GetComponent<CurrencyExpManager>();
 					o.name = "(singleton) " + typeof(CurrencyExpManager).ToString();
 					DontDestroyOnLoad(o);

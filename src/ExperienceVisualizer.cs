@@ -233,7 +233,7 @@ void UpdateExperienceVisualisationInstance(int _currentExperience, bool _localDa
         + (int)currentLevelExperinceCount;
     
     if (expSlider != null)
-      expSlider.value = (float)currentExperince;
+      expSlider.value = currentExperince;
     
     if (_bonus > 0) {
       

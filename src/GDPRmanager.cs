@@ -36,7 +36,7 @@ public class GDPRmanager : MonoBehaviour {
     public void ShowGDPRconsentDialogInstance() {
 
         // The dialog only shows while no choice is stored; stored value 0 means unknown.
-        if(PlayerPrefs.GetInt(GDPRConsentKey, 0) == 0) {
+        if(PlayerPrefs.GetInt(GDPRConsentKey, (int)ConsentStatus.unknown) == (int)ConsentStatus.unknown) {
             GDPRconsentMain.ActivateScreen();
             GDPRconsentMain.Localize();
         }
@@ -72,7 +72,7 @@ public class GDPRmanager : MonoBehaviour {
         Debug.Log("Set Appodeal consent status: " + _concentStatus);
 
         // The stored value is reread so choosing the same status again writes nothing.
-        consentStatus = (ConsentStatus)PlayerPrefs.GetInt(GDPRConsentKey, 0);
+        consentStatus = (ConsentStatus)PlayerPrefs.GetInt(GDPRConsentKey, (int)ConsentStatus.unknown);
         if (consentStatus == _concentStatus)
             return;
 
@@ -82,18 +82,18 @@ public class GDPRmanager : MonoBehaviour {
             // Stored values 0, 1 and 2 match the enum order; changing that order breaks saved
             // choices.
             case ConsentStatus.unknown:
-                PlayerPrefs.SetInt(GDPRConsentKey, 0);
+                PlayerPrefs.SetInt(GDPRConsentKey, (int)ConsentStatus.unknown);
 
         DisablePersonalDataCollection();
 
         break;
             case ConsentStatus.declined:
-                PlayerPrefs.SetInt(GDPRConsentKey, 1);
+                PlayerPrefs.SetInt(GDPRConsentKey, (int)ConsentStatus.declined);
 
                 DisablePersonalDataCollection();
         break;
             case ConsentStatus.accepted:
-                PlayerPrefs.SetInt(GDPRConsentKey, 2);
+                PlayerPrefs.SetInt(GDPRConsentKey, (int)ConsentStatus.accepted);
 
                EnablePersonalDataCollection();
         break;
@@ -109,7 +109,7 @@ public class GDPRmanager : MonoBehaviour {
 
     //*************************
     ConsentStatus GetAdConcentStatusInstance() {
-        consentStatus = (ConsentStatus)PlayerPrefs.GetInt(GDPRConsentKey, 0);
+        consentStatus = (ConsentStatus)PlayerPrefs.GetInt(GDPRConsentKey, (int)ConsentStatus.unknown);
 
         return consentStatus;
     }

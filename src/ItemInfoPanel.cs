@@ -64,7 +64,7 @@ public class ItemInfoPanel : MonoBehaviour
 		base.gameObject.SetActive(value: true);
 		// bonus is a fraction of info turned into whole points: info 50 with bonus 0.1 gives +5.
 		bonus = Mathf.RoundToInt(info * bonus);
-		if ((bool)infoText)
+		if (infoText != null)
 		{
 			if (bonus == 0f)
 			{

@@ -376,7 +376,7 @@ public class ItemModificationPanel : MonoBehaviour
     {
         // Price is a proportion of the active item's price, rounded: a proportion of 0.25 on a
         // 1000 item costs 250.
-        modPrice = (int)(Mathf.RoundToInt(itemModsData[activeModId].priceProportion * armoryManager.ActiveItemPrice));
+        modPrice = Mathf.RoundToInt(itemModsData[activeModId].priceProportion * armoryManager.ActiveItemPrice);
 
 
         modPriceText.text = modPrice.ToString();

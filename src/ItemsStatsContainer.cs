@@ -445,7 +445,7 @@ public class ItemsStatsContainer : MonoBehaviour
 				
 				if(_instance == null)
 				{
-					GameObject singleton = (GameObject) Instantiate (Resources.Load<GameObject>("ItemsStatsContainer"));
+					GameObject singleton = Instantiate (Resources.Load<GameObject>("ItemsStatsContainer"));
 
                     _instance = singleton.GetComponent<ItemsStatsContainer>();
 					singleton.name = "(singleton) " + typeof(ItemsStatsContainer);

@@ -245,10 +245,10 @@ public class MultiplayerUIServerCreate : MonoBehaviour {
         PlayerSpawner.Difficulty difficulty = availableDifficulties[serverDifficultySelectedId];
         string difficultString = ((int)difficulty).ToString();
 
-        // Modes that ignore difficulty always send "3" regardless of the dropdown.
+        // Modes that ignore difficulty always send Empty regardless of the dropdown.
         if (!difficultyDependable)
         {
-            difficultString = "3";
+            difficultString = ((int)PlayerSpawner.Difficulty.Empty).ToString();
         }
         
         networkLauncher.CreateRoom(playerCount, serverPassword, serverName, sceneId, gameModeString, difficultString);

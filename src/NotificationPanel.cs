@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class NotificationPanel : MonoBehaviour {
 
     public Text varText;
-    public float lanrevexShowTime;
+    public float showTime;
 
     protected CanvasGroup cg;
     protected RectTransform rectTransform;

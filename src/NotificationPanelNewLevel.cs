@@ -50,7 +50,7 @@ public class NotificationPanelNewLevel : NotificationPanel {
         // Waiting a frame makes the show time start after the panel is placed.
         yield return null;
 
-        pauseEndTime = Time.realtimeSinceStartup + lanrevexShowTime;
+        pauseEndTime = Time.realtimeSinceStartup + showTime;
 
         while(Time.realtimeSinceStartup <= pauseEndTime)
         {

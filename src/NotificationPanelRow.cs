@@ -28,7 +28,7 @@ public class NotificationPanelRow : NotificationPanel {
 
         // cg is used before the null check below, so a CanvasGroup is required.
         cg.alpha = 0.0f;
-        partTime = lanrevexShowTime / 8.0f;
+        partTime = showTime / 8.0f;
 
         if (varText != null)
         {

@@ -15,7 +15,7 @@ public class SoundManager : MonoBehaviour {
                     // Creates the singleton from the Resources prefab named "Test"; loading fails
                     // if that prefab is absent.
                     Debug.Log("try to create");
-                    var o = Instantiate(Resources.Load<GameObject>("Test")) as GameObject;
+                    var o = Instantiate(Resources.Load<GameObject>("Test"));
                     _instance = o.GetComponent<SoundManager>();
                     o.name = "(singleton) " + typeof(SoundManager).ToString();
                     DontDestroyOnLoad(o);
