@@ -202,7 +202,7 @@ public class AbilityActivator : MonoBehaviour
 		}
 		// Energy converts proportionally to cooldown time: 250 energy at price 500 on a 20 s
 		// cooldown adds 10 s.
-		float energyTime = (float)_plusEnergy / (float)this.energyPrice * this.cooldownTime;
+		float energyTime = (float)_plusEnergy / this.energyPrice * this.cooldownTime;
 		this.cooldownTimePassed += energyTime;
 	}
 
@@ -309,11 +309,10 @@ public class AbilityActivator : MonoBehaviour
 
 	protected string GetButtonText()
 	{
-		int ammoCount = this.ammo;
-		if (ammoCount != 0)
+		if (this.ammo != 0)
 		{
 			// -999 displays as infinity and 0 displays as a dash.
-			if (ammoCount != -999)
+			if (this.ammo != -999)
 			{
 				this.ammoText = this.ammo.ToString();
 			}

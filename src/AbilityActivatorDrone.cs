@@ -62,7 +62,7 @@ public class AbilityActivatorDrone : AbilityActivator
 		while (spawned < this.spawnCount)
 		{
 			// Each further actor is offset one unit along world Z so they don't spawn stacked.
-			Vector3 spawnPos = new Vector3(this.barrelEndTransform.position.x, this.barrelEndTransform.position.y, this.barrelEndTransform.position.z + (float)spawned);
+			Vector3 spawnPos = new Vector3(this.barrelEndTransform.position.x, this.barrelEndTransform.position.y, this.barrelEndTransform.position.z + spawned);
 			this.spawnedActor = this.networkAgent.ClientSpawn(this.spawnPrefab.name, this.setDroneProtector, spawnPos, this.barrelEndTransform.rotation);
 			CharacterStats characterStats = this.spawnedActor.GetComponent<CharacterStats>();
 			characterStats.searchableCharacterType = this.searchableCharacterType;

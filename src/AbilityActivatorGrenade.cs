@@ -22,9 +22,8 @@ public class AbilityActivatorGrenade : AbilityActivator
 		}
 		// Needs a child named exactly "BarrelEnd"; the last match found wins.
 		this.spawnedActor = this.networkAgent.ClientSpawn(this.spawnPrefab.name, this.setDroneProtector, this.barrelEndTransform.position, this.barrelEndTransform.rotation);
-		Transform transform = this.spawnedActor.transform;
 		// Tags the projectile with the owner's player and team ids.
-		transform.GetComponent<Bullet>().SetBullet(this.networkAgent.PlayerId, this.networkAgent.TeamId, 0f, 0f, -1);
+		this.spawnedActor.GetComponent<Bullet>().SetBullet(this.networkAgent.PlayerId, this.networkAgent.TeamId, 0f, 0f, -1);
 		base.StartCoroutine(this.RegenCor(0f));
 	}
 
@@ -42,13 +41,9 @@ public class AbilityActivatorGrenade : AbilityActivator
 		base.FindComponents();
 		foreach (Transform transform in base.transform.GetComponentsInChildren<Transform>(true))
 		{
-			string name = transform.name;
-			if (name != null)
+			if (transform.name == "BarrelEnd")
 			{
-				if (name == "BarrelEnd")
-				{
-					this.barrelEndTransform = transform;
-				}
+				this.barrelEndTransform = transform;
 			}
 		}
 		this.SetBullet();

@@ -132,21 +132,21 @@ public class OrbitalSupportButtonHelper : MonoBehaviour
 		// hidden.
 		Transform[] transforms = transform.GetComponentsInChildren<Transform>(true);
 
-		foreach(Transform tagret in transforms)
+		foreach(Transform target in transforms)
 		{
-			if(tagret.name == "CooldownImage")
+			if(target.name == "CooldownImage")
 			{
-				cooldownImage = tagret.GetComponent<Image>();
+				cooldownImage = target.GetComponent<Image>();
 			}
 
-			if(tagret.name == "FlashImage")
+			if(target.name == "FlashImage")
 			{
-				flashImage = tagret.GetComponent<Image>();
+				flashImage = target.GetComponent<Image>();
 			}
 
-			if(tagret.name == "ErrorImage")
+			if(target.name == "ErrorImage")
 			{
-				errorImage = tagret.GetComponent<Image>();
+				errorImage = target.GetComponent<Image>();
 			}
 		}
 	}

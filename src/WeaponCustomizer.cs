@@ -532,7 +532,7 @@ public class WeaponCustomizer : MonoBehaviour
 			return;
 		}
 
-		Matrix4x4 myTransform = meshesList[0].transform.worldToLocalMatrix;
+		Matrix4x4 bodyWorldToLocal = meshesList[0].transform.worldToLocalMatrix;
 
 		for (int i = 0; i < meshesList.Count; i++)
 		{
@@ -548,7 +548,7 @@ public class WeaponCustomizer : MonoBehaviour
 			CombineInstance combine = new CombineInstance();
 			combine.mesh = meshFilter.sharedMesh;
 			// This brings each part from its own space into the body's local space.
-			combine.transform = myTransform * meshFilter.transform.localToWorldMatrix;
+			combine.transform = bodyWorldToLocal * meshFilter.transform.localToWorldMatrix;
 			combines.Add(combine);
 
 			if (i > 0)
