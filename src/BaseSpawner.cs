@@ -407,9 +407,9 @@ public class BaseSpawner : Photon.PunBehaviour, IPunObservable
 		maxPowerOnSceneRegular = startPower;
 
 		// Damage types 0-2 are picked at random once per wave for bosses and regulars.
-		damageTypeList.Add (0);
-		damageTypeList.Add (1);
-		damageTypeList.Add (2);
+		damageTypeList.Add ((int)Bullet.DamageType.Ballistic);
+		damageTypeList.Add ((int)Bullet.DamageType.Fire);
+		damageTypeList.Add ((int)Bullet.DamageType.Frost);
 
 		SetBaseStats (startTier);
 	}

@@ -14,7 +14,7 @@ public class BaseSpawnerAlly : BaseSpawner
 		tierTemp = currentTier;
 		actorPrefabs = GetActorsColletion (currentTier);
 
-		int lol;
+		int regularPower;
 
 		int medicPower = 0;
 
@@ -29,10 +29,10 @@ public class BaseSpawnerAlly : BaseSpawner
 		if (health > 0.7f) {
 			currentTier = startTier;
 
-			lol = actorPrefabs [0].GetComponent<CharacterStats> ().power;
+			regularPower = actorPrefabs [0].GetComponent<CharacterStats> ().power;
 			// Budget is count times the first prefab's power, assuming all prefabs in the tier
 			// share a power. Three missing players at power 2 give 6.
-			maxPowerOnSceneRegular = maxCountOnSceneRegular * lol;
+			maxPowerOnSceneRegular = maxCountOnSceneRegular * regularPower;
 			maxPowerOnSceneMedic = 0;
 			maxPowerOnSceneBoss = 0;
 			ai.WeaponChange (0);
@@ -41,8 +41,8 @@ public class BaseSpawnerAlly : BaseSpawner
 			currentTier = currentTier > 4 ? 4 : currentTier;
 			UpdateActorsTier ();
 
-			lol = actorPrefabs [0].GetComponent<CharacterStats> ().power;
-			maxPowerOnSceneRegular = maxCountOnSceneRegular * lol;
+			regularPower = actorPrefabs [0].GetComponent<CharacterStats> ().power;
+			maxPowerOnSceneRegular = maxCountOnSceneRegular * regularPower;
 			maxPowerOnSceneMedic = medicPower;
 			maxPowerOnSceneBoss = 0;
 			ai.WeaponChange (0);
@@ -51,8 +51,8 @@ public class BaseSpawnerAlly : BaseSpawner
 			currentTier = currentTier > 4 ? 4 : currentTier;
 			UpdateActorsTier ();
 
-			lol = actorPrefabs [0].GetComponent<CharacterStats> ().power;
-			maxPowerOnSceneRegular = maxCountOnSceneRegular * lol;
+			regularPower = actorPrefabs [0].GetComponent<CharacterStats> ().power;
+			maxPowerOnSceneRegular = maxCountOnSceneRegular * regularPower;
 			maxPowerOnSceneMedic = 2 * medicPower;
 			maxPowerOnSceneBoss = 15;
 			ai.WeaponChange (1);
@@ -63,8 +63,7 @@ public class BaseSpawnerAlly : BaseSpawner
 	{
 		// With 4 or more counters in team 0 this is zero or negative, so no regulars spawn.
 		int count = NetworkScoreCounter.CountScoreCounters (0);
-		int rennturnn = 4 - count;
-		return rennturnn;
+		return 4 - count;
 	}
 
 	protected override bool CheckSpawnStartConditions ()

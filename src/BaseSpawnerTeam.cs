@@ -28,7 +28,7 @@ public class BaseSpawnerTeam : BaseSpawner
 		tierTemp = currentTier;
 		actorPrefabs = GetActorsColletion (currentTier);
 
-		int lol;
+		int regularPower;
 
 		// Needs actorPrefabMedic to be assigned.
 		int medicPower = actorPrefabMedic.GetComponent<CharacterStats> ().power;
@@ -40,8 +40,8 @@ public class BaseSpawnerTeam : BaseSpawner
 
 			UpdateActorsTier ();
 
-			lol = actorPrefabs [0].GetComponent<CharacterStats> ().power;
-			maxPowerOnSceneRegular = maxCountOnSceneRegular * lol;
+			regularPower = actorPrefabs [0].GetComponent<CharacterStats> ().power;
+			maxPowerOnSceneRegular = maxCountOnSceneRegular * regularPower;
 			maxPowerOnSceneMedic = 0;
 			maxPowerOnSceneBoss = 0;
 			ai.WeaponChange (0);
@@ -50,8 +50,8 @@ public class BaseSpawnerTeam : BaseSpawner
 			currentTier = currentTier > 4 ? 4 : currentTier;
 			UpdateActorsTier ();
 
-			lol = actorPrefabs [0].GetComponent<CharacterStats> ().power;
-			maxPowerOnSceneRegular = maxCountOnSceneRegular * lol;
+			regularPower = actorPrefabs [0].GetComponent<CharacterStats> ().power;
+			maxPowerOnSceneRegular = maxCountOnSceneRegular * regularPower;
 			maxPowerOnSceneMedic = medicPower;
 			maxPowerOnSceneBoss = 0;
 
@@ -75,24 +75,24 @@ public class BaseSpawnerTeam : BaseSpawner
 
 		int totalPlayersCount = teamCount + enemyCount;
 
-		int rennturnn;
+		int actorsCount;
 
 		if (totalPlayersCount == 1) {
 			// A lone player gets 1 bot on its own base and 3 on the empty opposing base.
-			rennturnn = diff > 0 ? 3 : 1;
+			actorsCount = diff > 0 ? 3 : 1;
 		} else if (totalPlayersCount < 5) {
 			if (diff == 0) {
-				rennturnn = 2;
+				actorsCount = 2;
 			} else {
-				rennturnn = diff > 0 ? 2 : 0;
+				actorsCount = diff > 0 ? 2 : 0;
 			}
 		} else if (totalPlayersCount < 7) {
-			rennturnn = diff > 0 ? 2 : 0;
+			actorsCount = diff > 0 ? 2 : 0;
 		} else {
-			rennturnn = 0;
+			actorsCount = 0;
 		}
 
-		return rennturnn;
+		return actorsCount;
 	}
 
 	protected override void SetBaseMaterial ()

@@ -291,9 +291,9 @@ public class CharacterStats : MonoBehaviour
             // 1.8 times its health.
             if (networkAgent.TeamId == -777 && GetComponent<BaseSpawner>() == null)
             {
-                var PC = NetworkScoreManager.PlayersCount;
-                var I = searchableCharacterType == SearchableCharacter.SearchableCharacterType.Boss ? 0.33f : 0.4f;
-                SetAlive(1 + (PC - 1) * I);
+                var playersCount = NetworkScoreManager.PlayersCount;
+                var healthPerExtraPlayer = searchableCharacterType == SearchableCharacter.SearchableCharacterType.Boss ? 0.33f : 0.4f;
+                SetAlive(1 + (playersCount - 1) * healthPerExtraPlayer);
             }
             else
             {

@@ -260,8 +260,8 @@ public class HumanoidAnimationControl: PlayerAnimationControl
             return;
         }
 
-        // The default enum value uses the pistol pose with id 1.
-        if (_weaponType == default(Shooter.WeaponType) && rightHandTargetPistol != null)
+        // The small pistol uses the pistol pose with id 1.
+        if (_weaponType == Shooter.WeaponType.PistolSmall && rightHandTargetPistol != null)
         {
             rightHandTargetAim = rightHandTargetPistol;
             rightHandTargetSprint = rightHandTargetPistolSprint;

@@ -23,8 +23,7 @@ public class LocalHover : MonoBehaviour
         {
             currentLerpTime = 0f;
         }
-        float f = Mathf.Sin(currentLerpTime) * hoverDiap;
-        float yOffset = f;
+        float yOffset = Mathf.Sin(currentLerpTime) * hoverDiap;
         targetPosition = new Vector3(transform.localPosition.x, yOffset, transform.localPosition.z);
         transform.localPosition = Vector3.Lerp(transform.localPosition, targetPosition, Time.deltaTime);
     }

@@ -10,22 +10,22 @@ using Object = System.Object;
 /// </summary>
 public class RandomActionStateMachine : StateMachineBehaviour
 {
-    //Hash map for attackType id. Help us to resolve the name only one time, and after that work with int value all time, 
+    //Hash map for actionType id. Help us to resolve the name only one time, and after that work with int value all time, 
     //because setting and getting values through int is much faster as string.
-    private int attackType;
+    private int actionType;
     public int actionsCount = 1;
 
     public RandomActionStateMachine() { }
 
     void OnEnable()
     {
-        attackType = Animator.StringToHash("ActionType");
-        Debug.Log("attackType " + attackType);
+        actionType = Animator.StringToHash("ActionType");
+        Debug.Log("actionType " + actionType);
     }
 
     override public void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
     {
-        animator.SetInteger(attackType, Random.Range(0, actionsCount));
+        animator.SetInteger(actionType, Random.Range(0, actionsCount));
         Debug.Log("OnStateMachineEnter");
     }
 }
