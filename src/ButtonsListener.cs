@@ -225,10 +225,10 @@ public class ButtonsListener : MonoBehaviour
 
     public void RestartGame()
     {
-        Director gmr = ObjectFinder.GetDirector();
+        Director director = ObjectFinder.GetDirector();
 
         // Only the master client reloads the scene, and only when a Director is present.
-        if (gmr != null)
+        if (director != null)
             if (PhotonNetwork.isMasterClient)
                 PhotonNetwork.LoadLevel(SceneManager.GetActiveScene().name);
     }

@@ -134,25 +134,25 @@ public class Director : Photon.PunBehaviour, IPunObservable
 			bossWave = _bossWave;
 		}
 
-		string s = null;
+		string waveText = null;
 		// Shows "3/5" while a known maximum has not been passed, otherwise just "7".
 		if (maxWaveNum == 0 || maxWaveNum < waveNum)
 		{
-			s = waveNum.ToString();
+			waveText = waveNum.ToString();
 		}
 		else
 		{
-			s = waveNum + "/" + maxWaveNum;
+			waveText = waveNum + "/" + maxWaveNum;
 		}
 		if (bossWave)
 		{
 			MusicManager.SwitchMusicMode(true);
-			NotificationsManager.ShowNotification(NotificationsManager.NotificationType.WaveBoss, s);
+			NotificationsManager.ShowNotification(NotificationsManager.NotificationType.WaveBoss, waveText);
 		}
 		else
 		{
 			MusicManager.SwitchMusicMode(false);
-			NotificationsManager.ShowNotification(NotificationsManager.NotificationType.Wave, s);
+			NotificationsManager.ShowNotification(NotificationsManager.NotificationType.Wave, waveText);
 		}
 
 		ObjectFinder.GetGameManager().NewWaweHandler(_waveNum, _maxWaveNum, _bossWave);

@@ -307,7 +307,7 @@ public class GameManager : UIManager {
     void SaveScoreInCloud() {
 
         if (Social.Active.localUser.authenticated) {
-            Social.ReportScore((long)ScoreManager.GetScore(), "YOUR_LEADERBOARD_ID", success => {
+            Social.ReportScore(ScoreManager.GetScore(), "YOUR_LEADERBOARD_ID", success => {
                 if (success) {
                     Debug.Log("report scene score success");
                 } else {
@@ -316,7 +316,7 @@ public class GameManager : UIManager {
 
             });
 
-            Social.ReportScore((long)ScoreManager.GetScore(), getLeaderboard(), success => {
+            Social.ReportScore(ScoreManager.GetScore(), getLeaderboard(), success => {
                 if (success) {
                     Debug.Log("report global score success");
                 } else {

@@ -418,9 +418,9 @@ public class HealthSliderHover : HealthSlider
 		nameOffset = new Vector3(0f, height / 12f * baseNameOffset, 0f);
 		// Borders allow a margin around the screen: at 1920 px wide x runs from about -231 to
 		// 2304.
-		screenLeftBorder = (0f - (float)Screen.width) / 8.3f;
-		screenRightBorder = (float)Screen.width * 1.2f;
-		screenTopBorder = (0f - (float)Screen.height) / 8.3f;
-		screenBottomBorder = (float)Screen.height * 1.2f;
+		screenLeftBorder = (0f - Screen.width) / 8.3f;
+		screenRightBorder = Screen.width * 1.2f;
+		screenTopBorder = (0f - Screen.height) / 8.3f;
+		screenBottomBorder = Screen.height * 1.2f;
 	}
 }

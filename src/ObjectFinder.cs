@@ -597,7 +597,7 @@ public class ObjectFinder : MonoBehaviour
 			if (_instance == null)	{
 				_instance = (ObjectFinder) FindObjectOfType(typeof(ObjectFinder));
 				if (_instance == null)	{					
-					GameObject o = Instantiate(Resources.Load<GameObject>("ObjectFinder")) as GameObject;
+					GameObject o = Instantiate(Resources.Load<GameObject>("ObjectFinder"));
 					_instance = o.GetComponent<ObjectFinder>();
 					// Not marked DontDestroyOnLoad, so it is destroyed with the scene and
 					// OnDestroy clears the cache for a fresh scan.

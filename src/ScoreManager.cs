@@ -65,7 +65,7 @@ public class ScoreManager : MonoBehaviour {
 			if (_instance == null)	{
 				_instance = (ScoreManager) FindObjectOfType(typeof(ScoreManager));
 				if (_instance == null)	{
-					GameObject o = Instantiate(Resources.Load<GameObject>("ScoreManager")) as GameObject;
+					GameObject o = Instantiate(Resources.Load<GameObject>("ScoreManager"));
 					_instance = o.GetComponent<ScoreManager>();
 					o.name = "(singleton) " + typeof(ScoreManager).ToString();
 					DontDestroyOnLoad(o);

@@ -134,9 +134,9 @@ public class WeaponSwipeManager : MonoBehaviour, IPointerDownHandler, IPointerUp
 
     public void SetText(int ammoInInventory, int ammoInClip)
     {
-        // 999 in inventory shows as infinite and 0 as a dash. An empty clip also shows a dash, for
-        // example " - / ∞ ".
-        if (ammoInInventory == 999)
+        // Unlimited ammo in inventory shows as infinite and 0 as a dash. An empty clip also shows a
+        // dash, for example " - / ∞ ".
+        if (ammoInInventory == WeaponManager.UNLIMITED_AMMO)
         {
             ammoInInventoryText = " ∞ ";
         }
