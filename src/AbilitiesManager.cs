@@ -42,7 +42,7 @@ public class AbilitiesManager : MonoBehaviour
 		// Only the active local player picks its ultimate from prefs, broadcasts it and takes the
 		// on-screen buttons; remote copies get their special activator through
 		// SpawnSpecialAbilityShooter instead.
-		if (this.playerController != null && base.gameObject == PlayerSpawner.myActivePlayer)
+		if (this.playerController != null && gameObject == PlayerSpawner.myActivePlayer)
 		{
 			this.localPlayer = true;
 			this.InitializeSuperShooter();
@@ -54,18 +54,18 @@ public class AbilitiesManager : MonoBehaviour
 	{
 		// An unmapped action type or an unassigned activator reads as not ready rather than
 		// throwing.
-		return !(this.GetAbilityActivator(_actionType) == null) && this.GetAbilityActivator(_actionType).ReadyToFire;
+		return this.GetAbilityActivator(_actionType) != null && this.GetAbilityActivator(_actionType).ReadyToFire;
 	}
 
 	public float GetActivationTime(ActionsController.ActionType _actionType)
 	{
 		// Returns 0 when no activator handles the action type.
-		return (!(this.GetAbilityActivator(_actionType) == null)) ? this.GetAbilityActivator(_actionType).activationTime : 0f;
+		return this.GetAbilityActivator(_actionType) != null ? this.GetAbilityActivator(_actionType).activationTime : 0f;
 	}
 
 	public float GetFireTime(ActionsController.ActionType _actionType)
 	{
-		return (!(this.GetAbilityActivator(_actionType) == null)) ? this.GetAbilityActivator(_actionType).fireTime : 0f;
+		return this.GetAbilityActivator(_actionType) != null ? this.GetAbilityActivator(_actionType).fireTime : 0f;
 	}
 
 	public void StartAction(ActionsController.ActionType _actionType)
@@ -150,8 +150,8 @@ public class AbilitiesManager : MonoBehaviour
 
 	public void SpawnSpecialAbilityShooter(int specialAbilityId)
 	{
-		Transform horizontalPlatform = base.GetComponent<ComponentFinder>().WeaponPlatformHorizontal();
-		Transform verticalPlatform = base.GetComponent<ComponentFinder>().WeaponPlatformVertical();
+		Transform horizontalPlatform = GetComponent<ComponentFinder>().WeaponPlatformHorizontal();
+		Transform verticalPlatform = GetComponent<ComponentFinder>().WeaponPlatformVertical();
 		GameObject prefab = ItemsStatsContainer.GetItemStats(ItemUnlocksData.ItemType.SpecialAbility, specialAbilityId).prefab;
 		AbilityActivator.AimingType aimingType = prefab.GetComponent<AbilityActivator>().aimingType;
 		Transform parentPlatform = null;
@@ -206,8 +206,8 @@ public class AbilitiesManager : MonoBehaviour
 
 	private void FindComponents()
 	{
-		this.playerController = base.GetComponent<PlayerController>();
-		this.networkAgent = base.GetComponent<NetworkAgent>();
+		this.playerController = GetComponent<PlayerController>();
+		this.networkAgent = GetComponent<NetworkAgent>();
 	}
 
 	public void SaveData()

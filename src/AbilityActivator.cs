@@ -175,7 +175,7 @@ public class AbilityActivator : MonoBehaviour
 			}
 			return;
 		}
-		if (!base.gameObject.activeSelf)
+		if (!gameObject.activeSelf)
 		{
 			return;
 		}
@@ -235,7 +235,7 @@ public class AbilityActivator : MonoBehaviour
 		this.cooldownTimePassed = PlayerPrefs.GetFloat("WeapSpecCD" + (int)this.actionType);
 		if (this.cooldownTimePassed > 0f)
 		{
-			base.StartCoroutine(this.RegenCor(this.cooldownTimePassed));
+			StartCoroutine(this.RegenCor(this.cooldownTimePassed));
 		}
 	}
 
@@ -301,7 +301,7 @@ public class AbilityActivator : MonoBehaviour
 		if (this.cooldown)
 		{
 			// Bonus ammo ends any running cooldown, including an energy cooldown, at once.
-			base.StopAllCoroutines();
+			StopAllCoroutines();
 			this.myButton.ResetCooldown();
 			this.cooldown = false;
 		}
@@ -379,7 +379,7 @@ public class AbilityActivator : MonoBehaviour
 	{
 		this.ammo = this.startAmmo;
 		this.UpdateButtonText();
-		this.playerController = base.GetComponentInParent<PlayerController>();
+		this.playerController = GetComponentInParent<PlayerController>();
 		if (this.playerController != null)
 		{
 			this.networkAgent = this.playerController.transform.GetComponent<NetworkAgent>();
@@ -415,7 +415,7 @@ public class AbilityActivator : MonoBehaviour
 				NetworkAgent.OnSendKillEnergyReward += this.AddEnergy;
 			}
 			// Starts the initial cooldown from zero progress.
-			base.StartCoroutine(this.RegenCor(0f));
+			StartCoroutine(this.RegenCor(0f));
 		}
 		if (this.aimingEffect != null)
 		{
@@ -441,7 +441,7 @@ public class AbilityActivator : MonoBehaviour
 
 	private void OnDisable()
 	{
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 		// Unsubscribes from the static event so it keeps no reference to a disabled activator.
 		NetworkAgent.OnSendKillEnergyReward -= this.AddEnergy;
 		if (this.localControl && this.myButton != null)

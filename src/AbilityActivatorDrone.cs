@@ -35,7 +35,7 @@ public class AbilityActivatorDrone : AbilityActivator
 		{
 			return;
 		}
-		base.StartCoroutine(this.SpawnCor());
+		StartCoroutine(this.SpawnCor());
 	}
 
 	public override bool CheckReadyToFire()
@@ -73,7 +73,7 @@ public class AbilityActivatorDrone : AbilityActivator
 		}
 		if (spawned > 0)
 		{
-			base.StartCoroutine(this.RegenCor(0f));
+			StartCoroutine(this.RegenCor(0f));
 		}
 		yield break;
 	}
@@ -106,12 +106,12 @@ public class AbilityActivatorDrone : AbilityActivator
 		base.FindComponents();
 		if (this.barrelEndTransform == null)
 		{
-			Transform[] componentsInChildren = base.transform.GetComponentsInChildren<Transform>(true);
-			foreach (Transform transform in componentsInChildren)
+			Transform[] componentsInChildren = transform.GetComponentsInChildren<Transform>(true);
+			foreach (Transform child in componentsInChildren)
 			{
-				if (transform.name.IndexOf("BarrelEnd", StringComparison.OrdinalIgnoreCase) != -1)
+				if (child.name.IndexOf("BarrelEnd", StringComparison.OrdinalIgnoreCase) != -1)
 				{
-					this.barrelEndTransform = transform;
+					this.barrelEndTransform = child;
 					break;
 				}
 			}

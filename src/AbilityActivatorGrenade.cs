@@ -24,7 +24,7 @@ public class AbilityActivatorGrenade : AbilityActivator
 		this.spawnedActor = this.networkAgent.ClientSpawn(this.spawnPrefab.name, this.setDroneProtector, this.barrelEndTransform.position, this.barrelEndTransform.rotation);
 		// Tags the projectile with the owner's player and team ids.
 		this.spawnedActor.GetComponent<Bullet>().SetBullet(this.networkAgent.PlayerId, this.networkAgent.TeamId, 0f, 0f, -1);
-		base.StartCoroutine(this.RegenCor(0f));
+		StartCoroutine(this.RegenCor(0f));
 	}
 
 	protected void SetBullet()
@@ -39,11 +39,11 @@ public class AbilityActivatorGrenade : AbilityActivator
 	protected override void FindComponents()
 	{
 		base.FindComponents();
-		foreach (Transform transform in base.transform.GetComponentsInChildren<Transform>(true))
+		foreach (Transform child in transform.GetComponentsInChildren<Transform>(true))
 		{
-			if (transform.name == "BarrelEnd")
+			if (child.name == "BarrelEnd")
 			{
-				this.barrelEndTransform = transform;
+				this.barrelEndTransform = child;
 			}
 		}
 		this.SetBullet();

@@ -58,9 +58,9 @@ public class AbilityActivatorShooter : AbilityActivator
 		}
 		else
 		{
-			base.StartCoroutine(this.FireCoroutine());
+			StartCoroutine(this.FireCoroutine());
 		}
-		base.StartCoroutine(this.RegenCor(0f));
+		StartCoroutine(this.RegenCor(0f));
 	}
 
 	private void DirectionalSingleShoot()
@@ -122,8 +122,8 @@ public class AbilityActivatorShooter : AbilityActivator
 	{
 		base.FindComponents();
 		this.shooters.Clear();
-		this.audioEffect = base.GetComponent<AudioSource>();
-		Shooter[] componentsInChildren = base.transform.GetComponentsInChildren<Shooter>(true);
+		this.audioEffect = GetComponent<AudioSource>();
+		Shooter[] componentsInChildren = transform.GetComponentsInChildren<Shooter>(true);
 		Shooter shooter = null;
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{

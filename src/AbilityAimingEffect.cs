@@ -73,7 +73,7 @@ public class AbilityAimingEffect : MonoBehaviour
 		this.playerController = _pc;
 		this.minDistance = _minDistance;
 		this.maxDistance = _maxDistance;
-		this.myTransform = base.transform;
+		this.myTransform = transform;
 		this.camTransform = _camTransform;
 		this.maxLifeTime = _maxLifeTime;
 		this.initialized = true;
@@ -101,11 +101,11 @@ public class AbilityAimingEffect : MonoBehaviour
 		{
 			if (this.navMeshBased)
 			{
-				base.StartCoroutine(this.HitPositionNavCor(this.maxLifeTime));
+				StartCoroutine(this.HitPositionNavCor(this.maxLifeTime));
 			}
 			else
 			{
-				base.StartCoroutine(this.HitPositionCor(this.maxLifeTime));
+				StartCoroutine(this.HitPositionCor(this.maxLifeTime));
 			}
 		}
 	}
@@ -132,7 +132,7 @@ public class AbilityAimingEffect : MonoBehaviour
 			yield return null;
 		}
 		// Disabling itself at the end of the lifetime also stops the coroutine through OnDisable.
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		yield break;
 	}
 
@@ -174,12 +174,12 @@ public class AbilityAimingEffect : MonoBehaviour
 			lifeTime += Time.deltaTime;
 			yield return null;
 		}
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		yield break;
 	}
 
 	private void OnDisable()
 	{
-		base.StopAllCoroutines();
+		StopAllCoroutines();
 	}
 }

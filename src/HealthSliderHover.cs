@@ -101,7 +101,7 @@ public class HealthSliderHover : HealthSlider
 		// parent.
 		if (healthBarCanvasTransform == null)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 		if (_myTeam)
 		{
@@ -403,13 +403,13 @@ public class HealthSliderHover : HealthSlider
 			// Pulls the name text back under this object so the single Destroy removes both.
 			textTransform.SetParent(myTransform);
 		}
-		UnityEngine.Object.Destroy(base.gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 	}
 
 	protected override void FindComponents()
 	{
 		base.FindComponents();
-		myTransform = base.transform;
+		myTransform = transform;
 		canvasGroup = GetComponent<CanvasGroup>();
 		float height = Screen.height;
 		// Offsets scale with screen height: at 1080 px the bar sits 90 px and the name about 94.5

@@ -21,12 +21,12 @@ public class HealthSliderScreen : HealthSlider
 			if (health > maxHealth / 2f)
 			{
 				// Above half health blends middle to max colour: health 75 of 100 gives t = 0.5.
-				healthSliderUiFillImage.color = Color.Lerp(t: (health - maxHealth / 2f) / (maxHealth / 2f), a: MiddleHealthColor, b: MaxHealthColor);
+				healthSliderUiFillImage.color = Color.Lerp(MiddleHealthColor, MaxHealthColor, (health - maxHealth / 2f) / (maxHealth / 2f));
 			}
 			else
 			{
 				// At or below half: health 25 of 100 gives t = 0.5 between min and middle colour.
-				healthSliderUiFillImage.color = Color.Lerp(a: MinHealthColor, b: MiddleHealthColor, t: health / (maxHealth / 2f));
+				healthSliderUiFillImage.color = Color.Lerp(MinHealthColor, MiddleHealthColor, health / (maxHealth / 2f));
 			}
 		}
 	}
@@ -38,7 +38,7 @@ public class HealthSliderScreen : HealthSlider
 		{
 			// Includes inactive children so the fill is found even while the bar is hidden; with
 			// several matches the last wins.
-			Transform[] componentsInChildren = base.transform.GetComponentsInChildren<Transform>(true);
+			Transform[] componentsInChildren = transform.GetComponentsInChildren<Transform>(true);
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
 				if (componentsInChildren[i].name == "HealthSliderFill")

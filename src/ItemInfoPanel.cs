@@ -28,10 +28,10 @@ public class ItemInfoPanel : MonoBehaviour
 		infoText.supportRichText = true;
 		if (string.IsNullOrEmpty(info))
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 			return;
 		}
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 		infoText.text = info;
 	}
 
@@ -58,10 +58,10 @@ public class ItemInfoPanel : MonoBehaviour
 		// Zero means the stat does not apply, so the whole row is hidden.
 		if (info == 0f)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 			return;
 		}
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 		// bonus is a fraction of info turned into whole points: info 50 with bonus 0.1 gives +5.
 		bonus = Mathf.RoundToInt(info * bonus);
 		if (infoText != null)

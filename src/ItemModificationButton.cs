@@ -52,7 +52,7 @@ public class ItemModificationButton : MonoBehaviour
 
 	public void SetActiveSprite(RectTransform _rectTransform)
 	{
-		_rectTransform.SetParent(base.transform);
+		_rectTransform.SetParent(transform);
 		_rectTransform.SetSiblingIndex(0);
 		_rectTransform.anchorMin = new Vector2(0f, 0f);
 		_rectTransform.anchorMax = new Vector2(1f, 1f);
@@ -64,7 +64,7 @@ public class ItemModificationButton : MonoBehaviour
 	{
 		if (_itemType != itemType)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 			return false;
 		}
 		if (itemType == ItemUnlocksData.ItemType.Weapon)
@@ -136,16 +136,16 @@ public class ItemModificationButton : MonoBehaviour
 		}
 		if (ulockableCount > 1)
 		{
-			if (!base.gameObject.activeInHierarchy)
+			if (!gameObject.activeInHierarchy)
 			{
-				base.gameObject.SetActive(value: true);
+				gameObject.SetActive(true);
 			}
 		}
 		else if (ulockableCount <= 1)
 		{
-			if (base.gameObject.activeInHierarchy)
+			if (gameObject.activeInHierarchy)
 			{
-				base.gameObject.SetActive(value: false);
+				gameObject.SetActive(false);
 			}
 			return false;
 		}
