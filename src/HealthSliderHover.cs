@@ -34,11 +34,11 @@ public class HealthSliderHover : HealthSlider
 
 	private CanvasGroup canvasGroup;
 
-	public UnityEngine.UI.Text nameText;
+	public Text nameText;
 
-	public UnityEngine.UI.Image sliderImage;
+	public Image sliderImage;
 
-	public UnityEngine.UI.Image chatIconImage;
+	public Image chatIconImage;
 
 	private Vector3 healthBarOffset;
 

@@ -7,13 +7,13 @@ public class ItemInfoPanel : MonoBehaviour
 
 	private string colorString = string.Empty;
 
-	public UnityEngine.UI.Text infoText;
+	public Text infoText;
 
-	public UnityEngine.UI.Slider statsSliderBase;
+	public Slider statsSliderBase;
 
-	public UnityEngine.UI.Slider statsSliderBonus;
+	public Slider statsSliderBonus;
 
-	public UnityEngine.UI.Image statsSliderBonusImage;
+	public Image statsSliderBonusImage;
 
 	private string colorStringGood = "<color=#059400>";
 

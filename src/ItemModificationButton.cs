@@ -13,9 +13,9 @@ public class ItemModificationButton : MonoBehaviour
 
 	public ItemUnlocksData.ItemType itemType;
 
-	public UnityEngine.UI.Text modTypeText;
+	public Text modTypeText;
 
-	public UnityEngine.UI.Text itemNameText;
+	public Text itemNameText;
 
 	public Image itemImage;
 
