@@ -133,12 +133,7 @@ public class SettingsManager : MonoBehaviour
         SetGraphics(graphicsQualityLevel);
         // enableSounds has not been set by ApplySoundsVolume yet, because that runs a frame later
         // in AudioMixerCor; it sets both flags again from the volume.
-        enableClicks = enableSounds;
-
-        if (ObjectFinder.GetDemoMode())
-        {
-            enableSounds = false;
-        }
+        ApplyDemoModeMute();
 
         // Volumes are applied a frame later; the mixer may ignore SetFloat during Awake.
         StartCoroutine(AudioMixerCor());
@@ -198,14 +193,21 @@ public class SettingsManager : MonoBehaviour
             enableSounds = true;
         }
 
-        // Clicks follow the volume, while the menu's demo mode keeps the other sounds off.
+        ApplyDemoModeMute();
+
+        masterMixer.SetFloat("soundsVol", dBFSVolume);
+    }
+
+    /// <summary>
+    /// Clicks follow the sounds flag, while the menu's demo mode keeps the other sounds off.
+    /// </summary>
+    private void ApplyDemoModeMute()
+    {
         enableClicks = enableSounds;
         if (ObjectFinder.GetDemoMode())
         {
             enableSounds = false;
         }
-
-        masterMixer.SetFloat("soundsVol", dBFSVolume);
     }
 
     /// <summary>

@@ -73,14 +73,7 @@ public class SpecialBulletEffectApplyer : MonoBehaviour {
         // The stopped freeze gives the speed back, and later hits start their effects again.
         if (frostCorRunning)
         {
-            if (isPlayer)
-            {
-                playerController.SetSpeedEffect(1f);
-            }
-            else if (navMeshAgent != null && ai != null)
-            {
-                navMeshAgent.speed = ai.MaxSpeed;
-            }
+            RestoreSpeed();
         }
         frostCorRunning = false;
         fireCorRunning = false;
@@ -178,6 +171,12 @@ public class SpecialBulletEffectApplyer : MonoBehaviour {
             freezeTime += Time.deltaTime;
             yield return null;
         }
+        RestoreSpeed();
+        frostCorRunning = false;
+    }
+
+    void RestoreSpeed()
+    {
         if (isPlayer)
         {
             playerController.SetSpeedEffect(1f);
@@ -186,7 +185,6 @@ public class SpecialBulletEffectApplyer : MonoBehaviour {
         {
             navMeshAgent.speed = ai.MaxSpeed;
         }
-        frostCorRunning = false;
     }
 
 
